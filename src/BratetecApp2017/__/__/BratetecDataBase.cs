@@ -1,0 +1,587 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.Geometry;
+using System.Windows.Forms;
+using System;
+
+namespace PrilaRen
+{
+    public partial class BratetecDataBase
+    {
+        /// <summary>
+        /// 求交点并打断管线
+        /// </summary>
+        public ObjectIdCollection BreakAtIntersectCsFq(Point3d point3, Point3d point4, bool is_Lg, double blxs,double insertbs, ObjectId blockLayerId)
+        {
+            BratetecEditInput bratetecEditInput = new BratetecEditInput();
+            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4);
+            try
+            {
+                ObjectIdCollection objsId = new ObjectIdCollection();
+                BratetecDataBase dB = new BratetecDataBase();
+                TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+                TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
+                TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
+                TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
+                BratetecTrans trans = new BratetecTrans();
+                TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
+
+                ObjectIdCollection objIdPrevSel = bratetecEditInput.GetSelectionPrevious(objIdSel, new SelectionFilter(tvs));
+                if (objIdPrevSel.Count == 0) return objIdSel;
+
+                using (Transaction trans2 = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable bt = (BlockTable)trans2.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                    if (!bt.Has("riser"))
+                    {
+                        if (!dB.CopyFromOtherDwg("riser"))
+                            return objIdSel;
+                    }
+                    objsId = new ObjectIdCollection();
+                    for (int i = 0; i < objIdPrevSel.Count; i++)
+                    {
+                        Point3dCollection pts = new Point3dCollection();
+                        Curve objects_1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
+                        string pT = "";
+                        object pT1 = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
+                        if (pT1 == null)
+                        {
+                            pT = "镀锌钢管";
+                        }
+                        else
+                        {
+                            pT = pT1.ToString();
+                        }
+
+                        try
+                        {
+                            objects_1.StartPoint = new Point3d(
+                                objects_1.StartPoint.X,
+                                objects_1.StartPoint.Y,
+                                Math.Round(objects_1.StartPoint.Z, 4));
+                            objects_1.EndPoint = new Point3d(
+                                objects_1.EndPoint.X,
+                                objects_1.EndPoint.Y,
+                                Math.Round(objects_1.EndPoint.Z, 4));
+                        }
+                        catch { }
+
+                        for (int j = 0; j < objIdPrevSel.Count; j++)
+                        {
+                            if (j == i) continue;
+
+                            Point3dCollection pts2 = new Point3dCollection();
+                            Entity objects_2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
+                            Curve objects2_2 =
+                                objects_2 as Curve;
+                            try
+                            {
+                                objects2_2.StartPoint = new Point3d(
+                               objects2_2.StartPoint.X,
+                                objects2_2.StartPoint.Y,
+                                Math.Round(objects2_2.StartPoint.Z, 4));
+                                objects2_2.EndPoint = new Point3d(
+                                    objects2_2.EndPoint.X,
+                                    objects2_2.EndPoint.Y,
+                                    Math.Round(objects2_2.EndPoint.Z, 4));
+                            }
+                            catch { }
+                            Tools.IntersectWithA(
+                                        objects_1,
+                                        objects_2,
+                                        Intersect.OnBothOperands,
+                                        pts2);
+                            foreach (Point3d p in pts2)
+                            {
+                                if (!pts.Contains(p))
+                                    pts.Add(p);
+                            }
+
+                            // 如果两条线不相交，需要判断立面是否相交
+                            if (pts2.Count == 0 & is_Lg)
+                            {
+                                if (Math.Abs((objects_1.StartPoint.Z - objects_1.EndPoint.Z)) <= 0.01 && Math.Abs((objects2_2.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01 && Math.Abs((objects_1.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01)
+                                    continue;
+                                ObjectId objId_1 = Tools.Copy(objects_1);
+                                Curve item_1 = trans2.GetObject(
+                                    objId_1, OpenMode.ForWrite) as Curve;
+                                if (item_1 as Line != null)
+                                {
+                                    item_1.StartPoint =
+                                        dB.PointZto0(item_1.StartPoint);
+                                    item_1.EndPoint =
+                                        dB.PointZto0(item_1.EndPoint);
+                                }
+                                else
+                                {
+                                    Arc arc = item_1 as Arc;
+                                    if (arc != null)
+                                    {
+                                        trans.Move(item_1, arc.Center,
+                                        dB.PointZto0(arc.Center));
+                                    }
+                                    else
+                                    {
+                                        Polyline pl = item_1 as Polyline;
+                                        if (pl != null)
+                                        {
+                                            item_1.StartPoint =
+                                        dB.PointZto0(item_1.StartPoint);
+                                            item_1.EndPoint =
+                                        dB.PointZto0(item_1.EndPoint);
+                                        }
+                                    }
+                                }
+                                ObjectId objId_2 = Tools.Copy(objects_2);
+                                Curve item_2 = trans2.GetObject(
+                                    objId_2, OpenMode.ForWrite) as Curve;
+                                if (item_2 as Line != null)
+                                {
+                                    item_2.StartPoint =
+                                        dB.PointZto0(item_2.StartPoint);
+                                    item_2.EndPoint =
+                                        dB.PointZto0(item_2.EndPoint);
+                                }
+                                else
+                                {
+                                    Arc arc = item_2 as Arc;
+                                    if (arc != null)
+                                    {
+                                        trans.Move(item_2, arc.Center,
+                                        dB.PointZto0(arc.Center));
+                                    }
+                                    else
+                                    {
+                                        Polyline pl = item_2 as Polyline;
+                                        if (pl != null)
+                                        {
+                                            item_2.StartPoint =
+                                        dB.PointZto0(item_2.StartPoint);
+                                            item_2.EndPoint =
+                                        dB.PointZto0(item_2.EndPoint);
+                                        }
+                                    }
+                                }
+                                Point3dCollection picks1 =
+                                    new Point3dCollection();
+                                Tools.IntersectWithA(
+                                       item_2 as Curve,
+                                       item_1 as Curve, Intersect.OnBothOperands, picks1);
+
+                                for (int k = 0; k < picks1.Count; k++)
+                                {
+                                    picks1[k] = (item_1 as Curve).GetClosestPointTo(picks1[k], false);
+                                }
+                                Point3dCollection picks2 =
+                                   new Point3dCollection();
+                                Point3dCollection picks3 =
+                                    new Point3dCollection();
+                                foreach (Point3d pts3 in picks1)
+                                {
+                                    Line line = new Line(pts3, new Point3d(pts3.X, pts3.Y, 200));
+                                    Tools.IntersectWithA(
+                                        line,
+                                         objects_1, Intersect.ExtendBoth, picks2);
+
+                                    Tools.IntersectWithA(
+                                         line,
+                                          objects_2, Intersect.ExtendBoth, picks3);
+                                    if (picks2.Count == 1 && picks3.Count == 1)
+                                    {
+                                        if (picks2[0].Z > picks3[0].Z)
+                                        {
+                                            dB.InsertRiser(picks3[0].Z * blxs / 1000.0, picks2[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                        }
+                                        else
+                                        {
+                                            dB.InsertRiser(picks2[0].Z * blxs / 1000.0, picks3[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                        }
+                                        if (!pts.Contains(picks2[0]))
+                                            pts.Add(picks2[0]);
+                                    }
+                                }
+                                item_1.Erase(true);
+                                item_2.Erase(true);
+                            }
+                        }
+                        if (pts.Count > 0)
+                        {
+                            int countTemp = objIdSel.Count;
+                            objIdSel =
+                                bratetecEditInput.BreakAtCurvePointCs(
+                                objIdSel, objects_1 as Curve, pts);
+                            if (objIdSel.Count > countTemp)
+                            {
+                                objsId.Add(objIdPrevSel[i]);
+                            }
+                        }
+                    }
+                    if (objsId.Count > 0)
+                        dB.EraseSeletion(objsId);
+                    trans2.Commit();
+                    return objIdSel;
+                }
+            }
+            catch
+            {
+                return objIdSel;
+            }
+        }
+        public ObjectIdCollection BreakAtIntersectCsFq(Point3d point3, Point3d point4, TypedValue[] tvs1)
+        {
+            BratetecEditInput bratetecEditInput = new BratetecEditInput();
+            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4);
+            try
+            {
+                ObjectIdCollection objsId = new ObjectIdCollection();
+                BratetecDataBase dB = new BratetecDataBase();
+                TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+                TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
+                TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
+                TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
+                TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
+
+                ObjectIdCollection objIdPrevSel = bratetecEditInput.GetSelectionPrevious(objIdSel, new SelectionFilter(tvs));
+                if (objIdPrevSel.Count == 0) return objIdSel;
+
+                using (Transaction trans2 = db.TransactionManager.StartTransaction())
+                {
+                    objsId = new ObjectIdCollection();
+                    for (int i = 0; i < objIdPrevSel.Count; i++)
+                    {
+                        Point3dCollection pts = new Point3dCollection();
+
+                        Curve objects_1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
+
+                        try
+                        {
+                            objects_1.StartPoint = new Point3d(
+                                objects_1.StartPoint.X,
+                                objects_1.StartPoint.Y,
+                                Math.Round(objects_1.StartPoint.Z, 4));
+                            objects_1.EndPoint = new Point3d(
+                                objects_1.EndPoint.X,
+                                objects_1.EndPoint.Y,
+                                Math.Round(objects_1.EndPoint.Z, 4));
+                        }
+                        catch { }
+
+                        for (int j = 0; j < objIdPrevSel.Count; j++)
+                        {
+                            if (j == i) continue;
+
+                            Point3dCollection pts2 = new Point3dCollection();
+
+                            Entity objects_2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
+                            Curve objects2_2 =
+                                objects_2 as Curve;
+                            try
+                            {
+                                objects2_2.StartPoint = new Point3d(
+                               objects2_2.StartPoint.X,
+                                objects2_2.StartPoint.Y,
+                                Math.Round(objects2_2.StartPoint.Z, 4));
+                                objects2_2.EndPoint = new Point3d(
+                                    objects2_2.EndPoint.X,
+                                    objects2_2.EndPoint.Y,
+                                    Math.Round(objects2_2.EndPoint.Z, 4));
+                            }
+                            catch { }
+                            Tools.IntersectWithA(
+                                        objects_1,
+                                        objects_2,
+                                        Intersect.OnBothOperands,
+                                      pts2);
+                            foreach (Point3d p in pts2)
+                            {
+                                if (!pts.Contains(p))
+                                    pts.Add(p);
+                            }
+                        }
+                        if (pts.Count > 0)
+                        {
+                            int countTemp = objIdSel.Count;
+                            objIdSel =
+                                bratetecEditInput.BreakAtCurvePointCs(
+                                objIdSel, objects_1 as Curve, pts);
+                            if (objIdSel.Count > countTemp)
+                            {
+                                objsId.Add(objIdPrevSel[i]);
+                            }
+                        }
+                    }
+                    if (objsId.Count > 0)
+                        dB.EraseSeletion(objsId);
+                    trans2.Commit();
+                    return objIdSel;
+                }
+            }
+            catch
+            {
+                return objIdSel;
+            }
+        }
+        public ObjectIdCollection BreakAtIntersectCsFq(Point3d point3, Point3d point4, TypedValue[] tvs1, bool is_Lg, double blxs, double insertbs, ObjectId blockLayerId)
+        {
+            BratetecEditInput bratetecEditInput = new BratetecEditInput();
+            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4);
+            try
+            {
+                ObjectIdCollection objsId = new ObjectIdCollection();
+                BratetecDataBase dB = new BratetecDataBase();
+                TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+                TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
+                TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
+                TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
+                BratetecTrans trans = new BratetecTrans();
+                TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
+
+                ObjectIdCollection objIdPrevSel = bratetecEditInput.GetSelectionPrevious(objIdSel, new SelectionFilter(tvs));
+                if (objIdPrevSel.Count == 0) return objIdSel;
+
+                using (Transaction trans2 = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable bt = (BlockTable)trans2.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                    if (!bt.Has("riser"))
+                    {
+                        if (!dB.CopyFromOtherDwg("riser"))
+                            return objIdSel;
+                    }
+                    objsId = new ObjectIdCollection();
+                    for (int i = 0; i < objIdPrevSel.Count; i++)
+                    {
+                        Point3dCollection pts = new Point3dCollection();
+                        Curve objects_1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
+                        string pT = "";
+                        object pT1 = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
+                        if (pT1 == null)
+                        {
+                            pT = "镀锌钢管";
+                        }
+                        else
+                        {
+                            pT = pT1.ToString();
+                        }
+
+                        try
+                        {
+                            objects_1.StartPoint = new Point3d(
+                                objects_1.StartPoint.X,
+                                objects_1.StartPoint.Y,
+                                Math.Round(objects_1.StartPoint.Z, 4));
+                            objects_1.EndPoint = new Point3d(
+                                objects_1.EndPoint.X,
+                                objects_1.EndPoint.Y,
+                                Math.Round(objects_1.EndPoint.Z, 4));
+                        }
+                        catch { }
+
+                        for (int j = 0; j < objIdPrevSel.Count; j++)
+                        {
+                            if (j == i) continue;
+
+                            Point3dCollection pts2 = new Point3dCollection();
+                            Entity objects_2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
+                            Curve objects2_2 =
+                                objects_2 as Curve;
+                            try
+                            {
+                                objects2_2.StartPoint = new Point3d(
+                               objects2_2.StartPoint.X,
+                                objects2_2.StartPoint.Y,
+                                Math.Round(objects2_2.StartPoint.Z, 4));
+                                objects2_2.EndPoint = new Point3d(
+                                    objects2_2.EndPoint.X,
+                                    objects2_2.EndPoint.Y,
+                                    Math.Round(objects2_2.EndPoint.Z, 4));
+                            }
+                            catch { }
+                            Tools.IntersectWithA(
+                                        objects_1,
+                                        objects_2,
+                                        Intersect.OnBothOperands,
+                                        pts2);
+                            foreach (Point3d p in pts2)
+                            {
+                                if (!pts.Contains(p))
+                                    pts.Add(p);
+                            }
+
+                            // 如果两条线不相交，需要判断立面是否相交
+                            if (pts2.Count == 0 & is_Lg)
+                            {
+                                if (Math.Abs((objects_1.StartPoint.Z - objects_1.EndPoint.Z)) <= 0.01 && Math.Abs((objects2_2.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01 && Math.Abs((objects_1.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01)
+                                    continue;
+                                ObjectId objId_1 = Tools.Copy(objects_1);
+                                Curve item_1 = trans2.GetObject(
+                                    objId_1, OpenMode.ForWrite) as Curve;
+                                if (item_1 as Line != null)
+                                {
+                                    item_1.StartPoint =
+                                        dB.PointZto0(item_1.StartPoint);
+                                    item_1.EndPoint =
+                                        dB.PointZto0(item_1.EndPoint);
+                                }
+                                else
+                                {
+                                    Arc arc = item_1 as Arc;
+                                    if (arc != null)
+                                    {
+                                        trans.Move(item_1, arc.Center,
+                                        dB.PointZto0(arc.Center));
+                                    }
+                                    else
+                                    {
+                                        Polyline pl = item_1 as Polyline;
+                                        if (pl != null)
+                                        {
+                                            item_1.StartPoint =
+                                        dB.PointZto0(item_1.StartPoint);
+                                            item_1.EndPoint =
+                                        dB.PointZto0(item_1.EndPoint);
+                                        }
+                                    }
+                                }
+                                ObjectId objId_2 = Tools.Copy(objects_2);
+                                Curve item_2 = trans2.GetObject(
+                                    objId_2, OpenMode.ForWrite) as Curve;
+                                if (item_2 as Line != null)
+                                {
+                                    item_2.StartPoint =
+                                        dB.PointZto0(item_2.StartPoint);
+                                    item_2.EndPoint =
+                                        dB.PointZto0(item_2.EndPoint);
+                                }
+                                else
+                                {
+                                    Arc arc = item_2 as Arc;
+                                    if (arc != null)
+                                    {
+                                        trans.Move(item_2, arc.Center,
+                                        dB.PointZto0(arc.Center));
+                                    }
+                                    else
+                                    {
+                                        Polyline pl = item_2 as Polyline;
+                                        if (pl != null)
+                                        {
+                                            item_2.StartPoint =
+                                        dB.PointZto0(item_2.StartPoint);
+                                            item_2.EndPoint =
+                                        dB.PointZto0(item_2.EndPoint);
+                                        }
+                                    }
+                                }
+                                Point3dCollection picks1 =
+                                    new Point3dCollection();
+                                Tools.IntersectWithA(
+                                       item_2 as Curve,
+                                       item_1 as Curve, Intersect.OnBothOperands, picks1);
+
+                                for (int k = 0; k < picks1.Count; k++)
+                                {
+                                    picks1[k] = (item_1 as Curve).GetClosestPointTo(picks1[k], false);
+                                }
+                                Point3dCollection picks2 =
+                                   new Point3dCollection();
+                                Point3dCollection picks3 =
+                                    new Point3dCollection();
+                                foreach (Point3d pts3 in picks1)
+                                {
+                                    Line line = new Line(pts3, new Point3d(pts3.X, pts3.Y, 200));
+                                    Tools.IntersectWithA(
+                                        line,
+                                         objects_1, Intersect.ExtendBoth, picks2);
+
+                                    Tools.IntersectWithA(
+                                         line,
+                                          objects_2, Intersect.ExtendBoth, picks3);
+                                    if (picks2.Count == 1 && picks3.Count == 1)
+                                    {
+                                        if (picks2[0].Z > picks3[0].Z)
+                                        {
+                                            dB.InsertRiser(picks3[0].Z * blxs / 1000.0, picks2[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                        }
+                                        else
+                                        {
+                                            dB.InsertRiser(picks2[0].Z * blxs / 1000.0, picks3[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                        }
+                                        if (!pts.Contains(picks2[0]))
+                                            pts.Add(picks2[0]);
+                                    }
+                                }
+                                item_1.Erase(true);
+                                item_2.Erase(true);
+                            }
+                        }
+                        if (pts.Count > 0)
+                        {
+                            int countTemp = objIdSel.Count;
+                            objIdSel =
+                                bratetecEditInput.BreakAtCurvePointCs(
+                                objIdSel, objects_1 as Curve, pts);
+                            if (objIdSel.Count > countTemp)
+                            {
+                                objsId.Add(objIdPrevSel[i]);
+                            }
+                        }
+                    }
+                    if (objsId.Count > 0)
+                        dB.EraseSeletion(objsId);
+                    trans2.Commit();
+                    return objIdSel;
+                }
+            }
+            catch
+            {
+                return objIdSel;
+            }
+        }
+
+        public Point3dCollection GetIntersectPointCs(ObjectIdCollection objIdSel)
+        {
+            ObjectIdCollection objsId = new ObjectIdCollection();
+            BratetecEditInput bratetecEditInput = new BratetecEditInput();
+            BratetecDataBase dB = new BratetecDataBase();
+            TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+            TypedValue[] tvs = new TypedValue[] { tv_1 };
+            // 创建相交点几何集
+            Point3dCollection pts = new Point3dCollection();
+            try
+            {
+               
+                using (Transaction trans2 = db.TransactionManager.StartTransaction())
+                {
+                    objsId = new ObjectIdCollection();
+                    for (int i = 0; i < objIdSel.Count; i++)
+                    {
+                        Curve objects_1 = (Curve)trans2.GetObject(objIdSel[i], OpenMode.ForRead);
+                        for (int j = 0; j < objIdSel.Count; j++)
+                        {
+                            if (j == i) continue;
+
+                            Point3dCollection pts2 = new Point3dCollection();
+                            Entity objects_2 = (Entity)trans2.GetObject(objIdSel[j], OpenMode.ForRead);
+                            Tools.IntersectWithA(
+                                        objects_1,
+                                        objects_2,
+                                        Intersect.OnBothOperands,
+                                        pts2);
+                            foreach (Point3d p in pts2)
+                            {
+                                if (!pts.Contains(p))
+                                    pts.Add(p);
+                            }
+                        }
+                    }
+                    return pts;
+                }
+            }
+            catch
+            {
+                return pts;
+            }
+        }
+    }
+}

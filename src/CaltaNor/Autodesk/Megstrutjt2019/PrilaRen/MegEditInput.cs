@@ -1,0 +1,410 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Colors;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
+using MegCad15TK09;
+namespace PrilaRen
+{
+    public partial class MegEditInput
+    {
+        public ObjectIdCollection GetBlockinEndPoint(Arc arc, string layerName)
+        {
+            ObjectIdCollection result;
+            try
+            {
+                MegEditInput megEditSHIJI = new MegEditInput();
+                MegDataBase megAppCom = new MegDataBase();
+                Point3d startPoint = arc.StartPoint;
+                Point3d endPoint = arc.EndPoint;
+                TypedValue tvb = new TypedValue(0, "Insert");
+                TypedValue tv = new TypedValue(8, layerName);
+                TypedValue tv2 = new TypedValue(10, startPoint);
+                ObjectIdCollection result2 = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv,
+                    tv2
+                }));
+                tv2 = new TypedValue(10, endPoint);
+                ObjectIdCollection objectIdCollection = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv,
+                    tv2
+                }));
+                foreach (ObjectId item in objectIdCollection)
+                {
+                    if (!result2.Contains(item))
+                    {
+                        result2.Add(item);
+                    }
+                }
+                result = result2;
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+
+        public ObjectIdCollection GetBlockinPoint(Point3d pointOrign, string layerName)
+        {
+            ObjectIdCollection result;
+            try
+            {
+                MegEditInput megEditSHIJI = new MegEditInput();
+                MegDataBase megAppCom = new MegDataBase();
+                TypedValue tvb = new TypedValue(0, "Insert");
+                TypedValue tv = new TypedValue(8, layerName);
+                TypedValue tv2 = new TypedValue(10, pointOrign);
+                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv,
+                    tv2
+                }));
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+
+        public ObjectIdCollection GetBlockCircleinPoint(Point3d pointOrign)
+        {
+            ObjectIdCollection result;
+            try
+            {
+                MegEditInput megEditSHIJI = new MegEditInput();
+                MegDataBase megAppCom = new MegDataBase();
+                TypedValue tvb = new TypedValue(0, "Insert,Circle");
+                TypedValue tv = new TypedValue(10, pointOrign);
+                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv
+                }));
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+
+        public ObjectIdCollection GetEntinPointJd(Point3d pointOrign, double jd, TypedValue[] tvs)
+        {
+            ObjectIdCollection result;
+            try
+            {
+                MegEditInput megEditSHIJI = new MegEditInput();
+                MegDataBase megAppCom = new MegDataBase();
+                Point3d pt = new Point3d(pointOrign.X - jd, pointOrign.Y - jd, pointOrign.Z);
+                Point3d pt2 = new Point3d(pointOrign.X + jd, pointOrign.Y + jd, pointOrign.Z);
+                result = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+
+        public ObjectIdCollection GetCirCleKnownRinPoint(Point3d pointOrign, double radius)
+        {
+            ObjectIdCollection result;
+            try
+            {
+                MegEditInput megEditSHIJI = new MegEditInput();
+                MegDataBase megAppCom = new MegDataBase();
+                TypedValue tvb = new TypedValue(0, "Circle");
+                TypedValue tv = new TypedValue(40, radius);
+                TypedValue tv2 = new TypedValue(10, pointOrign);
+                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv,
+                    tv2
+                }));
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+
+        public int GetBlockNuminPoint(Point3d pointOrign)
+        {
+            MegEditInput megEditSHIJI = new MegEditInput();
+            MegDataBase megAppCom = new MegDataBase();
+            int result = 0;
+            int result2;
+            try
+            {
+                TypedValue tvb = new TypedValue(0, "Insert");
+                TypedValue tv = new TypedValue(10, pointOrign);
+                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv
+                })).Count;
+                result2 = result;
+            }
+            catch
+            {
+                result2 = result;
+            }
+            return result2;
+        }
+
+        public ObjectIdCollection GetBlockNuminPoint(Point3d pointOrign, string blockName)
+        {
+            MegEditInput megEditSHIJI = new MegEditInput();
+            MegDataBase megAppCom = new MegDataBase();
+            ObjectIdCollection result;
+            try
+            {
+                TypedValue tvb = new TypedValue(2, blockName);
+                TypedValue tv = new TypedValue(10, pointOrign);
+                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                {
+                    tvb,
+                    tv
+                }));
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+
+        public ObjectIdCollection MoveEntinPoint(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, bool is_IncludeBlock)
+        {
+            MegEditInput megEditSHIJI = new MegEditInput();
+            MegDataBase megAppCom = new MegDataBase();
+            Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
+            Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
+            ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            ObjectIdCollection objectIdCollection = new ObjectIdCollection();
+            ObjectIdCollection result;
+            try
+            {
+                int num = 0;
+                using (Transaction transaction = this.db.TransactionManager.StartTransaction())
+                {
+                    foreach (ObjectId objectId in selectionCrossingWindow)
+                    {
+                        Entity entity = (Entity)transaction.GetObject(objectId, OpenMode.ForWrite);
+                        Line line = entity as Line;
+                        if (line != null)
+                        {
+                            if (line.StartPoint == pointOrign)
+                            {
+                                objectIdCollection.Add(objectId);
+                                line.StartPoint = pointTo;
+                            }
+                            else if (line.EndPoint == pointOrign)
+                            {
+                                objectIdCollection.Add(objectId);
+                                line.EndPoint = pointTo;
+                            }
+                        }
+                        else
+                        {
+                            Arc arc = entity as Arc;
+                            if (arc != null && (arc.StartPoint == pointOrign || arc.EndPoint == pointOrign))
+                            {
+                                num++;
+                            }
+                        }
+                    }
+                    if (is_IncludeBlock)
+                    {
+                        TypedValue tvb = new TypedValue(0, "Insert");
+                        TypedValue tv = new TypedValue(10, pointOrign);
+                        foreach (ObjectId item in megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                        {
+                            tvb,
+                            tv
+                        })))
+                        {
+                            ((BlockReference)transaction.GetObject(item, OpenMode.ForWrite)).Position = pointTo;
+                            objectIdCollection.Add(item);
+                        }
+                    }
+                    transaction.Commit();
+                }
+                result = objectIdCollection;
+            }
+            catch
+            {
+                result = objectIdCollection;
+            }
+            return result;
+        }
+
+        public ObjectIdCollection MoveEntinPoint(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, bool is_IncludeBlock, string LayerName)
+        {
+            MegEditInput megEditSHIJI = new MegEditInput();
+            MegDataBase megAppCom = new MegDataBase();
+            Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
+            Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
+            ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            ObjectIdCollection blockinEndPoint = new ObjectIdCollection();
+            blockinEndPoint = megEditSHIJI.GetBlockinEndPoint(selectionCrossingWindow, LayerName);
+            ObjectIdCollection objectIdCollection = new ObjectIdCollection();
+            ObjectIdCollection result;
+            try
+            {
+                int num = 0;
+                using (Transaction transaction = this.db.TransactionManager.StartTransaction())
+                {
+                    foreach (ObjectId objectId in selectionCrossingWindow)
+                    {
+                        Entity entity = (Entity)transaction.GetObject(objectId, OpenMode.ForWrite);
+                        Line line = entity as Line;
+                        if (line != null)
+                        {
+                            if (line.StartPoint == pointOrign)
+                            {
+                                objectIdCollection.Add(objectId);
+                                line.StartPoint = pointTo;
+                            }
+                            else if (line.EndPoint == pointOrign)
+                            {
+                                objectIdCollection.Add(objectId);
+                                line.EndPoint = pointTo;
+                            }
+                        }
+                        else
+                        {
+                            Arc arc = entity as Arc;
+                            if (arc != null && (arc.StartPoint == pointOrign || arc.EndPoint == pointOrign))
+                            {
+                                num++;
+                            }
+                        }
+                    }
+                    if (is_IncludeBlock)
+                    {
+                        TypedValue tvb = new TypedValue(0, "Insert");
+                        TypedValue tv = new TypedValue(10, pointOrign);
+                        foreach (ObjectId item in megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                        {
+                            tvb,
+                            tv
+                        })))
+                        {
+                            ((BlockReference)transaction.GetObject(item, OpenMode.ForWrite)).Position = pointTo;
+                            objectIdCollection.Add(item);
+                        }
+                    }
+                    transaction.Commit();
+                    megEditSHIJI.Tkzq(blockinEndPoint, blockinEndPoint);
+                }
+                result = objectIdCollection;
+            }
+            catch
+            {
+                result = objectIdCollection;
+            }
+            return result;
+        }
+
+        public ObjectIdCollection MoveEntinPoint2(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, ObjectIdCollection objIdXuan, bool is_IncludeBlock)
+        {
+            MegEditInput megEditSHIJI = new MegEditInput();
+            MegDataBase megAppCom = new MegDataBase();
+            Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
+            Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
+            ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            ObjectIdCollection objectIdCollection = new ObjectIdCollection();
+            ObjectIdCollection result;
+            try
+            {
+                int num = 0;
+                using (Transaction transaction = this.db.TransactionManager.StartTransaction())
+                {
+                    foreach (ObjectId objectId in selectionCrossingWindow)
+                    {
+                        Entity entity = (Entity)transaction.GetObject(objectId, OpenMode.ForWrite);
+                        Line line = entity as Line;
+                        if (line != null)
+                        {
+                            if (line.StartPoint == pointOrign)
+                            {
+                                objectIdCollection.Add(objectId);
+                                line.StartPoint = pointTo;
+                            }
+                            else if (line.EndPoint == pointOrign)
+                            {
+                                objectIdCollection.Add(objectId);
+                                line.EndPoint = pointTo;
+                            }
+                        }
+                        else
+                        {
+                            Arc arc = entity as Arc;
+                            if (arc != null && (arc.StartPoint == pointOrign || arc.EndPoint == pointOrign))
+                            {
+                                num++;
+                            }
+                        }
+                    }
+                    if (is_IncludeBlock)
+                    {
+                        TypedValue tvb = new TypedValue(0, "Insert");
+                        TypedValue tv = new TypedValue(10, pointOrign);
+                        Point3d pt3 = new Point3d(pointOrign.X - 400.0, pointOrign.Y - 400.0, pointOrign.Z);
+                        Point3d pt4 = new Point3d(pointOrign.X + 400.0, pointOrign.Y + 400.0, pointOrign.Z);
+                        foreach (ObjectId item in megEditSHIJI.GetSelectionCrossingWindow(pt3, pt4, new SelectionFilter(new TypedValue[]
+                        {
+                            tvb,
+                            tv
+                        })))
+                        {
+                            ((BlockReference)transaction.GetObject(item, OpenMode.ForWrite)).Position = pointTo;
+                            objectIdCollection.Add(item);
+                        }
+                    }
+                    transaction.Commit();
+                }
+                result = objectIdCollection;
+            }
+            catch
+            {
+                result = objectIdCollection;
+            }
+            return result;
+        }
+
+        public ObjectIdCollection GetSelectionCrossingCircle(Point3d Pcen, double ptjj, SelectionFilter tvb)
+        {
+            ObjectIdCollection result;
+            try
+            {
+                MegEditInput megEditSHIJI = new MegEditInput();
+                Point3dCollection point3dCollection = new Point3dCollection();
+                for (int i = 0; i < 16; i++)
+                {
+                    point3dCollection.Add(Tools.GetPolarPoint(Pcen, 3.141592653589793 * (double)(i + 1) / 8.0, 1.2 * ptjj));
+                }
+                result = megEditSHIJI.GetSelectionCrossingPolygon(point3dCollection, tvb);
+            }
+            catch
+            {
+                result = new ObjectIdCollection();
+            }
+            return result;
+        }
+    }
+}
