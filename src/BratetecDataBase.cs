@@ -718,7 +718,7 @@ namespace PrilaRen
         public string GetPathNow()
         {
             string pathNow = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-            pathNow = pathNow.Substring(0, pathNow.LastIndexOf("\\"));
+            pathNow = System.IO.Path.GetDirectoryName(pathNow);
             return pathNow;
         }
         #endregion

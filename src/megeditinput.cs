@@ -12,7 +12,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace PrilaRen
 {
-    public partial class MegEditInput
+    public partial class BratetecEditInput
     {
         public ObjectIdCollection[] XPaixuObjectId(ObjectIdCollection objIdCol, double jd, out int[] objIdNum, out int iPaixu)//按X坐标排序
         {
@@ -20,7 +20,7 @@ namespace PrilaRen
             double[] x = new double[1000];
             objIdNum = new int[1000];
             iPaixu = 0;
-            MegTrans clsTrans = new MegTrans();
+            BratetecTrans clsTrans = new BratetecTrans();
             try
             {
                 using (Transaction tr = db.TransactionManager.StartTransaction())

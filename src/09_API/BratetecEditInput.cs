@@ -15,9 +15,8 @@ using Autodesk.AutoCAD.EditorInput;
 
 namespace PrilaRen
 {
-    public class BratetecEditInput
+    public partial class BratetecEditInput
     {
-        private Editor ed;
 
 
         //描述：选取一个点

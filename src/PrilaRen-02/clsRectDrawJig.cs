@@ -152,7 +152,7 @@ namespace PrilaRen
             if (tempPoint2 == point2) return SamplerStatus.NoChange;
             point2 = res.Value;
             double len = point2.DistanceTo(Point1);
-            MegDataBase MGDB = new MegDataBase();
+            BratetecDataBase MGDB = new BratetecDataBase();
             Vector2d vector = MGDB.Point3dto2d(point2) - MGDB.Point3dto2d(point1);
             point3 = Tools.GetPolarPoint(point1, vector.Angle - ang, len);
             double x1 = point1.X;
@@ -188,7 +188,7 @@ namespace PrilaRen
             lowerRight = new Point3d(xMax, yMin, point1.Z);
             upperLeft = new Point3d(xMin, yMax, point1.Z);
             upperRight = new Point3d(xMax, yMax, point1.Z);
-            MegTrans trans = new MegTrans();
+            BratetecTrans trans = new BratetecTrans();
 
             linex = new Line(point1, point2);
             linex.LayerId = layerId;

@@ -7,16 +7,14 @@ using Autodesk.AutoCAD.EditorInput;
 namespace PrilaRen
 {
 
-    public class BratetecDataBase
+    public partial class BratetecDataBase
     {
-        [DllImport("user32.dll")]
-        public static extern IntPtr SetFocus(IntPtr hwnd);
 
         //DbObject数据库对象是AutoCAD数据库单元的基类
         //DatabaseServices定义了所有实体对象必须源自的基类DBObject
         //任何继承这个类的对象基本上都是一个数据库对象
-        Database db;//当前图形数据库
-        Editor ed;
+        Database db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;//当前图形数据库
+        Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
         #region 关键文件操作
         /// <summary>

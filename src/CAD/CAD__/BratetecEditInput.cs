@@ -724,7 +724,7 @@ namespace PrilaRen{
                             {
                                 double itemp = d2[j];
                                 Matrix3d CS = ed.CurrentUserCoordinateSystem;
-                                Point3d dPoint = p3d2.TransformBy(CS.Inverse());
+                                dPoint = p3d2.TransformBy(CS.Inverse());
                                 if (Math.Abs(itemp - dPoint.Y) <= jd)
                                 {
                                     i1 = j;
@@ -734,7 +734,7 @@ namespace PrilaRen{
                             int iTemop = 0;
                             for (int k = 0; k < objIdNum[i1]; k++)
                             {
-                                Point3d dPoint = GetObjIdPoint(c[i1][k]);
+                                dPoint = GetObjIdPoint(c[i1][k]);
                                 Matrix3d CS = ed.CurrentUserCoordinateSystem;
                                 dPoint = dPoint.TransformBy(CS.Inverse());
                                 double IZ = dPoint.X;
@@ -777,7 +777,7 @@ namespace PrilaRen{
                                     {
                                         double itemp = d2[j];
                                         Matrix3d CS = ed.CurrentUserCoordinateSystem;
-                                        Point3d dPoint = p3d2.TransformBy(CS.Inverse());
+                                        dPoint = p3d2.TransformBy(CS.Inverse());
                                         if (Math.Abs(itemp - dPoint.Y) <= jd)
                                         {
                                             i1 = j;
@@ -787,7 +787,7 @@ namespace PrilaRen{
                                     int iTemop = 0;
                                     for (int k = 0; k < objIdNum[i1]; k++)
                                     {
-                                        Point3d dPoint = GetObjIdPoint(c[i1][k]);
+                                        dPoint = GetObjIdPoint(c[i1][k]);
                                         Matrix3d CS = ed.CurrentUserCoordinateSystem;
                                         dPoint = dPoint.TransformBy(CS.Inverse());
                                         double IZ = dPoint.X;
@@ -831,7 +831,7 @@ namespace PrilaRen{
                                         {
                                             double itemp = d2[j];
                                             Matrix3d CS = ed.CurrentUserCoordinateSystem;
-                                            Point3d dPoint = p3d2.TransformBy(CS.Inverse());
+                                            dPoint = p3d2.TransformBy(CS.Inverse());
                                             if (Math.Abs(itemp - dPoint.Y) <= jd)
                                             {
                                                 i1 = j;
@@ -841,7 +841,7 @@ namespace PrilaRen{
                                         int iTemop = 0;
                                         for (int k = 0; k < objIdNum[i1]; k++)
                                         {
-                                            Point3d dPoint = GetObjIdPoint(c[i1][k]);
+                                            dPoint = GetObjIdPoint(c[i1][k]);
                                             Matrix3d CS = ed.CurrentUserCoordinateSystem;
                                             dPoint = dPoint.TransformBy(CS.Inverse());
                                             double IZ = dPoint.X;

@@ -39,7 +39,7 @@ namespace PrilaRen
             UcsTable UCS = (UcsTable)tm.GetObject(db.UcsTableId, OpenMode.ForRead, false);
             if (!UCS.Has(UCSName)) return false;
             //获取当前视口并设置UCS
-            ViewTableRecord ctr = (ViewTableRecord)tm.GetObject(CurrentViewportTableRecordId(db), OpenMode.ForWrite, false);
+            ViewportTableRecord ctr = (ViewportTableRecord)tm.GetObject(db.CurrentViewportTableRecordId, OpenMode.ForWrite, false);
             ctr.SetUcs(UCS[UCSName]);
             ctr.DowngradeOpen();
             //更新屏幕

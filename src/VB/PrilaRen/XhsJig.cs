@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using System.IO;
 using System.Reflection;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.Windows;
 
 
@@ -29,7 +28,7 @@ namespace PrilaRen
         public Circle circle1 = new Circle();
 
         private string tkm = "";
-        private MegDataBase megData = new MegDataBase();
+        private BratetecDataBase megData = new BratetecDataBase();
         private Database db = HostApplicationServices.WorkingDatabase;
         private Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
 
@@ -176,7 +175,7 @@ namespace PrilaRen
         public string GetPathNow()
         {
             string fullname = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-            fullname = fullname.Substring(0, fullname.LastIndexOf(@"\"));
+            fullname = System.IO.Path.GetDirectoryName(fullname);
             return fullname;
         }
     }

@@ -151,7 +151,7 @@ namespace PrilaRen
         public string GetPathNow()
         {
             string path = System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-            path = path.Substring(0, path.LastIndexOf("\\"));
+            path = System.IO.Path.GetDirectoryName(path);
             return path;
         }
     }

@@ -248,7 +248,7 @@ namespace PrilaRen
         public String GetPathNow()	//获取本地路径
         {
             string str = System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-            str = str.Substring(0, str.LastIndexOf("\\"));
+            str = System.IO.Path.GetDirectoryName(str);
             return str;
         }
     }

@@ -97,7 +97,7 @@ namespace PrilaRen
             try
             {
                 string str = System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-                str = str.Substring(0, str.LastIndexOf("\\"));
+                str = System.IO.Path.GetDirectoryName(str);
                 return str;
             }
             catch
@@ -111,7 +111,7 @@ namespace PrilaRen
         }
 
         public static void IntersectWithA(this Entity ent, Entity entityPointer,
-            Intersect intersectType, Point3dCollection points, long thisGraphicSystemMarker, long otherGraphicSystemMarker)
+            Intersect intersectType, Point3dCollection points, long thisGraphicSystemMarker = 0, long otherGraphicSystemMarker = 0)
         {
 
             ent.IntersectWith(entityPointer, intersectType, points, (IntPtr)0, (IntPtr)0);

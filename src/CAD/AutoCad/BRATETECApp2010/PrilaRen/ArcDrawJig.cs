@@ -1,5 +1,4 @@
 using System;
-using PrilaRen.CommonMethod;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;

@@ -7,18 +7,17 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
-using MegCad15TK09;
 namespace PrilaRen
 {
-    public partial class MegEditInput
+    public partial class BratetecEditInput
     {
         public ObjectIdCollection GetBlockinEndPoint(Arc arc, string layerName)
         {
             ObjectIdCollection result;
             try
             {
-                MegEditInput megEditSHIJI = new MegEditInput();
-                MegDataBase megAppCom = new MegDataBase();
+                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecDataBase megAppCom = new BratetecDataBase();
                 Point3d startPoint = arc.StartPoint;
                 Point3d endPoint = arc.EndPoint;
                 TypedValue tvb = new TypedValue(0, "Insert");
@@ -58,8 +57,8 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                MegEditInput megEditSHIJI = new MegEditInput();
-                MegDataBase megAppCom = new MegDataBase();
+                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecDataBase megAppCom = new BratetecDataBase();
                 TypedValue tvb = new TypedValue(0, "Insert");
                 TypedValue tv = new TypedValue(8, layerName);
                 TypedValue tv2 = new TypedValue(10, pointOrign);
@@ -82,8 +81,8 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                MegEditInput megEditSHIJI = new MegEditInput();
-                MegDataBase megAppCom = new MegDataBase();
+                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecDataBase megAppCom = new BratetecDataBase();
                 TypedValue tvb = new TypedValue(0, "Insert,Circle");
                 TypedValue tv = new TypedValue(10, pointOrign);
                 result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
@@ -104,8 +103,8 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                MegEditInput megEditSHIJI = new MegEditInput();
-                MegDataBase megAppCom = new MegDataBase();
+                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecDataBase megAppCom = new BratetecDataBase();
                 Point3d pt = new Point3d(pointOrign.X - jd, pointOrign.Y - jd, pointOrign.Z);
                 Point3d pt2 = new Point3d(pointOrign.X + jd, pointOrign.Y + jd, pointOrign.Z);
                 result = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
@@ -122,8 +121,8 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                MegEditInput megEditSHIJI = new MegEditInput();
-                MegDataBase megAppCom = new MegDataBase();
+                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecDataBase megAppCom = new BratetecDataBase();
                 TypedValue tvb = new TypedValue(0, "Circle");
                 TypedValue tv = new TypedValue(40, radius);
                 TypedValue tv2 = new TypedValue(10, pointOrign);
@@ -143,8 +142,8 @@ namespace PrilaRen
 
         public int GetBlockNuminPoint(Point3d pointOrign)
         {
-            MegEditInput megEditSHIJI = new MegEditInput();
-            MegDataBase megAppCom = new MegDataBase();
+            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecDataBase megAppCom = new BratetecDataBase();
             int result = 0;
             int result2;
             try
@@ -167,8 +166,8 @@ namespace PrilaRen
 
         public ObjectIdCollection GetBlockNuminPoint(Point3d pointOrign, string blockName)
         {
-            MegEditInput megEditSHIJI = new MegEditInput();
-            MegDataBase megAppCom = new MegDataBase();
+            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecDataBase megAppCom = new BratetecDataBase();
             ObjectIdCollection result;
             try
             {
@@ -189,8 +188,8 @@ namespace PrilaRen
 
         public ObjectIdCollection MoveEntinPoint(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, bool is_IncludeBlock)
         {
-            MegEditInput megEditSHIJI = new MegEditInput();
-            MegDataBase megAppCom = new MegDataBase();
+            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecDataBase megAppCom = new BratetecDataBase();
             Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
             Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
             ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
@@ -254,8 +253,8 @@ namespace PrilaRen
 
         public ObjectIdCollection MoveEntinPoint(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, bool is_IncludeBlock, string LayerName)
         {
-            MegEditInput megEditSHIJI = new MegEditInput();
-            MegDataBase megAppCom = new MegDataBase();
+            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecDataBase megAppCom = new BratetecDataBase();
             Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
             Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
             ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
@@ -322,8 +321,8 @@ namespace PrilaRen
 
         public ObjectIdCollection MoveEntinPoint2(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, ObjectIdCollection objIdXuan, bool is_IncludeBlock)
         {
-            MegEditInput megEditSHIJI = new MegEditInput();
-            MegDataBase megAppCom = new MegDataBase();
+            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecDataBase megAppCom = new BratetecDataBase();
             Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
             Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
             ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
@@ -392,7 +391,7 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                MegEditInput megEditSHIJI = new MegEditInput();
+                BratetecEditInput megEditSHIJI = new BratetecEditInput();
                 Point3dCollection point3dCollection = new Point3dCollection();
                 for (int i = 0; i < 16; i++)
                 {

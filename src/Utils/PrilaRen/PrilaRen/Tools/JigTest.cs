@@ -12,11 +12,11 @@ namespace PrilaRen
         #region 字段
         private Line line = new Line();
         private DBText dbText = new DBText();
-        private MegDataBase megData = new MegDataBase();
+        private BratetecDataBase megData = new BratetecDataBase();
         private Database db = HostApplicationServices.WorkingDatabase;
         private Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
-        private MegTrans megTrans = new MegTrans();
-        private MegDataBase megDB = new MegDataBase();
+        private BratetecTrans megTrans = new BratetecTrans();
+        private BratetecDataBase megDB = new BratetecDataBase();
 
         /// <summary>
         /// 第一个点，基点

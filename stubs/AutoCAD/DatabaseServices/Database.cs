@@ -1,0 +1,153 @@
+// Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices.Database), written for PrilaRen's callers; not AutoCAD.
+// An in-memory drawing: unique ids and handles, the symbol tables, the named objects dictionary with the group dictionary.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum DwgVersion { Current = 0, Newest = 0, AC1015 = 23, AC1021 = 27, AC1024 = 29, AC1027 = 31, AC1032 = 33 }
+
+    public partial class Database : IDisposable
+    {
+        long nextHandle = 1;
+        internal readonly Dictionary<long, DBObject> objects = new Dictionary<long, DBObject>();
+        readonly TransactionManager transactionManager;
+
+        public Database() : this(true, true) { }
+        public Database(bool buildDefaultDrawing, bool noDocument)
+        {
+            transactionManager = new TransactionManager(this);
+            var named = new DBDictionary();
+            AddObject(named, ObjectId.Null);
+            NamedObjectsDictionaryId = named.ObjectId;
+            var groups = new DBDictionary();
+            named.SetAt("ACAD_GROUP", groups);
+            GroupDictionaryId = groups.ObjectId;
+
+            BlockTableId = AddTable(new BlockTable());
+            LayerTableId = AddTable(new LayerTable());
+            TextStyleTableId = AddTable(new TextStyleTable());
+            DimStyleTableId = AddTable(new DimStyleTable());
+            ViewTableId = AddTable(new ViewTable());
+            UcsTableId = AddTable(new UcsTable());
+            RegAppTableId = AddTable(new RegAppTable());
+            LinetypeTableId = AddTable(new LinetypeTable());
+            ViewportTableId = AddTable(new ViewportTable());
+            if (!buildDefaultDrawing) return;
+            BuildDefaults();
+        }
+
+        void BuildDefaults()
+        {
+            var bt = (BlockTable)BlockTableId.Target;
+            var model = new BlockTableRecord { Name = BlockTableRecord.ModelSpace };
+            bt.Add(model);
+            bt.Add(new BlockTableRecord { Name = BlockTableRecord.PaperSpace });
+            CurrentSpaceId = model.ObjectId;
+            var lt = (LinetypeTable)LinetypeTableId.Target;
+            lt.Add(new LinetypeTableRecord { Name = "ByBlock" });
+            lt.Add(new LinetypeTableRecord { Name = "ByLayer" });
+            var continuous = new LinetypeTableRecord { Name = "Continuous" };
+            lt.Add(continuous);
+            var layer0 = new LayerTableRecord { Name = "0", LinetypeObjectId = continuous.ObjectId };
+            Clayer = ((LayerTable)LayerTableId.Target).Add(layer0);
+            Textstyle = ((TextStyleTable)TextStyleTableId.Target).Add(new TextStyleTableRecord { Name = "Standard", FileName = "txt" });
+            Dimstyle = ((DimStyleTable)DimStyleTableId.Target).Add(new DimStyleTableRecord { Name = "Standard" });
+            ((RegAppTable)RegAppTableId.Target).Add(new RegAppTableRecord { Name = "ACAD" });
+            var active = new ViewportTableRecord { Name = "*Active" };
+            CurrentViewportTableRecordId = ((ViewportTable)ViewportTableId.Target).Add(active);
+        }
+
+        ObjectId AddTable(SymbolTable table)
+        {
+            AddObject(table, ObjectId.Null);
+            return table.ObjectId;
+        }
+
+        // Gives an object its id and handle in this database.
+        internal ObjectId AddObject(DBObject obj, ObjectId owner)
+        {
+            if (obj.db != null) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "object already in a database");
+            obj.db = this;
+            obj.handle = nextHandle++;
+            obj.OwnerId = owner;
+            objects[obj.handle] = obj;
+            return obj.ObjectId;
+        }
+
+        internal virtual void OnErased(DBObject obj, bool erasing) { }
+
+        public TransactionManager TransactionManager { get { return transactionManager; } }
+        public ObjectId BlockTableId { get; private set; }
+        public ObjectId LayerTableId { get; private set; }
+        public ObjectId TextStyleTableId { get; private set; }
+        public ObjectId DimStyleTableId { get; private set; }
+        public ObjectId ViewTableId { get; private set; }
+        public ObjectId UcsTableId { get; private set; }
+        public ObjectId RegAppTableId { get; private set; }
+        public ObjectId LinetypeTableId { get; private set; }
+        public ObjectId ViewportTableId { get; private set; }
+        public ObjectId NamedObjectsDictionaryId { get; private set; }
+        public ObjectId GroupDictionaryId { get; private set; }
+        public ObjectId CurrentViewportTableRecordId { get; private set; }
+        public ObjectId CurrentSpaceId { get; set; }
+        public ObjectId Clayer { get; set; }
+        public ObjectId Textstyle { get; set; }
+        public ObjectId Dimstyle { get; set; }
+        public string Filename { get; internal set; } = "";
+        // Model space is current (no layout).
+        public bool TileMode { get; set; } = true;
+
+        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int reserved)
+        {
+            DBObject obj;
+            if (objects.TryGetValue(objHandle.Value, out obj) && !obj.IsErased) return obj.ObjectId;
+            throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "no object with handle " + objHandle);
+        }
+
+        // The entities of model space.
+        internal IEnumerable<Entity> ModelSpaceEntities()
+        {
+            var bt = (BlockTable)BlockTableId.Target;
+            if (!bt.Has(BlockTableRecord.ModelSpace)) yield break;
+            foreach (ObjectId id in (BlockTableRecord)bt[BlockTableRecord.ModelSpace].Target)
+                if (!id.IsErased) yield return (Entity)id.Target;
+        }
+
+        public void Dispose() { }
+        public void ReadDwgFile(string fileName, FileShare mode, bool allowCPConversion, string password) { throw new NotImplementedException(); }
+        public void SaveAs(string fileName, DwgVersion version) { throw new NotImplementedException(); }
+        public void CloseInput(bool closeFile) { }
+        public Database Wblock(ObjectIdCollection outObjIds, Point3d basePoint) { throw new NotImplementedException(); }
+        public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase) { throw new NotImplementedException(); }
+
+        // The X axis of the current UCS, in world coordinates.
+        public Vector3d Ucsxdir { get; set; } = Vector3d.XAxis;
+        public Point2d Limmin { get; set; } = new Point2d(0, 0);
+        public Point2d Limmax { get; set; } = new Point2d(420, 297);
+        public Point3d Pextmin { get; set; } = new Point3d(1e20, 1e20, 1e20);
+        public Point3d Pextmax { get; set; } = new Point3d(-1e20, -1e20, -1e20);
+
+        // The extents of model space's entities, as AutoCAD keeps them: min above max while it holds none.
+        public Point3d Extmin { get { Extents3d x; return ModelExtents(out x) ? x.MinPoint : new Point3d(1e20, 1e20, 1e20); } }
+        public Point3d Extmax { get { Extents3d x; return ModelExtents(out x) ? x.MaxPoint : new Point3d(-1e20, -1e20, -1e20); } }
+        public void UpdateExt(bool bBestFit) { }
+
+        bool ModelExtents(out Extents3d extents)
+        {
+            bool any = false;
+            extents = new Extents3d();
+            foreach (var e in ModelSpaceEntities())
+            {
+                Extents3d x;
+                try { x = e.GeometricExtents; }
+                catch (Runtime.Exception) { continue; }
+                if (any) extents.AddExtents(x); else extents = x;
+                any = true;
+            }
+            return any;
+        }
+    }
+}

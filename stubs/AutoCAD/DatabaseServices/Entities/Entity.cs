@@ -1,0 +1,106 @@
+// Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices.Entity), written for PrilaRen's callers; not AutoCAD.
+using System;
+using System.Linq;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum LineWeight
+    {
+        ByLayer = -1, ByBlock = -2, ByLineWeightDefault = -3,
+        LineWeight000 = 0, LineWeight005 = 5, LineWeight009 = 9, LineWeight013 = 13, LineWeight015 = 15, LineWeight018 = 18,
+        LineWeight020 = 20, LineWeight025 = 25, LineWeight030 = 30, LineWeight035 = 35, LineWeight040 = 40, LineWeight050 = 50,
+        LineWeight053 = 53, LineWeight060 = 60, LineWeight070 = 70, LineWeight080 = 80, LineWeight090 = 90, LineWeight100 = 100,
+        LineWeight106 = 106, LineWeight120 = 120, LineWeight140 = 140, LineWeight158 = 158, LineWeight200 = 200, LineWeight211 = 211
+    }
+
+    public enum Intersect { OnBothOperands = 0, ExtendThis = 1, ExtendArgument = 2, ExtendBoth = 3 }
+
+    public abstract class Entity : DBObject
+    {
+        string layer;
+        ObjectId layerId;
+
+        // The layer by name or by id; an entity added without one goes on the drawing's current layer.
+        public string Layer
+        {
+            get { return layerId.IsValid ? ((LayerTableRecord)layerId.Target).Name : layer ?? "0"; }
+            set
+            {
+                if (Database == null) { layer = value; return; }
+                var lt = (LayerTable)Database.LayerTableId.Target;
+                if (!lt.Has(value)) throw new Runtime.Exception(Runtime.ErrorStatus.KeyNotFound, "no layer " + value);
+                layerId = lt[value];
+            }
+        }
+        public ObjectId LayerId
+        {
+            get { return layerId; }
+            set { layerId = value; layer = null; }
+        }
+        public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByLayer, 256);
+        public int ColorIndex
+        {
+            get { return Color.ColorIndex; }
+            set { Color = Color.FromColorIndex(ColorMethod.ByAci, (short)value); }
+        }
+        public string Linetype { get; set; } = "ByLayer";
+        public ObjectId LinetypeId { get; set; }
+        public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
+        public bool Visible { get; set; } = true;
+        public bool Highlighted { get; private set; }
+        public void Highlight() { Highlighted = true; }
+        public void Unhighlight() { Highlighted = false; }
+        public ObjectId BlockId { get { return OwnerId; } }
+        // Redraws the entity; nothing is shown here.
+        public void Draw() { }
+
+        // Layer, colour, linetype, lineweight and visibility of another entity.
+        public void SetPropertiesFrom(Entity entity)
+        {
+            layer = entity.layer;
+            layerId = entity.layerId;
+            Color = entity.Color;
+            Linetype = entity.Linetype;
+            LinetypeId = entity.LinetypeId;
+            LineWeight = entity.LineWeight;
+            Visible = entity.Visible;
+        }
+
+        internal virtual void OnAppended()
+        {
+            if (layerId.IsNull) Layer = layer ?? ((LayerTableRecord)Database.Clayer.Target).Name;
+        }
+
+        public abstract void TransformBy(Matrix3d transform);
+
+        // The DXF type name that selection filters match (code 0).
+        internal abstract string DxfName { get; }
+        // The entity's own point that code 10 of a filter matches: insert position, centre or start point.
+        internal abstract Point3d? FilterPoint { get; }
+
+        public virtual Extents3d GeometricExtents { get { throw new Runtime.Exception(Runtime.ErrorStatus.NotApplicable, "no extents"); } }
+
+        // Distance from a world point, for picking: to the curve itself, or to the extents of anything else.
+        internal virtual double DistanceTo(Point3d p)
+        {
+            var x = GeometricExtents;
+            double dx = Math.Max(0, Math.Max(x.MinPoint.X - p.X, p.X - x.MaxPoint.X));
+            double dy = Math.Max(0, Math.Max(x.MinPoint.Y - p.Y, p.Y - x.MaxPoint.Y));
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        public void IntersectWith(Entity entityPointer, Intersect intersectType, Point3dCollection points, IntPtr thisGraphicSystemMarker, IntPtr otherGraphicSystemMarker)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Entity GetTransformedCopy(Matrix3d transform)
+        {
+            var copy = (Entity)Clone();
+            copy.TransformBy(transform);
+            return copy;
+        }
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices hatches, dimensions, tables), written for PrilaRen's callers; not AutoCAD.
+using System;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum HatchPatternType { UserDefined = 0, PreDefined = 1, CustomDefined = 2 }
+    public enum GradientPatternType { PreDefinedGradient = 0, UserDefinedGradient = 1 }
+    public enum HatchObjectType { HatchObject = 0, GradientObject = 1 }
+    [Flags]
+    public enum HatchLoopTypes { Default = 0, External = 1, Polyline = 2, Derived = 4, Textbox = 8, Outermost = 16 }
+
+    public struct GradientColor
+    {
+        public GradientColor(Color color, float value) { Color = color; Value = value; }
+        public Color Color { get; }
+        public float Value { get; }
+    }
+
+    public class Hatch : Entity
+    {
+        internal readonly List<ObjectIdCollection> loops = new List<ObjectIdCollection>();
+        internal readonly List<HatchLoopTypes> loopTypes = new List<HatchLoopTypes>();
+        public HatchObjectType HatchObjectType { get; set; }
+        public bool Associative { get; set; }
+        public HatchPatternType PatternType { get; private set; }
+        public string PatternName { get; private set; } = "";
+        public double PatternAngle { get; set; }
+        public double PatternScale { get; set; } = 1;
+        public GradientPatternType GradientType { get; private set; }
+        public string GradientName { get; private set; } = "";
+        public double GradientAngle { get; set; }
+        public GradientColor[] GetGradientColors() { return gradientColors; }
+        GradientColor[] gradientColors = new GradientColor[0];
+        public int NumberOfLoops { get { return loops.Count; } }
+        public void SetHatchPattern(HatchPatternType patType, string patName) { PatternType = patType; PatternName = patName; }
+        public void SetGradient(GradientPatternType gradType, string gradName) { GradientType = gradType; GradientName = gradName; }
+        public void SetGradientColors(GradientColor[] gradientColors) { this.gradientColors = (GradientColor[])gradientColors.Clone(); }
+        public void InsertLoopAt(int loopIndex, HatchLoopTypes loopType, ObjectIdCollection dbObjIds)
+        {
+            var copy = new ObjectIdCollection();
+            foreach (ObjectId id in dbObjIds) copy.Add(id);
+            loops.Insert(loopIndex, copy);
+            loopTypes.Insert(loopIndex, loopType);
+        }
+        internal override string DxfName { get { return "HATCH"; } }
+        internal override Point3d? FilterPoint { get { return null; } }
+        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+    }
+
+    public abstract class Dimension : Entity
+    {
+        public Point3d TextPosition { get; set; }
+        public string DimensionText { get; set; } = "";
+        public ObjectId DimensionStyle { get; set; }
+    }
+
+    public class RotatedDimension : Dimension
+    {
+        public Point3d XLine1Point { get; set; }
+        public Point3d XLine2Point { get; set; }
+        public Point3d DimLinePoint { get; set; }
+        public double Rotation { get; set; }
+        internal override string DxfName { get { return "DIMENSION"; } }
+        internal override Point3d? FilterPoint { get { return null; } }
+        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+    }
+
+    public class Table : Entity
+    {
+        public Point3d Position { get; set; }
+        public int NumRows { get; private set; }
+        public int NumColumns { get; private set; }
+        public void SetSize(int rows, int columns) { throw new NotImplementedException(); }
+        public void SetRowHeight(double height) { throw new NotImplementedException(); }
+        public void SetColumnWidth(double width) { throw new NotImplementedException(); }
+        public double RowHeight(int row) { throw new NotImplementedException(); }
+        public double ColumnWidth(int col) { throw new NotImplementedException(); }
+        public Color GetContentColor(int row, int column, int nContent) { throw new NotImplementedException(); }
+        internal override string DxfName { get { return "ACAD_TABLE"; } }
+        internal override Point3d? FilterPoint { get { return Position; } }
+        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+    }
+}

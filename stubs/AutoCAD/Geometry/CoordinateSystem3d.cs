@@ -1,0 +1,19 @@
+// Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.Geometry), written for PrilaRen's callers; not AutoCAD.
+namespace Autodesk.AutoCAD.Geometry
+{
+    public struct CoordinateSystem3d
+    {
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
+            : this(origin, xAxis, yAxis, xAxis.CrossProduct(yAxis).GetNormal()) { }
+
+        internal CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis)
+        {
+            Origin = origin; Xaxis = xAxis; Yaxis = yAxis; Zaxis = zAxis;
+        }
+
+        public Point3d Origin { get; }
+        public Vector3d Xaxis { get; }
+        public Vector3d Yaxis { get; }
+        public Vector3d Zaxis { get; }
+    }
+}
