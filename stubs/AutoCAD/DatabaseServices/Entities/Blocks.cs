@@ -8,15 +8,23 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
 
+    // The attributes a reference owns; they join the database with it. Enumerating gives their ids.
     public class AttributeCollection : IEnumerable
     {
-        readonly BlockReference owner;
-        internal readonly List<ObjectId> ids = new List<ObjectId>();
+        internal BlockReference owner;
+        internal List<AttributeReference> items = new List<AttributeReference>();
         internal AttributeCollection(BlockReference owner) { this.owner = owner; }
-        public int Count { get { return ids.Count; } }
-        public ObjectId this[int index] { get { return ids[index]; } }
-        public ObjectId AppendAttribute(AttributeReference attribute) { throw new NotImplementedException(); }
-        public IEnumerator GetEnumerator() { return ids.GetEnumerator(); }
+        public int Count { get { return Live.Count; } }
+        List<AttributeReference> Live { get { return items.FindAll(a => !a.IsErased); } }
+        public ObjectId this[int index] { get { return Live[index].ObjectId; } }
+        public ObjectId AppendAttribute(AttributeReference attribute)
+        {
+            items.Add(attribute);
+            if (owner.Database != null && attribute.Database == null) owner.Database.AddObject(attribute, owner.ObjectId);
+            return attribute.ObjectId;
+        }
+        internal void Join() { foreach (var a in items) if (a.Database == null) owner.Database.AddObject(a, owner.ObjectId); }
+        public IEnumerator GetEnumerator() { return Live.ConvertAll(a => a.ObjectId).GetEnumerator(); }
     }
 
     public class BlockReference : Entity
@@ -35,9 +43,86 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public UnitsValue BlockUnit { get; set; }
         public AttributeCollection AttributeCollection { get; private set; }
         public string Name { get { return ((BlockTableRecord)BlockTableRecord.GetObject(OpenMode.ForRead)).Name; } }
-        public Matrix3d BlockTransform { get { throw new NotImplementedException(); } }
+        // Block coordinates to world: from the block's origin, scaled, turned by Rotation, moved to Position.
+        public Matrix3d BlockTransform
+        {
+            get
+            {
+                var origin = BlockTableRecord.IsValid ? ((BlockTableRecord)BlockTableRecord.GetObject(OpenMode.ForRead)).Origin : Point3d.Origin;
+                double c = Math.Cos(Rotation), s = Math.Sin(Rotation);
+                var rs = new Matrix3d(new[]
+                {
+                    c * ScaleFactors.X, -s * ScaleFactors.Y, 0, 0,
+                    s * ScaleFactors.X, c * ScaleFactors.Y, 0, 0,
+                    0, 0, ScaleFactors.Z, 0,
+                    0, 0, 0, 1.0
+                });
+                return Matrix3d.Displacement(Position - Point3d.Origin) * rs * Matrix3d.Displacement(Point3d.Origin - origin);
+            }
+        }
         internal override string DxfName { get { return "INSERT"; } }
         internal override Point3d? FilterPoint { get { return Position; } }
-        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+
+        // The definition's entities placed by BlockTransform, with the attributes.
+        public override Extents3d GeometricExtents
+        {
+            get
+            {
+                bool any = false;
+                var x = new Extents3d();
+                var m = BlockTransform;
+                var btr = (BlockTableRecord)BlockTableRecord.GetObject(OpenMode.ForRead);
+                foreach (var e in btr.entities)
+                {
+                    if (e.IsErased || e is AttributeDefinition) continue;
+                    Extents3d ex;
+                    try { ex = e.GeometricExtents; } catch (Runtime.Exception) { continue; }
+                    ex.TransformBy(m);
+                    if (any) x.AddExtents(ex); else x = ex;
+                    any = true;
+                }
+                foreach (var a in AttributeCollection.items)
+                {
+                    if (a.IsErased) continue;
+                    var ex = a.GeometricExtents;
+                    if (any) x.AddExtents(ex); else x = ex;
+                    any = true;
+                }
+                if (!any) return Geo.Box(Position);
+                return x;
+            }
+        }
+
+        public override void TransformBy(Matrix3d transform)
+        {
+            var dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(transform);
+            double k = Geo.Scale(transform);
+            Position = Position.TransformBy(transform);
+            Rotation = Geo.Angle(dir);
+            double flip = Geo.Flips(transform) ? -1 : 1;
+            ScaleFactors = new Scale3d(ScaleFactors.X * k, ScaleFactors.Y * k * flip, ScaleFactors.Z * k);
+            foreach (var a in AttributeCollection.items) a.TransformBy(transform);
+        }
+
+        internal override void OnAppended()
+        {
+            base.OnAppended();
+            AttributeCollection.owner = this;
+            AttributeCollection.Join();
+        }
+
+        // A copy owns copies of the attributes.
+        internal override void CopyParts()
+        {
+            var source = AttributeCollection;
+            AttributeCollection = new AttributeCollection(this);
+            foreach (var a in source.items) if (!a.IsErased) AttributeCollection.items.Add((AttributeReference)a.Clone());
+        }
+
+        public override void Erase(bool erasing)
+        {
+            base.Erase(erasing);
+            foreach (var a in AttributeCollection.items) a.Erase(erasing);
+        }
     }
 }

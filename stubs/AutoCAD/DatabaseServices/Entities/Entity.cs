@@ -17,6 +17,39 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public enum Intersect { OnBothOperands = 0, ExtendThis = 1, ExtendArgument = 2, ExtendBoth = 3 }
 
+    // Plane geometry the entities share: entities lie in planes parallel to world XY here.
+    internal static class Geo
+    {
+        public static Extents3d Box(params Point3d[] points)
+        {
+            var x = new Extents3d(points[0], points[0]);
+            foreach (var p in points) x.AddPoint(p);
+            return x;
+        }
+
+        // Angle of a vector in the XY plane, 0 to 2π.
+        public static double Angle(Vector3d v)
+        {
+            double a = Math.Atan2(v.Y, v.X);
+            return a < 0 ? a + 2 * Math.PI : a;
+        }
+
+        public static double Normalize(double angle)
+        {
+            angle %= 2 * Math.PI;
+            return angle < 0 ? angle + 2 * Math.PI : angle;
+        }
+
+        // How much a transform scales lengths in the XY plane.
+        public static double Scale(Matrix3d m) { return Vector3d.XAxis.TransformBy(m).Length; }
+
+        // Whether a transform turns the XY plane over (a mirror).
+        public static bool Flips(Matrix3d m)
+        {
+            return Vector3d.XAxis.TransformBy(m).CrossProduct(Vector3d.YAxis.TransformBy(m)).Z < 0;
+        }
+    }
+
     public abstract class Entity : DBObject
     {
         string layer;

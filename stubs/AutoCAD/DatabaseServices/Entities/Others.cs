@@ -1,6 +1,7 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices hatches, dimensions, tables), written for PrilaRen's callers; not AutoCAD.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 
@@ -21,8 +22,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Hatch : Entity
     {
-        internal readonly List<ObjectIdCollection> loops = new List<ObjectIdCollection>();
-        internal readonly List<HatchLoopTypes> loopTypes = new List<HatchLoopTypes>();
+        internal List<ObjectIdCollection> loops = new List<ObjectIdCollection>();
+        internal List<HatchLoopTypes> loopTypes = new List<HatchLoopTypes>();
         public HatchObjectType HatchObjectType { get; set; }
         public bool Associative { get; set; }
         public HatchPatternType PatternType { get; private set; }
@@ -47,7 +48,35 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         internal override string DxfName { get { return "HATCH"; } }
         internal override Point3d? FilterPoint { get { return null; } }
-        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+        // The box of its loops' entities.
+        public override Extents3d GeometricExtents
+        {
+            get
+            {
+                bool any = false;
+                var x = new Extents3d();
+                foreach (var loop in loops)
+                    foreach (ObjectId id in loop)
+                    {
+                        if (!id.IsValid || id.IsErased) continue;
+                        var ex = ((Entity)id.GetObject(OpenMode.ForRead)).GeometricExtents;
+                        if (any) x.AddExtents(ex); else x = ex;
+                        any = true;
+                    }
+                if (!any) throw new Runtime.Exception(Runtime.ErrorStatus.NotApplicable, "a hatch without loops has no extents");
+                return x;
+            }
+        }
+        public override void TransformBy(Matrix3d transform)
+        {
+            PatternAngle = Geo.Angle(new Vector3d(Math.Cos(PatternAngle), Math.Sin(PatternAngle), 0).TransformBy(transform));
+            PatternScale *= Geo.Scale(transform);
+        }
+        internal override void CopyParts()
+        {
+            loops = loops.ConvertAll(l => new ObjectIdCollection(l.ToArray()));
+            loopTypes = new List<HatchLoopTypes>(loopTypes);
+        }
     }
 
     public abstract class Dimension : Entity
@@ -65,22 +94,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Rotation { get; set; }
         internal override string DxfName { get { return "DIMENSION"; } }
         internal override Point3d? FilterPoint { get { return null; } }
-        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
-    }
-
-    public class Table : Entity
-    {
-        public Point3d Position { get; set; }
-        public int NumRows { get; private set; }
-        public int NumColumns { get; private set; }
-        public void SetSize(int rows, int columns) { throw new NotImplementedException(); }
-        public void SetRowHeight(double height) { throw new NotImplementedException(); }
-        public void SetColumnWidth(double width) { throw new NotImplementedException(); }
-        public double RowHeight(int row) { throw new NotImplementedException(); }
-        public double ColumnWidth(int col) { throw new NotImplementedException(); }
-        public Color GetContentColor(int row, int column, int nContent) { throw new NotImplementedException(); }
-        internal override string DxfName { get { return "ACAD_TABLE"; } }
-        internal override Point3d? FilterPoint { get { return Position; } }
-        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+        public override Extents3d GeometricExtents { get { return Geo.Box(XLine1Point, XLine2Point, DimLinePoint); } }
+        public override void TransformBy(Matrix3d transform)
+        {
+            Rotation = Geo.Angle(new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(transform));
+            XLine1Point = XLine1Point.TransformBy(transform);
+            XLine2Point = XLine2Point.TransformBy(transform);
+            DimLinePoint = DimLinePoint.TransformBy(transform);
+            TextPosition = TextPosition.TransformBy(transform);
+        }
     }
 }

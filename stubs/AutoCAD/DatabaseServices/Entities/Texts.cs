@@ -15,7 +15,24 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         internal override string DxfName { get { return "TEXT"; } }
         internal override Point3d? FilterPoint { get { return Position; } }
-        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+        // The box of the text's line: as wide as its characters at the height and width factor, turned by its rotation.
+        public override Extents3d GeometricExtents
+        {
+            get
+            {
+                double w = Math.Max(1, (TextString ?? "").Length) * Height * WidthFactor, h = Height;
+                var r = Matrix3d.Rotation(Rotation, Vector3d.ZAxis, Position);
+                return Geo.Box(Position, new Point3d(Position.X + w, Position.Y, Position.Z).TransformBy(r),
+                    new Point3d(Position.X + w, Position.Y + h, Position.Z).TransformBy(r), new Point3d(Position.X, Position.Y + h, Position.Z).TransformBy(r));
+            }
+        }
+        public override void TransformBy(Matrix3d transform)
+        {
+            var dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(transform);
+            Position = Position.TransformBy(transform);
+            Height *= Geo.Scale(transform);
+            Rotation = Geo.Angle(dir);
+        }
     }
 
     public class MText : Entity
@@ -28,7 +45,26 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId TextStyleId { get; set; }
         internal override string DxfName { get { return "MTEXT"; } }
         internal override Point3d? FilterPoint { get { return Location; } }
-        public override void TransformBy(Matrix3d transform) { throw new NotImplementedException(); }
+        // Location is the top left corner; one line of text as wide as Width, or as its characters.
+        public override Extents3d GeometricExtents
+        {
+            get
+            {
+                double w = Width > 0 ? Width : Math.Max(1, (Contents ?? "").Length) * TextHeight;
+                var r = Matrix3d.Rotation(Rotation, Vector3d.ZAxis, Location);
+                return Geo.Box(Location, new Point3d(Location.X + w, Location.Y, Location.Z).TransformBy(r),
+                    new Point3d(Location.X + w, Location.Y - TextHeight, Location.Z).TransformBy(r), new Point3d(Location.X, Location.Y - TextHeight, Location.Z).TransformBy(r));
+            }
+        }
+        public override void TransformBy(Matrix3d transform)
+        {
+            var dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(transform);
+            double k = Geo.Scale(transform);
+            Location = Location.TransformBy(transform);
+            TextHeight *= k;
+            Width *= k;
+            Rotation = Geo.Angle(dir);
+        }
     }
 
     public class AttributeDefinition : DBText
@@ -42,6 +78,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string Tag { get; set; } = "";
         internal override string DxfName { get { return "ATTRIB"; } }
-        public void SetAttributeFromBlock(AttributeDefinition attDef, Matrix3d blockTransform) { throw new NotImplementedException(); }
+        // Takes the definition's tag, text, style and layer, placed by the block's transform.
+        public void SetAttributeFromBlock(AttributeDefinition attDef, Matrix3d blockTransform)
+        {
+            Tag = attDef.Tag;
+            TextString = attDef.TextString;
+            Position = attDef.Position;
+            Height = attDef.Height;
+            Rotation = attDef.Rotation;
+            WidthFactor = attDef.WidthFactor;
+            TextStyleId = attDef.TextStyleId;
+            SetPropertiesFrom(attDef);
+            TransformBy(blockTransform);
+        }
     }
 }
