@@ -590,7 +590,7 @@ namespace PrilaRen
         /// <returns></returns>
         public object GetValue(ResultBuffer ResBuf, int typeCode)
         {
-            object val = new object();
+            object val = null;
             using (Transaction ts = db.TransactionManager.StartTransaction())
             {
                 if (ResBuf == null) return null;
@@ -622,9 +622,9 @@ namespace PrilaRen
             {
                 ResultBuffer resBuf = GetXrecord(objId1, XrecordName);
                 if (resBuf == null) return null;
-                GetValue(resBuf, typeCode);
+                val = GetValue(resBuf, typeCode);
                 ts.Commit();
-                return resBuf;
+                return val;
             }
         }
         /// <summary>

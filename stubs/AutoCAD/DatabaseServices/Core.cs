@@ -114,7 +114,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (value == null) return;
             var groups = XDataGroups(xdata);
-            foreach (var g in XDataGroups(value)) groups[g.Key] = g.Value;
+            foreach (var g in XDataGroups(value))
+            {
+                // An application must be registered in the drawing before its XData is set.
+                if (db != null && !((RegAppTable)db.RegAppTableId.Target).Has(g.Key)) throw new Runtime.Exception(Runtime.ErrorStatus.KeyNotFound, "application " + g.Key + " not registered");
+                groups[g.Key] = g.Value;
+            }
             var all = new List<TypedValue>();
             foreach (var g in groups.Values) if (g.Count > 1) all.AddRange(g);
             xdata = all.Count == 0 ? null : new ResultBuffer(all.ToArray());

@@ -103,7 +103,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int reserved)
         {
             DBObject obj;
-            if (objects.TryGetValue(objHandle.Value, out obj) && !obj.IsErased) return obj.ObjectId;
+            // An erased object's handle still gives its id, as in AutoCAD.
+            if (objects.TryGetValue(objHandle.Value, out obj)) return obj.ObjectId;
             throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "no object with handle " + objHandle);
         }
 

@@ -60,6 +60,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (value.Database == null) Database.AddObject(value, ObjectId);
             else value.OwnerId = ObjectId;
             int i = Find(key);
+            // A key already there: its old object is erased and the new one takes its place.
+            if (i >= 0 && entries[i].Value != value) entries[i].Value.Erase();
             if (i >= 0) entries[i] = new KeyValuePair<string, DBObject>(entries[i].Key, value);
             else entries.Add(new KeyValuePair<string, DBObject>(key, value));
             return value.ObjectId;
