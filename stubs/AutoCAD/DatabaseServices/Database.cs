@@ -127,22 +127,25 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Ucsxdir { get; set; } = Vector3d.XAxis;
         public Point2d Limmin { get; set; } = new Point2d(0, 0);
         public Point2d Limmax { get; set; } = new Point2d(420, 297);
-        public Point3d Pextmin { get; set; } = new Point3d(1e20, 1e20, 1e20);
-        public Point3d Pextmax { get; set; } = new Point3d(-1e20, -1e20, -1e20);
 
-        // The extents of model space's entities, as AutoCAD keeps them: min above max while it holds none.
-        public Point3d Extmin { get { Extents3d x; return ModelExtents(out x) ? x.MinPoint : new Point3d(1e20, 1e20, 1e20); } }
-        public Point3d Extmax { get { Extents3d x; return ModelExtents(out x) ? x.MaxPoint : new Point3d(-1e20, -1e20, -1e20); } }
+        // The extents of model space's and paper space's entities, as AutoCAD keeps them: min above max while it holds none.
+        public Point3d Extmin { get { Extents3d x; return SpaceExtents(BlockTableRecord.ModelSpace, out x) ? x.MinPoint : new Point3d(1e20, 1e20, 1e20); } }
+        public Point3d Extmax { get { Extents3d x; return SpaceExtents(BlockTableRecord.ModelSpace, out x) ? x.MaxPoint : new Point3d(-1e20, -1e20, -1e20); } }
+        public Point3d Pextmin { get { Extents3d x; return SpaceExtents(BlockTableRecord.PaperSpace, out x) ? x.MinPoint : new Point3d(1e20, 1e20, 1e20); } }
+        public Point3d Pextmax { get { Extents3d x; return SpaceExtents(BlockTableRecord.PaperSpace, out x) ? x.MaxPoint : new Point3d(-1e20, -1e20, -1e20); } }
         public void UpdateExt(bool bBestFit) { }
 
-        bool ModelExtents(out Extents3d extents)
+        bool SpaceExtents(string space, out Extents3d extents)
         {
             bool any = false;
             extents = new Extents3d();
-            foreach (var e in ModelSpaceEntities())
+            var bt = (BlockTable)BlockTableId.Target;
+            if (!bt.Has(space)) return false;
+            foreach (ObjectId id in (BlockTableRecord)bt[space].Target)
             {
                 Extents3d x;
-                try { x = e.GeometricExtents; }
+                if (id.IsErased) continue;
+                try { x = ((Entity)id.Target).GeometricExtents; }
                 catch (Runtime.Exception) { continue; }
                 if (any) extents.AddExtents(x); else extents = x;
                 any = true;

@@ -153,7 +153,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     public class ViewTableRecord : AbstractViewTableRecord { }
-    public class ViewportTableRecord : AbstractViewTableRecord { }
+    // A new viewport shows 1000 by 1000 drawing units about the origin.
+    public class ViewportTableRecord : AbstractViewTableRecord
+    {
+        public ViewportTableRecord() { Width = 1000; Height = 1000; }
+    }
 
     public class UcsTableRecord : SymbolTableRecord
     {

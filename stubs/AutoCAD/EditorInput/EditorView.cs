@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's managed API (the Editor's view), written for PrilaRen's callers; not AutoCAD.
-// No drawing is shown: the current view is numbers the Editor keeps.
+// No drawing is shown: the current view is numbers the active viewport's record keeps.
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -8,33 +8,45 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public partial class Editor
     {
+        // The current view is the record of the active viewport ("*Active"), as AutoCAD keeps it for model space;
+        // the Editor's own view stands in when the database has none.
+        AbstractViewTableRecord Current
+        {
+            get { var vp = Db.CurrentViewportTableRecordId; return vp.IsValid && !vp.IsErased ? (AbstractViewTableRecord)vp.Target : view; }
+        }
+
         // A copy of the current view.
         public ViewTableRecord GetCurrentView()
         {
+            var v = Current;
             return new ViewTableRecord
             {
-                CenterPoint = view.CenterPoint, Width = view.Width, Height = view.Height,
-                ViewDirection = view.ViewDirection, Target = view.Target, ViewTwist = view.ViewTwist
+                CenterPoint = v.CenterPoint, Width = v.Width, Height = v.Height,
+                ViewDirection = v.ViewDirection, Target = v.Target, ViewTwist = v.ViewTwist
             };
         }
 
-        public void SetCurrentView(ViewTableRecord value) { SetView(value); }
-
-        void SetView(AbstractViewTableRecord value)
+        public void SetCurrentView(ViewTableRecord value)
         {
-            view.CenterPoint = value.CenterPoint;
-            view.Width = value.Width;
-            view.Height = value.Height;
-            view.ViewDirection = value.ViewDirection;
-            view.Target = value.Target;
-            view.ViewTwist = value.ViewTwist;
+            var v = Current;
+            v.CenterPoint = value.CenterPoint;
+            v.Width = value.Width;
+            v.Height = value.Height;
+            v.ViewDirection = value.ViewDirection;
+            v.Target = value.Target;
+            v.ViewTwist = value.ViewTwist;
         }
 
-        // The viewport record of the database becomes the current view.
+        // Shows the active viewport's record as edited in the database: its view already is the current one,
+        // and the UCS it names becomes the current UCS (and UCSXDIR).
         public void UpdateTiledViewportsFromDatabase()
         {
-            var vp = Db.CurrentViewportTableRecordId;
-            if (vp.IsValid) SetView((AbstractViewTableRecord)vp.GetObject(OpenMode.ForRead));
+            var ucsId = Current.UcsId;
+            if (!ucsId.IsValid || ucsId.IsErased) return;
+            var u = (UcsTableRecord)ucsId.GetObject(OpenMode.ForRead);
+            ucs = Matrix3d.AlignCoordinateSystem(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis,
+                u.Origin, u.XAxis, u.YAxis, u.XAxis.CrossProduct(u.YAxis));
+            Db.Ucsxdir = u.XAxis;
         }
 
         public void Regen() { }
