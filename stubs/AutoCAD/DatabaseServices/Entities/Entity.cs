@@ -1,5 +1,6 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices.Entity), written for PrilaRen's callers; not AutoCAD.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
@@ -124,9 +125,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return Math.Sqrt(dx * dx + dy * dy);
         }
 
+        // Adds to points where the two meet: curves by their pieces (a line extended is unbounded, an arc its circle, an open
+        // polyline its end segments), block references by their definition's entities placed; other entities meet nothing.
         public void IntersectWith(Entity entityPointer, Intersect intersectType, Point3dCollection points, IntPtr thisGraphicSystemMarker, IntPtr otherGraphicSystemMarker)
         {
-            throw new NotImplementedException();
+            var found = new List<Point3d>();
+            var others = Pieces(entityPointer, intersectType == Intersect.ExtendArgument || intersectType == Intersect.ExtendBoth);
+            foreach (var s in Pieces(this, intersectType == Intersect.ExtendThis || intersectType == Intersect.ExtendBoth))
+                foreach (var t in others) Seg.Cross(s, t, found);
+            foreach (var p in found) points.Add(p);
+        }
+
+        static List<Seg> Pieces(Entity e, bool extend)
+        {
+            var c = e as Curve;
+            if (c != null) return c.Segs(extend);
+            var list = new List<Seg>();
+            var br = e as BlockReference;
+            if (br != null)
+                foreach (var inner in ((BlockTableRecord)br.BlockTableRecord.GetObject(OpenMode.ForRead)).entities)
+                    if (!inner.IsErased) list.AddRange(Pieces(inner.GetTransformedCopy(br.BlockTransform), false));
+            return list;
         }
 
         public Entity GetTransformedCopy(Matrix3d transform)
