@@ -65,13 +65,14 @@ namespace Autodesk.AutoCAD.EditorInput
             return true;
         }
 
-        // A point as typed (in the current UCS), a keyword, Enter or a cancel; other text is asked again.
-        internal PromptPointResult AskPoint(string message, KeywordCollection keywords)
+        // A point as typed (in the current UCS), a keyword, Enter (where allowed) or a cancel; other text is asked again.
+        internal PromptPointResult AskPoint(string message, KeywordCollection keywords, bool allowNone = true)
         {
             while (true)
             {
                 string a = Ask(message);
                 if (a == null) return new PromptPointResult(PromptStatus.Cancel, Point3d.Origin);
+                if (a.Length == 0 && !allowNone) { Console.WriteLine("Point or option keyword required."); continue; }
                 if (a.Length == 0) return new PromptPointResult(PromptStatus.None, Point3d.Origin);
                 var k = keywords?.Match(a);
                 if (k != null) return new PromptPointResult(PromptStatus.Keyword, Point3d.Origin, k.GlobalName);
@@ -83,7 +84,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
         delegate bool Parse<T>(string answer, out T value);
 
-        PromptStatus AskValue<T>(PromptOptions options, Parse<T> parse, out T value, out string keyword)
+        // Enter gives None only where the options allow it, as AutoCAD's AllowNone does; otherwise it asks again.
+        PromptStatus AskValue<T>(PromptOptions options, bool allowNone, Parse<T> parse, out T value, out string keyword)
         {
             value = default(T);
             keyword = null;
@@ -91,44 +93,62 @@ namespace Autodesk.AutoCAD.EditorInput
             {
                 string a = Ask(options.Text);
                 if (a == null) return PromptStatus.Cancel;
-                if (a.Length == 0) return PromptStatus.None;
-                var k = options.Keywords.Match(a);
+                if (a.Length == 0 && allowNone) return PromptStatus.None;
+                var k = a.Length == 0 ? null : options.Keywords.Match(a);
                 if (k != null) { keyword = k.GlobalName; return PromptStatus.Keyword; }
-                if (parse(a, out value)) return PromptStatus.OK;
+                if (a.Length > 0 && parse(a, out value)) return PromptStatus.OK;
                 Console.WriteLine("Invalid input.");
             }
         }
 
+        // A distance or an angle may also be shown by a point (in the UCS): its vector from the base point of the options.
+        static Vector3d? PointVector(string a, bool useBasePoint, Point3d basePoint)
+        {
+            Point3d p;
+            return useBasePoint && TryParsePoint(a, out p) ? p - basePoint : (Vector3d?)null;
+        }
+
         public PromptPointResult GetPoint(string message) { return GetPoint(new PromptPointOptions(message)); }
-        public PromptPointResult GetPoint(PromptPointOptions options) { return AskPoint(options.Text, options.Keywords); }
-        public PromptPointResult GetCorner(PromptCornerOptions options) { return AskPoint(options.Text, options.Keywords); }
+        public PromptPointResult GetPoint(PromptPointOptions options) { return AskPoint(options.Text, options.Keywords, options.AllowNone); }
+        public PromptPointResult GetCorner(PromptCornerOptions options) { return AskPoint(options.Text, options.Keywords, options.AllowNone); }
 
         public PromptIntegerResult GetInteger(PromptIntegerOptions options)
         {
             int v; string k;
-            var s = AskValue(options, (string a, out int x) => int.TryParse(a, NumberStyles.Integer, CultureInfo.InvariantCulture, out x), out v, out k);
+            var s = AskValue(options, options.AllowNone, (string a, out int x) => int.TryParse(a, NumberStyles.Integer, CultureInfo.InvariantCulture, out x), out v, out k);
             return new PromptIntegerResult(s, v, k);
         }
 
         public PromptDoubleResult GetDouble(PromptDoubleOptions options)
         {
             double v; string k;
-            var s = AskValue(options, TryParseNumber, out v, out k);
+            var s = AskValue(options, options.AllowNone, TryParseNumber, out v, out k);
             return new PromptDoubleResult(s, v, k);
         }
 
+        // A number, or a point: the distance from the base point.
         public PromptDoubleResult GetDistance(PromptDistanceOptions options)
         {
             double v; string k;
-            var s = AskValue(options, TryParseNumber, out v, out k);
+            var s = AskValue(options, options.AllowNone, (string a, out double x) =>
+            {
+                var d = PointVector(a, options.UseBasePoint, options.BasePoint);
+                x = d.HasValue ? d.Value.Length : 0;
+                return d.HasValue || TryParseNumber(a, out x);
+            }, out v, out k);
             return new PromptDoubleResult(s, v, k);
         }
 
-        // Typed in degrees, returned in radians.
+        // Typed in degrees, returned in radians; or a point: the angle of the line from the base point to it, in the UCS.
         public PromptDoubleResult GetAngle(PromptAngleOptions options)
         {
             double v; string k;
-            var s = AskValue(options, TryParseNumber, out v, out k);
+            var s = AskValue(options, options.AllowNone, (string a, out double x) =>
+            {
+                var d = PointVector(a, options.UseBasePoint, options.BasePoint);
+                if (d.HasValue) { x = Math.Atan2(d.Value.Y, d.Value.X) * 180.0 / Math.PI; if (x < 0) x += 360; return true; }
+                return TryParseNumber(a, out x);
+            }, out v, out k);
             return new PromptDoubleResult(s, v * Math.PI / 180.0, k);
         }
 
@@ -138,9 +158,10 @@ namespace Autodesk.AutoCAD.EditorInput
             {
                 string a = Ask(options.Text);
                 if (a == null) return new PromptResult(PromptStatus.Cancel, null);
-                if (a.Length == 0) return new PromptResult(PromptStatus.None, null);
-                var k = options.Keywords.Match(a);
+                if (a.Length == 0 && options.AllowNone) return new PromptResult(PromptStatus.None, null);
+                var k = a.Length == 0 ? null : options.Keywords.Match(a);
                 if (k != null) return new PromptResult(PromptStatus.OK, k.GlobalName);
+                if (a.Length == 0) { Console.WriteLine("Invalid option keyword."); continue; }
                 if (options.AllowArbitraryInput) return new PromptResult(PromptStatus.OK, a);
                 Console.WriteLine("Invalid option keyword.");
             }

@@ -183,13 +183,16 @@ namespace Autodesk.AutoCAD.EditorInput
             while (true)
             {
                 var r = AskPoint(options.Text, options.Keywords);
+                // Enter is None where the options allow it, and Error otherwise, as AutoCAD answers it.
+                if (r.Status == PromptStatus.None && !options.AllowNone) return new PromptEntityResult(PromptStatus.Error, ObjectId.Null, r.Value);
                 if (r.Status != PromptStatus.OK) return new PromptEntityResult(r.Status, ObjectId.Null, r.Value);
                 var p = r.Value.TransformBy(ucs);
                 Entity best = null;
                 double bestDistance = PickBox;
                 foreach (var e in Entities().Where(options.Allows))
                 {
-                    double d = e.DistanceTo(p);
+                    double d;
+                    try { d = e.DistanceTo(p); } catch (Runtime.Exception) { continue; }
                     if (d <= bestDistance) { best = e; bestDistance = d; }
                 }
                 if (best != null) return new PromptEntityResult(PromptStatus.OK, best.ObjectId, p);
