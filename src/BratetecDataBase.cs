@@ -93,7 +93,7 @@ namespace PrilaRen
                                 for (int i = 0; i < pnts.Count; i++)
                                 {
                                     pnts[i] = ent.GetClosestPointTo(pnts[i], false);
-                                    ds.Add(ent.StartPoint.DistanceTo(pnts[i]));
+                                    ds.Add(ent.GetParameterAtPoint(pnts[i]));
                                 }
 
                                 var curves = ent.GetSplitCurves(ds);

@@ -231,7 +231,7 @@ namespace PrilaRen
         public ObjectIdCollection BreakAtIntersectCsFq(Point3d point3, Point3d point4, TypedValue[] tvs1)
         {
             BratetecEditInput bratetecEditInput = new BratetecEditInput();
-            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4);
+            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4, tvs1);
             try
             {
                 ObjectIdCollection objsId = new ObjectIdCollection();
@@ -325,7 +325,7 @@ namespace PrilaRen
         public ObjectIdCollection BreakAtIntersectCsFq(Point3d point3, Point3d point4, TypedValue[] tvs1, bool is_Lg, double blxs, double insertbs, ObjectId blockLayerId)
         {
             BratetecEditInput bratetecEditInput = new BratetecEditInput();
-            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4);
+            ObjectIdCollection objIdSel = bratetecEditInput.GetSelectionCrossingWindow(point3, point4, tvs1);
             try
             {
                 ObjectIdCollection objsId = new ObjectIdCollection();

@@ -61,7 +61,7 @@ namespace PrilaRen
                                 for (int i = 0; i < pointCol.Count; i++)
                                 {
                                     pointCol[i] = entOrign.GetClosestPointTo(pointCol[i], false);
-                                    doubleCol.Add(entOrign.StartPoint.DistanceTo(pointCol[i]));
+                                    doubleCol.Add(entOrign.GetParameterAtPoint(pointCol[i]));
                                 }
                                 DBObjectCollection tmpColl = entOrign.GetSplitCurves(doubleCol);
                                 foreach (DBObject obj in tmpColl)
@@ -121,7 +121,7 @@ namespace PrilaRen
                 for (int i = 0; i < pointCol.Count; i++)
                 {
                     pointCol[i] = curve.GetClosestPointTo(pointCol[i], false);
-                    doubleCol.Add(curve.StartPoint.DistanceTo(pointCol[i]));
+                    doubleCol.Add(curve.GetParameterAtPoint(pointCol[i]));
                 }
                 DBObjectCollection tmpColl = curve.GetSplitCurves(doubleCol);
                 foreach (DBObject obj in tmpColl)
@@ -221,7 +221,7 @@ namespace PrilaRen
                     for (int i = 0; i < pointCol.Count; i++)
                     {
                         pointCol[i] = curve.GetClosestPointTo(pointCol[i], false);
-                        doubleCol.Add(curve.StartPoint.DistanceTo(pointCol[i]));
+                        doubleCol.Add(curve.GetParameterAtPoint(pointCol[i]));
                     }
                     DBObjectCollection tmpColl = curve.GetSplitCurves(doubleCol);
                     foreach (DBObject obj in tmpColl)
@@ -327,7 +327,7 @@ namespace PrilaRen
                     for (int i = 0; i < pointCol.Count; i++)
                     {
                         pointCol[i] = curve.GetClosestPointTo(pointCol[i], false);
-                        doubleCol.Add(curve.StartPoint.DistanceTo(pointCol[i]));
+                        doubleCol.Add(curve.GetParameterAtPoint(pointCol[i]));
                     }
                     objdbColTemp = curve.GetSplitCurves(doubleCol);
                     if (objdbColTemp.Count > 1)
