@@ -61,10 +61,11 @@ namespace Autodesk.AutoCAD.EditorInput
             SetCurrentView(v);
         }
 
-        // A command line sent to the document: Esc characters cancel; "_.ZOOM _W p1 p2 " zooms to the window.
+        // A command line sent to the document: Esc characters cancel, and drop the implied (gripped) selection as AutoCAD's Esc does;
+        // "_.ZOOM _W p1 p2 " zooms to the window.
         internal void RunCommandLine(string command)
         {
-            if (command.IndexOf('\x1b') >= 0) return;
+            if (command.IndexOf('\x1b') >= 0) { implied = new ObjectId[0]; return; }
             var words = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             Point3d p1, p2;
             if (words.Length == 4 && words[0].TrimStart('_', '.').Equals("ZOOM", StringComparison.OrdinalIgnoreCase)
