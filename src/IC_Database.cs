@@ -345,7 +345,7 @@ namespace PrilaRen
             Point3d pt = new Point3d(ca3d.Center.X, ca3d.Center.Y, ca3d.Center.Z);
             double rad = ca3d.Radius;
 
-            ObjectId arcId = AddArc(pt, point1, point3);
+            ObjectId arcId = ca3d.Normal.Z > 0 ? AddArc(pt, point1, point3) : AddArc(pt, point3, point1);
             return arcId;
         }
         /// <summary>
@@ -631,7 +631,7 @@ namespace PrilaRen
                 // 添加关联图元
                 for (int i = 0; i < objIds.Count; ++i)
                 {
-                    hatch.InsertLoopAt(i, HatchLoopTypes.Default, objIds);
+                    hatch.InsertLoopAt(i, HatchLoopTypes.Default, new ObjectIdCollection(new ObjectId[] { objIds[i] }));
                 }
                 // 创建图案填充
                 trans.Commit();
@@ -684,7 +684,7 @@ namespace PrilaRen
                 // 添加填充渐变关联区域
                 for (int i = 0; i < objIds.Count; ++i)
                 {
-                    hatch.InsertLoopAt(i, HatchLoopTypes.Default, objIds);
+                    hatch.InsertLoopAt(i, HatchLoopTypes.Default, new ObjectIdCollection(new ObjectId[] { objIds[i] }));
                 }
                 // 创建渐变填充
                 trans.Commit();

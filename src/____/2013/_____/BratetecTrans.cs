@@ -339,6 +339,7 @@ namespace PrilaRen
                 }
                 if (is_erasesourceObject)
                 {
+                    ent.TransformBy(matrix);
                     objIdCol_cp = objIdCol;
                 }
                 else

@@ -14,6 +14,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId TextStyleId { get; set; }
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         internal override string DxfName { get { return "TEXT"; } }
+        // Added without a style, it takes the drawing's current text style.
+        internal override void OnAppended() { base.OnAppended(); if (TextStyleId.IsNull) TextStyleId = Database.Textstyle; }
         internal override Point3d? FilterPoint { get { return Position; } }
         // The box of the text's line: as wide as its characters at the height and width factor, turned by its rotation.
         public override Extents3d GeometricExtents
@@ -44,6 +46,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Rotation { get; set; }
         public ObjectId TextStyleId { get; set; }
         internal override string DxfName { get { return "MTEXT"; } }
+        // Added without a style, it takes the drawing's current text style.
+        internal override void OnAppended() { base.OnAppended(); if (TextStyleId.IsNull) TextStyleId = Database.Textstyle; }
         internal override Point3d? FilterPoint { get { return Location; } }
         // Location is the top left corner; one line of text as wide as Width, or as its characters.
         public override Extents3d GeometricExtents
