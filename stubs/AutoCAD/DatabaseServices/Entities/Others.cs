@@ -39,13 +39,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetHatchPattern(HatchPatternType patType, string patName) { PatternType = patType; PatternName = patName; }
         public void SetGradient(GradientPatternType gradType, string gradName) { GradientType = gradType; GradientName = gradName; }
         public void SetGradientColors(GradientColor[] gradientColors) { this.gradientColors = (GradientColor[])gradientColors.Clone(); }
-        // A loop is one closed curve, or curves whose ends meet in pairs; anything else is refused, as AutoCAD refuses it.
+        // A loop is one closed curve, or open curves whose ends meet in pairs; anything else is refused, as AutoCAD refuses it.
         public void InsertLoopAt(int loopIndex, HatchLoopTypes loopType, ObjectIdCollection dbObjIds)
         {
             var curves = dbObjIds.Select(id => id.GetObject(OpenMode.ForRead) as Curve).ToList();
-            var ends = curves.Where(c => c != null).SelectMany(c => new[] { c.StartPoint, c.EndPoint }).ToList();
-            bool ring = curves.Count == 1 && curves[0] != null && (curves[0].Closed || ends[0].IsEqualTo(ends[1]))
-                || curves.Count > 1 && ends.Count == 2 * curves.Count && ends.All(p => ends.Count(q => q.IsEqualTo(p, new Tolerance(1e-6, 1e-6))) == 2);
+            bool ring = curves.Count > 0 && curves.All(c => c != null);
+            if (ring && curves.Count == 1) ring = curves[0].Closed || curves[0].StartPoint.IsEqualTo(curves[0].EndPoint);
+            else if (ring)
+            {
+                var ends = curves.SelectMany(c => new[] { c.StartPoint, c.EndPoint }).ToList();
+                ring = !curves.Any(c => c.Closed) && ends.All(p => ends.Count(q => q.IsEqualTo(p, new Tolerance(1e-6, 1e-6))) == 2);
+            }
             if (!ring) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "a hatch loop must be closed");
             var copy = new ObjectIdCollection();
             foreach (ObjectId id in dbObjIds) copy.Add(id);
