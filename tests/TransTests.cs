@@ -46,6 +46,17 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
+        public void Move_of_ids_skips_an_erased_one_and_moves_the_rest()
+        {
+            Drawing.Open();
+            ObjectId a = AddLine(0, 0, 10, 0), b = AddLine(0, 1, 10, 1);
+            Tools.Erase(a);
+            new BratetecTrans().Move(new ObjectIdCollection(new[] { a, b }), O, P(0, 2));
+            Ends(L(a), 0, 0, 10, 0);
+            Ends(L(b), 0, 3, 10, 3);
+        }
+
+        [Fact]
         public void Copy_in_every_form_leaves_the_original_and_adds_the_displaced_copies_under_new_ids()
         {
             Drawing.Open();
