@@ -45,7 +45,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (lo || hi)
             {
                 var v = new Vector3d(p.X - C.X, p.Y - C.Y, 0);
-                return v.IsZeroLength() ? A : new Point3d(C.X, C.Y, C.Z) + v.GetNormal() * R;
+                return v.IsZeroLength() ? A : C + v.GetNormal() * R;
             }
             if (f <= 1) return At(f);
             return A.DistanceTo(p) <= B.DistanceTo(p) ? A : B;
