@@ -277,7 +277,7 @@ namespace PrilaRen
         public bool CopyFromOtherDwg(string dwgName)
         {
             Database sourceDb = new Database(false, false);
-            string sPath = GetPathNow() +  "\\tuku\\"+dwgName+ ".dwg";
+            string sPath = System.IO.Path.Combine(GetPathNow(), "tuku", dwgName + ".dwg");
             if (!System.IO.File.Exists(sPath))
             {
                 return false;

@@ -117,11 +117,97 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public void Dispose() { }
-        public void ReadDwgFile(string fileName, FileShare mode, bool allowCPConversion, string password) { throw new NotImplementedException(); }
-        public void SaveAs(string fileName, DwgVersion version) { throw new NotImplementedException(); }
+
+        // ---- files (the stand-in's own format, DwgFile.cs) ----
+
+        // Takes over the drawing read from the file: its objects now belong to this database.
+        public void ReadDwgFile(string fileName, FileShare mode, bool allowCPConversion, string password)
+        {
+            if (!File.Exists(fileName)) throw new Runtime.Exception(Runtime.ErrorStatus.FilerError, "no file " + fileName);
+            var read = DwgFile.Read(fileName);
+            foreach (var f in DwgFile.AllFields(typeof(Database)))
+                if (f.Name != "transactionManager") f.SetValue(this, f.GetValue(read));
+            foreach (var obj in objects.Values) obj.db = this;
+            Filename = Path.GetFullPath(fileName);
+        }
+        public void SaveAs(string fileName, DwgVersion version)
+        {
+            DwgFile.Write(this, fileName);
+            Filename = Path.GetFullPath(fileName);
+        }
+        // The whole file is read at once.
         public void CloseInput(bool closeFile) { }
-        public Database Wblock(ObjectIdCollection outObjIds, Point3d basePoint) { throw new NotImplementedException(); }
-        public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase) { throw new NotImplementedException(); }
+
+        // A new drawing holding copies of the entities, moved so that the base point is the origin.
+        public Database Wblock(ObjectIdCollection outObjIds, Point3d basePoint)
+        {
+            var to = new Database(true, true);
+            var ms = (BlockTableRecord)((BlockTable)to.BlockTableId.Target)[BlockTableRecord.ModelSpace].Target;
+            foreach (ObjectId id in outObjIds) CopyEntity((Entity)id.Target, ms, Matrix3d.Displacement(Point3d.Origin - basePoint));
+            return to;
+        }
+
+        // A block definition of that name (redefined if there is one) made of copies of the source's model space.
+        public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
+        {
+            var bt = (BlockTable)BlockTableId.Target;
+            BlockTableRecord btr;
+            if (bt.Has(blockName))
+            {
+                btr = (BlockTableRecord)bt[blockName].Target;
+                foreach (var e in btr.entities) e.Erase();
+            }
+            else bt.Add(btr = new BlockTableRecord { Name = blockName });
+            foreach (var e in dataBase.ModelSpaceEntities()) CopyEntity(e, btr, Matrix3d.Identity);
+            return btr.ObjectId;
+        }
+
+        // Copies an entity of another database into a block of this one: the definition of a block reference, its layer,
+        // linetype and text style by name, the applications of its extended data.
+        static void CopyEntity(Entity e, BlockTableRecord into, Matrix3d transform)
+        {
+            var to = into.Database;
+            var c = (Entity)e.Clone();
+            to.Adopt(c);
+            if (c is BlockReference br)
+            {
+                typeof(BlockReference).GetProperty("BlockTableRecord").SetValue(br, to.Record(to.BlockTableId, br.BlockTableRecord));
+                foreach (var a in br.AttributeCollection.items) to.Adopt(a);
+            }
+            if (c.XData != null)
+                foreach (TypedValue tv in c.XData)
+                    if (tv.TypeCode == (short)DxfCode.ExtendedDataRegAppName && !((RegAppTable)to.RegAppTableId.Target).Has((string)tv.Value))
+                        ((RegAppTable)to.RegAppTableId.Target).Add(new RegAppTableRecord { Name = (string)tv.Value });
+            c.TransformBy(transform);
+            into.AppendEntity(c);
+        }
+
+        void Adopt(Entity c)
+        {
+            c.LayerId = Record(LayerTableId, c.LayerId);
+            c.LinetypeId = Record(LinetypeTableId, c.LinetypeId);
+            var style = c.GetType().GetProperty("TextStyleId");
+            if (style != null && style.CanWrite) style.SetValue(c, Record(TextStyleTableId, (ObjectId)style.GetValue(c)));
+        }
+
+        // The record of that name in one of this database's tables, copied from the other database's record when missing.
+        ObjectId Record(ObjectId tableId, ObjectId fromId)
+        {
+            var table = (SymbolTable)tableId.Target;
+            var from = (SymbolTableRecord)fromId.Target;
+            if (from == null) return ObjectId.Null;
+            if (table.Has(from.Name)) return table[from.Name];
+            if (from is BlockTableRecord def)
+            {
+                var btr = new BlockTableRecord { Name = def.Name, Origin = def.Origin };
+                table.Add(btr);
+                foreach (var e in def.entities) if (!e.IsErased) CopyEntity(e, btr, Matrix3d.Identity);
+                return btr.ObjectId;
+            }
+            var copy = (SymbolTableRecord)from.Clone();
+            if (copy is LayerTableRecord layer) layer.LinetypeObjectId = Record(LinetypeTableId, layer.LinetypeObjectId);
+            return table.Add(copy);
+        }
 
         // The X axis of the current UCS, in world coordinates.
         public Vector3d Ucsxdir { get; set; } = Vector3d.XAxis;
