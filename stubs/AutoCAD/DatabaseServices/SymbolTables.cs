@@ -33,6 +33,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (string.IsNullOrEmpty(value.Name) || Has(value.Name)) throw new Runtime.Exception(Runtime.ErrorStatus.DuplicateKey, value.Name);
             Database.AddObject(value, ObjectId);
             records.Add(value);
+            (value as BlockTableRecord)?.JoinEntities();
             return value.ObjectId;
         }
         public IEnumerator<ObjectId> GetEnumerator()
@@ -83,14 +84,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsLayout { get { return Name != null && Name.StartsWith("*", StringComparison.Ordinal); } }
         public bool HasAttributeDefinitions { get { return entities.Any(e => e is AttributeDefinition && !e.IsErased); } }
 
+        // A record not yet in a database keeps its entities (with a null id) until the block table adds it.
         public ObjectId AppendEntity(Entity entity)
         {
-            if (Database == null) throw new Runtime.Exception(Runtime.ErrorStatus.NotApplicable, "the block is not in a database");
-            Database.AddObject(entity, ObjectId);
+            if (Database != null) Join(entity);
             entities.Add(entity);
-            entity.OnAppended();
             return entity.ObjectId;
         }
+        void Join(Entity entity)
+        {
+            Database.AddObject(entity, ObjectId);
+            entity.OnAppended();
+        }
+        internal void JoinEntities() { foreach (var e in entities) if (e.Database == null) Join(e); }
 
         // The references of this block in the database, erased ones left out.
         public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool forceValidity)

@@ -20,10 +20,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId AppendAttribute(AttributeReference attribute)
         {
             items.Add(attribute);
-            if (owner.Database != null && attribute.Database == null) owner.Database.AddObject(attribute, owner.ObjectId);
+            if (owner.Database != null && attribute.Database == null) Join(attribute);
             return attribute.ObjectId;
         }
-        internal void Join() { foreach (var a in items) if (a.Database == null) owner.Database.AddObject(a, owner.ObjectId); }
+        void Join(AttributeReference a)
+        {
+            owner.Database.AddObject(a, owner.ObjectId);
+            a.OnAppended();
+        }
+        internal void Join() { foreach (var a in items) if (a.Database == null) Join(a); }
         public IEnumerator GetEnumerator() { return Live.ConvertAll(a => a.ObjectId).GetEnumerator(); }
     }
 

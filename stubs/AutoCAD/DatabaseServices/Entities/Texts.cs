@@ -78,7 +78,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string Tag { get; set; } = "";
         internal override string DxfName { get { return "ATTRIB"; } }
-        // Takes the definition's tag, text, style and layer, placed by the block's transform.
+        // Takes the definition's tag, text, style and properties, placed by the block's transform. The layer goes by name,
+        // so that a layer set before the attribute joins the drawing (on AppendAttribute) is the one it gets.
         public void SetAttributeFromBlock(AttributeDefinition attDef, Matrix3d blockTransform)
         {
             Tag = attDef.Tag;
@@ -88,7 +89,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Rotation = attDef.Rotation;
             WidthFactor = attDef.WidthFactor;
             TextStyleId = attDef.TextStyleId;
-            SetPropertiesFrom(attDef);
+            Layer = attDef.Layer;
+            Color = attDef.Color;
+            Linetype = attDef.Linetype;
+            LinetypeId = attDef.LinetypeId;
+            LineWeight = attDef.LineWeight;
+            Visible = attDef.Visible;
             TransformBy(blockTransform);
         }
     }
