@@ -62,7 +62,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             get { return layerId.IsValid ? ((LayerTableRecord)layerId.Target).Name : layer ?? "0"; }
             set
             {
-                if (Database == null) { layer = value; return; }
+                if (Database == null) { layer = value; layerId = ObjectId.Null; return; }
                 var lt = (LayerTable)Database.LayerTableId.Target;
                 if (!lt.Has(value)) throw new Runtime.Exception(Runtime.ErrorStatus.KeyNotFound, "no layer " + value);
                 layerId = lt[value];
