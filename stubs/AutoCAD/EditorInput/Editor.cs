@@ -23,10 +23,11 @@ namespace Autodesk.AutoCAD.EditorInput
 
         Database Db { get { return document.Database; } }
 
+        // Setting the UCS sets the drawing's UCSXDIR too.
         public Matrix3d CurrentUserCoordinateSystem
         {
             get { return ucs; }
-            set { ucs = value; }
+            set { ucs = value; Db.Ucsxdir = Vector3d.XAxis.TransformBy(value).GetNormal(); }
         }
 
         public void WriteMessage(string message, params object[] parameter)

@@ -44,9 +44,8 @@ namespace Autodesk.AutoCAD.EditorInput
             var ucsId = Current.UcsId;
             if (!ucsId.IsValid || ucsId.IsErased) return;
             var u = (UcsTableRecord)ucsId.GetObject(OpenMode.ForRead);
-            ucs = Matrix3d.AlignCoordinateSystem(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis,
+            CurrentUserCoordinateSystem = Matrix3d.AlignCoordinateSystem(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis,
                 u.Origin, u.XAxis, u.YAxis, u.XAxis.CrossProduct(u.YAxis));
-            Db.Ucsxdir = u.XAxis;
         }
 
         public void Regen() { }
