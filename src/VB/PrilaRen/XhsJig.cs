@@ -55,16 +55,16 @@ namespace PrilaRen
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
             double dblbs = 1.0d;
-            if (!File.Exists(GetPathNow() + @"\fcadini\blxs.dat"))
+            if (!File.Exists(GetPathNow() + @"/fcadini/blxs.dat"))
             {
-                if (!new DirectoryInfo(GetPathNow() + @"\fcadini").Exists)
+                if (!new DirectoryInfo(GetPathNow() + @"/fcadini").Exists)
                 {
-                    Directory.CreateDirectory(GetPathNow() + @"\fcadini");
+                    Directory.CreateDirectory(GetPathNow() + @"/fcadini");
                 }
-                FileStream FCADfs = new FileStream(GetPathNow() + @"\fcadini\blxs.dat", FileMode.Create);
+                FileStream FCADfs = new FileStream(GetPathNow() + @"/fcadini/blxs.dat", FileMode.Create);
                 FCADfs.Close();
                 FCADfs.Dispose();
-                StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"\fcadini\blxs.dat");
+                StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"/fcadini/blxs.dat");
                 FCADsw.WriteLine(1.0d);
                 FCADsw.Close();
                 dblbs = 1.0d;
@@ -73,29 +73,29 @@ namespace PrilaRen
             {
                 try
                 {
-                    StreamReader FCADsr = new StreamReader(GetPathNow() + @"\fcadini\blxs.dat");
+                    StreamReader FCADsr = new StreamReader(GetPathNow() + @"/fcadini/blxs.dat");
                     dblbs = double.Parse(FCADsr.ReadLine().Trim());
                     FCADsr.Close();
                 }
                 catch
                 {
-                    StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"\fcadini\blxs.dat");
+                    StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"/fcadini/blxs.dat");
                     FCADsw.WriteLine(1.0d);
                     FCADsw.Close();
                     dblbs = 1.0d;
                 }
             }
             double dblpc = 1.0d;
-            if (!File.Exists(GetPathNow() + @"\fcadini\insertbs.dat"))
+            if (!File.Exists(GetPathNow() + @"/fcadini/insertbs.dat"))
             {
-                if (!new DirectoryInfo(GetPathNow() + @"\fcadini").Exists)
+                if (!new DirectoryInfo(GetPathNow() + @"/fcadini").Exists)
                 {
-                    Directory.CreateDirectory(GetPathNow() + @"\fcadini");
+                    Directory.CreateDirectory(GetPathNow() + @"/fcadini");
                 }
-                FileStream FCADfs = new FileStream(GetPathNow() + @"\fcadini\insertbs.dat", FileMode.Create);
+                FileStream FCADfs = new FileStream(GetPathNow() + @"/fcadini/insertbs.dat", FileMode.Create);
                 FCADfs.Close();
                 FCADfs.Dispose();
-                StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"\fcadini\insertbs.dat");
+                StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"/fcadini/insertbs.dat");
                 FCADsw.WriteLine(1.0d);
                 FCADsw.Close();
                 dblpc = 1.0d;
@@ -104,13 +104,13 @@ namespace PrilaRen
             {
                 try
                 {
-                    StreamReader FCADsr = new StreamReader(GetPathNow() + @"\fcadini\insertbs.dat");
+                    StreamReader FCADsr = new StreamReader(GetPathNow() + @"/fcadini/insertbs.dat");
                     dblpc = double.Parse(FCADsr.ReadLine().Trim());
                     FCADsr.Close();
                 }
                 catch
                 {
-                    StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"\fcadini\insertbs.dat");
+                    StreamWriter FCADsw = new StreamWriter(GetPathNow() + @"/fcadini/insertbs.dat");
                     FCADsw.WriteLine(1.0d);
                     FCADsw.Close();
                     dblpc = 1.0d;

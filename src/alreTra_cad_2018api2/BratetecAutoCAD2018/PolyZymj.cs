@@ -83,15 +83,15 @@ namespace PrilaRen
         {
             BratetecDataBase bratetecData = new BratetecDataBase();
             double blxs;
-            if (!File.Exists(GetPathNow() + "\\fcadini\\blxs.dat"))
+            if (!File.Exists(GetPathNow() + "/fcadini/blxs.dat"))
             {
-                DirectoryInfo dir = new DirectoryInfo(GetPathNow() + "\\fcadini");
+                DirectoryInfo dir = new DirectoryInfo(GetPathNow() + "/fcadini");
                 if (!dir.Exists)
-                    Directory.CreateDirectory(GetPathNow() + "\\fcadini");
-                FileStream file11 = new FileStream(GetPathNow() + "\\fcadini\\blxs.dat", FileMode.Create);
+                    Directory.CreateDirectory(GetPathNow() + "/fcadini");
+                FileStream file11 = new FileStream(GetPathNow() + "/fcadini/blxs.dat", FileMode.Create);
                 file11.Close();
                 file11.Dispose();
-                StreamWriter sw = new StreamWriter(GetPathNow() + "\\fcadini\\blxs.dat");
+                StreamWriter sw = new StreamWriter(GetPathNow() + "/fcadini/blxs.dat");
                 sw.WriteLine(1);
                 sw.Close();
                 blxs = 1;
@@ -100,14 +100,14 @@ namespace PrilaRen
             {
                 try
                 {
-                    using (StreamReader sr = new StreamReader(GetPathNow() + "\\fcadini\\blxs.dat"))
+                    using (StreamReader sr = new StreamReader(GetPathNow() + "/fcadini/blxs.dat"))
                     {
                         blxs = double.Parse(sr.ReadLine().Trim());
                     }
                 }
                 catch
                 {
-                    StreamWriter sw = new StreamWriter(GetPathNow() + "\\fcadini\\blxs.dat");
+                    StreamWriter sw = new StreamWriter(GetPathNow() + "/fcadini/blxs.dat");
                     sw.WriteLine(1);
                     sw.Close();
                     blxs = 1;

@@ -89,13 +89,13 @@ namespace PrilaRen
         {
             //比例
             double drawingScale;
-            string filename = GetPathNow() + "\\fcadini\\blxs.dat";
+            string filename = GetPathNow() + "/fcadini/blxs.dat";
             if (!File.Exists(filename))
             {
-                DirectoryInfo dirInfo = new DirectoryInfo(GetPathNow() + "\\fcadini");
+                DirectoryInfo dirInfo = new DirectoryInfo(GetPathNow() + "/fcadini");
                 if (!dirInfo.Exists)
                 {
-                    Directory.CreateDirectory(GetPathNow() + "\\fcadini");
+                    Directory.CreateDirectory(GetPathNow() + "/fcadini");
                 }
                 FileStream f = new FileStream(filename, FileMode.Create);
                 f.Close();
