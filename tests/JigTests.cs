@@ -174,7 +174,7 @@ namespace PrilaRen.Tests
             Assert.Contains("喷头距主参考点距离1442", said);
         }
 
-        [Fact(Skip = "waits for Entity.IntersectWith (curves)")]
+        [Fact]
         public void MoveDbObjectCollection3_moves_along_the_line_to_its_first_reference_point()
         {
             Drawing.Open();
@@ -225,7 +225,7 @@ namespace PrilaRen.Tests
             Assert.Contains("列间距为5700", said);
         }
 
-        [Fact(Skip = "waits for Entity.IntersectWith (curves)")]
+        [Fact]
         public void MoveDbObjectCollectionDq_moves_along_the_projection_by_whole_steps()
         {
             Drawing.Open();
@@ -240,7 +240,7 @@ namespace PrilaRen.Tests
 
         // ---- area jigs ----
 
-        [Fact(Skip = "waits for Polyline.Area (curves)")]
+        [Fact]
         public void PolyZymj_adds_a_vertex_a_drag_and_measures_the_area_in_square_metres()
         {
             Drawing.Open();
@@ -258,7 +258,7 @@ namespace PrilaRen.Tests
             Near(1000, 4000, jig.dbText.Position);
         }
 
-        [Fact(Skip = "waits for Polyline.Area (curves)")]
+        [Fact]
         public void RectZymj_measures_the_turned_rectangle_at_the_drawing_scale()
         {
             Drawing.Open();
@@ -305,7 +305,7 @@ namespace PrilaRen.Tests
             Assert.False(jig.is_keyword);
         }
 
-        [Fact(Skip = "waits for Line.Angle (curves)")]
+        [Fact]
         public void PtfgY_after_the_first_turns_the_grid_along_the_line_from_point1()
         {
             Drawing.Open();
@@ -409,7 +409,7 @@ namespace PrilaRen.Tests
             Assert.Equal(300, jig.line1.Length, 9);
         }
 
-        [Fact(Skip = "waits for Entity.IntersectWith (curves)")]
+        [Fact]
         public void JjxsJig_measures_across_to_the_boundary_and_cancels_along_it()
         {
             Drawing.Open();
@@ -438,7 +438,7 @@ namespace PrilaRen.Tests
             Near(-200, 1000, jig.line3.EndPoint);
         }
 
-        [Fact(Skip = "waits for Entity.IntersectWith (curves)")]
+        [Fact]
         public void RotateDimJig_at_an_angle_meets_the_extension_lines()
         {
             Drawing.Open();
