@@ -337,6 +337,26 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
+        public void XhsJig_brings_a_missing_block_from_tuku_beside_the_library()
+        {
+            string tuku = Path.Combine(new XhsJig().GetPathNow(), "tuku");
+            Directory.CreateDirectory(tuku);
+            try
+            {
+                Drawing.Open();
+                new BratetecDataBase().AppendEntity(new Circle(Point3d.Origin, Vector3d.ZAxis, 300));
+                new BratetecDataBase().SaveAs(Path.Combine(tuku, "xhssno.dwg"));
+                Drawing.Open();
+                var jig = new XhsJig { TypeA = 1, dblR = 1 };
+                Assert.Equal(PromptStatus.OK, Drag(jig, "50,60"));
+                Assert.Equal("xhssno", jig.blkRef.Name);
+                Assert.Equal(300, ((Circle)Drawing.Get<BlockTableRecord>(jig.blkRef.BlockTableRecord).Cast<ObjectId>().Select(id => id.GetObject(OpenMode.ForRead)).Single()).Radius);
+                Near(50, 60, jig.blkRef.Position);
+            }
+            finally { Directory.Delete(tuku, true); }
+        }
+
+        [Fact]
         public void CircleJig_puts_the_circle_at_the_click_with_radius_dblR_times_1000()
         {
             Drawing.Open();
