@@ -14,6 +14,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId TextStyleId { get; set; }
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         internal override string DxfName { get { return "TEXT"; } }
+        // Added without a style, it takes the drawing's current text style.
+        internal override void OnAppended() { base.OnAppended(); if (TextStyleId.IsNull) TextStyleId = Database.Textstyle; }
         internal override Point3d? FilterPoint { get { return Position; } }
         // The box of the text's line: as wide as its characters at the height and width factor, turned by its rotation.
         public override Extents3d GeometricExtents
@@ -44,6 +46,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Rotation { get; set; }
         public ObjectId TextStyleId { get; set; }
         internal override string DxfName { get { return "MTEXT"; } }
+        // Added without a style, it takes the drawing's current text style.
+        internal override void OnAppended() { base.OnAppended(); if (TextStyleId.IsNull) TextStyleId = Database.Textstyle; }
         internal override Point3d? FilterPoint { get { return Location; } }
         // Location is the top left corner; one line of text as wide as Width, or as its characters.
         public override Extents3d GeometricExtents
@@ -78,7 +82,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string Tag { get; set; } = "";
         internal override string DxfName { get { return "ATTRIB"; } }
-        // Takes the definition's tag, text, style and layer, placed by the block's transform.
+        // Takes the definition's tag, text, style and properties, placed by the block's transform. The layer goes by name,
+        // so that a layer set before the attribute joins the drawing (on AppendAttribute) is the one it gets.
         public void SetAttributeFromBlock(AttributeDefinition attDef, Matrix3d blockTransform)
         {
             Tag = attDef.Tag;
@@ -88,7 +93,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Rotation = attDef.Rotation;
             WidthFactor = attDef.WidthFactor;
             TextStyleId = attDef.TextStyleId;
-            SetPropertiesFrom(attDef);
+            Layer = attDef.Layer;
+            Color = attDef.Color;
+            Linetype = attDef.Linetype;
+            LinetypeId = attDef.LinetypeId;
+            LineWeight = attDef.LineWeight;
+            Visible = attDef.Visible;
             TransformBy(blockTransform);
         }
     }
