@@ -421,14 +421,14 @@ namespace PrilaRen
                                     if (arc1 != null)
                                     {
                                         aa = arc1.Center;
-                                        if (aa.DistanceTo(pt3d2) <= 0.1)
+                                        if (arc1.StartPoint.DistanceTo(pt3d2) <= 0.1 || arc1.EndPoint.DistanceTo(pt3d2) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
                                             ent1.Erase();
                                             point3dCol.Add(arc1.StartPoint);
                                             point3dCol.Add(arc1.EndPoint);
+                                            k4 = k4 + 2;
                                         }
-                                        k4 = k4 + 2;
                                     }
                                     else
                                     {
@@ -601,14 +601,14 @@ namespace PrilaRen
                                     if (arc1 != null)
                                     {
                                         Point3d aa = arc1.Center;
-                                        if (aa.DistanceTo(pt3d2) <= 0.1)
+                                        if (arc1.StartPoint.DistanceTo(pt3d2) <= 0.1 || arc1.EndPoint.DistanceTo(pt3d2) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
                                             ent1.Erase();
                                             point3dCol.Add(arc1.StartPoint);
                                             point3dCol.Add(arc1.EndPoint);
+                                            k4 = k4 + 2;
                                         }
-                                        k4 = k4 + 2;
                                     }
                                     else
                                     {
