@@ -578,7 +578,7 @@ namespace PrilaRen
                                     pt3d[i] = a.GetClosestPointTo(pt3d[i], false);
                                     dblCol1.Add(a.StartPoint.DistanceTo(pt3d[i]));
                                 }
-                                dbCol = a.GetSplitCurves(dblCol1);
+                                dbCol = a.GetSplitCurves(pt3d);
                             }
                             if (dbCol.Count>1) 
                             {
