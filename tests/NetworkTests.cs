@@ -177,13 +177,16 @@ namespace PrilaRen.Tests
 
         // ---- sorting ----
 
-        [Fact]
-        public void XPaixuObjectId_groups_heads_into_rows_by_Y_snapping_them_within_jd_and_orders_each_row_by_X()
+        [Theory]
+        [InlineData(false, "0,0 1000,0 2000,0 | 0,505 1000,505 2000,505 | 0,700 | 0,1000 1000,1000")]
+        [InlineData(true, "2000,0 2000,498 | 1000,0 1000,500 1000,1000 | 0,0 0,505 0,700 0,1000")]
+        public void XPaixuObjectId_groups_heads_into_rows_by_UCS_Y_snapping_them_within_jd_and_orders_each_row_by_UCS_X(bool turned, string expected)
         {
-            Drawing.Open();
+            var ed = Drawing.Open().Editor;
+            if (turned) ed.CurrentUserCoordinateSystem = Matrix3d.Rotation(Math.PI / 2, Vector3d.ZAxis, Point3d.Origin);
             int[] num; int n;
             var g = Me.XPaixuObjectId(Ids(Heads(2000, 0, 0, 505, 1000, 0, 2000, 498, 0, 0, 1000, 500, 1000, 1000, 0, 1000, 0, 700)), 10, out num, out n);
-            Assert.Equal("0,0 1000,0 2000,0 | 0,505 1000,505 2000,505 | 0,700 | 0,1000 1000,1000", Groups(g, n, num));
+            Assert.Equal(expected, Groups(g, n, num));
         }
 
         [Fact]
