@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.Colors
         public byte Red { get; }
         public byte Green { get; }
         public byte Blue { get; }
-        public bool IsByLayer { get { return ColorMethod == ColorMethod.ByLayer; } }
         public static Color FromColorIndex(ColorMethod method, short index)
         {
             if (index == 256) method = ColorMethod.ByLayer;

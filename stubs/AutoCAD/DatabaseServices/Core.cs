@@ -90,8 +90,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Database Database { get { return db; } }
         public ObjectId OwnerId { get; internal set; }
         public bool IsErased { get; private set; }
-        public bool IsNewObject { get { return db == null; } }
-        public bool IsWriteEnabled { get { return true; } }
 
         public void Erase() { Erase(true); }
         public virtual void Erase(bool erasing)
@@ -176,7 +174,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         readonly Database db;
         internal TransactionManager(Database database) { db = database; }
         public Transaction StartTransaction() { return new Transaction(db); }
-        public Transaction TopTransaction { get { return null; } }
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) { return new Transaction(db).GetObject(id, mode, openErased); }
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) { }
     }

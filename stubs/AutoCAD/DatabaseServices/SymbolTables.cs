@@ -81,7 +81,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly List<Entity> entities = new List<Entity>();
 
         public Point3d Origin { get; set; }
-        public bool IsLayout { get { return Name != null && Name.StartsWith("*", StringComparison.Ordinal); } }
         public bool HasAttributeDefinitions { get { return entities.Any(e => e is AttributeDefinition && !e.IsErased); } }
 
         // A record not yet in a database keeps its entities (with a null id) until the block table adds it.
@@ -119,9 +118,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
         public ObjectId LinetypeObjectId { get; set; }
-        public bool IsOff { get; set; }
-        public bool IsFrozen { get; set; }
-        public bool IsLocked { get; set; }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLineWeightDefault;
         // Whether an entity, here or in a block definition, stands on the layer.
         public bool IsUsed
@@ -134,9 +130,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string FileName { get; set; } = "";
         public string BigFontFileName { get; set; } = "";
-        public double TextSize { get; set; }
-        public double XScale { get; set; } = 1;
-        public double ObliquingAngle { get; set; }
     }
 
     public class DimStyleTableRecord : SymbolTableRecord

@@ -62,7 +62,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowNone { get; set; }
         public Point3d BasePoint { get; set; }
         public bool UseBasePoint { get; set; }
-        public bool UseDashedLine { get; set; }
     }
 
     public class PromptCornerOptions : PromptPointOptions
@@ -117,7 +116,6 @@ namespace Autodesk.AutoCAD.EditorInput
         internal readonly List<bool> exactly = new List<bool>();
         public PromptEntityOptions(string message) : base(message) { }
         public bool AllowNone { get; set; }
-        public void SetRejectMessage(string message) { }
         public void AddAllowedClass(Type type, bool exactMatch) { allowed.Add(type); exactly.Add(exactMatch); }
         internal bool Allows(Entity e)
         {
@@ -131,8 +129,6 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptSelectionOptions
     {
         public string MessageForAdding { get; set; } = "Select objects:";
-        public string MessageForRemoval { get; set; }
-        public bool SingleOnly { get; set; }
     }
 
     public class PromptSaveFileOptions : PromptOptions
@@ -141,7 +137,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public string Filter { get; set; }
         public int FilterIndex { get; set; }
         public string DialogCaption { get; set; }
-        public string InitialFileName { get; set; }
     }
 
     public class PromptOpenFileOptions : PromptOptions

@@ -33,7 +33,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         readonly TypedValue[] values;
         public SelectionFilter(TypedValue[] value) { values = value ?? new TypedValue[0]; }
-        public TypedValue[] GetFilter() { return values; }
 
         internal bool Matches(Entity e)
         {

@@ -82,7 +82,6 @@ namespace Autodesk.AutoCAD.Geometry
             return to * from.Inverse();
         }
 
-        public Vector3d Translation => Column(3);
 
         public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(Point3d.Origin + Column(3), Column(0), Column(1), Column(2));
 

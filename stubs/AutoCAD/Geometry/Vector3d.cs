@@ -25,7 +25,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         public Vector3d Negate() => -this;
         public Vector3d DivideBy(double value) => this / value;
-        public Vector3d MultiplyBy(double value) => this * value;
         public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
 

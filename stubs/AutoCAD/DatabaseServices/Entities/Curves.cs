@@ -559,7 +559,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void RemoveVertexAt(int index) { vertices.RemoveAt(index); }
         public Point2d GetPoint2dAt(int index) { return vertices[index].Point; }
         public Point3d GetPoint3dAt(int index) { return new Point3d(vertices[index].Point.X, vertices[index].Point.Y, Elevation); }
-        public double GetBulgeAt(int index) { return vertices[index].Bulge; }
         public double GetStartWidthAt(int index) { return vertices[index].StartWidth; }
         public double GetEndWidthAt(int index) { return vertices[index].EndWidth; }
         public override Point3d StartPoint { get { return GetPoint3dAt(0); } }

@@ -85,8 +85,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool Visible { get; set; } = true;
         public bool Highlighted { get; private set; }
         public void Highlight() { Highlighted = true; }
-        public void Unhighlight() { Highlighted = false; }
-        public ObjectId BlockId { get { return OwnerId; } }
         // Redraws the entity; nothing is shown here.
         public void Draw() { }
 

@@ -92,8 +92,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public abstract class Dimension : Entity
     {
         public Point3d TextPosition { get; set; }
-        public string DimensionText { get; set; } = "";
-        public ObjectId DimensionStyle { get; set; }
     }
 
     public class RotatedDimension : Dimension

@@ -74,7 +74,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class AttributeDefinition : DBText
     {
         public string Tag { get; set; } = "";
-        public string Prompt { get; set; } = "";
         internal override string DxfName { get { return "ATTDEF"; } }
     }
 
