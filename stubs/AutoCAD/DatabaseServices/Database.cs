@@ -224,20 +224,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         bool SpaceExtents(string space, out Extents3d extents)
         {
-            bool any = false;
             extents = new Extents3d();
             var bt = (BlockTable)BlockTableId.Target;
-            if (!bt.Has(space)) return false;
-            foreach (ObjectId id in (BlockTableRecord)bt[space].Target)
-            {
-                Extents3d x;
-                if (id.IsErased) continue;
-                try { x = ((Entity)id.Target).GeometricExtents; }
-                catch (Runtime.Exception) { continue; }
-                if (any) extents.AddExtents(x); else extents = x;
-                any = true;
-            }
-            return any;
+            return bt.Has(space) && Geo.Union(((BlockTableRecord)bt[space].Target).entities, out extents);
         }
     }
 }

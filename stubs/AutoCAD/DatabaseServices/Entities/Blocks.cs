@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -73,28 +74,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             get
             {
-                bool any = false;
-                var x = new Extents3d();
-                var m = BlockTransform;
                 var btr = (BlockTableRecord)BlockTableRecord.GetObject(OpenMode.ForRead);
-                foreach (var e in btr.entities)
-                {
-                    if (e.IsErased || e is AttributeDefinition) continue;
-                    Extents3d ex;
-                    try { ex = e.GeometricExtents; } catch (Runtime.Exception) { continue; }
-                    ex.TransformBy(m);
-                    if (any) x.AddExtents(ex); else x = ex;
-                    any = true;
-                }
-                foreach (var a in AttributeCollection.items)
-                {
-                    if (a.IsErased) continue;
-                    var ex = a.GeometricExtents;
-                    if (any) x.AddExtents(ex); else x = ex;
-                    any = true;
-                }
-                if (!any) return Geo.Box(Position);
-                return x;
+                var parts = btr.entities.Where(e => !(e is AttributeDefinition)).Select(e => e.GetTransformedCopy(BlockTransform)).Concat(AttributeCollection.items);
+                Extents3d x;
+                return Geo.Union(parts, out x) ? x : Geo.Box(Position);
             }
         }
 

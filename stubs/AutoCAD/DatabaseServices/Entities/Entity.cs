@@ -28,6 +28,23 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return x;
         }
 
+        // The box around the entities that have extents; false when none has.
+        public static bool Union(IEnumerable<Entity> entities, out Extents3d extents)
+        {
+            bool any = false;
+            extents = new Extents3d();
+            foreach (var e in entities)
+            {
+                Extents3d x;
+                if (e.IsErased) continue;
+                try { x = e.GeometricExtents; }
+                catch (Runtime.Exception) { continue; }
+                if (any) extents.AddExtents(x); else extents = x;
+                any = true;
+            }
+            return any;
+        }
+
         // Angle of a vector in the XY plane, 0 to 2π.
         public static double Angle(Vector3d v)
         {

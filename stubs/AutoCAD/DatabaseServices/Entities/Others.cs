@@ -63,17 +63,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             get
             {
-                bool any = false;
-                var x = new Extents3d();
-                foreach (var loop in loops)
-                    foreach (ObjectId id in loop)
-                    {
-                        if (!id.IsValid || id.IsErased) continue;
-                        var ex = ((Entity)id.GetObject(OpenMode.ForRead)).GeometricExtents;
-                        if (any) x.AddExtents(ex); else x = ex;
-                        any = true;
-                    }
-                if (!any) throw new Runtime.Exception(Runtime.ErrorStatus.NotApplicable, "a hatch without loops has no extents");
+                Extents3d x;
+                var boundary = loops.SelectMany(l => l).Where(id => id.IsValid).Select(id => (Entity)id.GetObject(OpenMode.ForRead));
+                if (!Geo.Union(boundary, out x)) throw new Runtime.Exception(Runtime.ErrorStatus.NotApplicable, "a hatch without loops has no extents");
                 return x;
             }
         }
