@@ -13,13 +13,7 @@ namespace PrilaRen.Tests
         public void Retang2_typed_at_the_example_draws_the_rectangle_turned_45_degrees()
         {
             Drawing.Answer("Retang2", "0,0", "100,50");
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(output);
-            try { Example.Program.Main(); }
-            finally { Console.SetOut(stdout); }
-
-            Assert.Contains("point1=(0,0,0),point2=(100,50,0)", output.ToString());
+            Assert.Contains("point1=(0,0,0),point2=(100,50,0)", Drawing.Output(() => Example.Program.Main()));
             var lines = Drawing.All<Line>();
             Assert.Equal(4, lines.Count);
             // Its Sampler turns the diagonal back by 45 degrees, builds the axis-aligned box, and turns the box by 45 degrees about point1.
@@ -37,10 +31,7 @@ namespace PrilaRen.Tests
         public void Retang2_ends_with_nothing_drawn_when_the_first_prompt_gets_Enter()
         {
             Drawing.Answer("Retang2", "");
-            var stdout = Console.Out;
-            Console.SetOut(new StringWriter());
-            try { Example.Program.Main(); }
-            finally { Console.SetOut(stdout); }
+            Drawing.Output(() => Example.Program.Main());
             Assert.Empty(Drawing.All<Entity>());
         }
 

@@ -16,15 +16,6 @@ namespace PrilaRen.Tests
         static void Near(Point3d expected, Point3d actual) { Assert.True(expected.IsEqualTo(actual, Tol), "expected " + expected + ", got " + actual); }
         static Database Db { get { return Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database; } }
         static string Name(ObjectId id) { return ((SymbolTableRecord)id.GetObject(OpenMode.ForRead)).Name; }
-        // What a job writes to the command line.
-        static string Output(Action job)
-        {
-            var stdout = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { job(); } finally { Console.SetOut(stdout); }
-            return output.ToString();
-        }
 
         [Theory]
         [InlineData(3, 4, 5, 9, 8, 1)]
@@ -299,9 +290,9 @@ namespace PrilaRen.Tests
             db.CreateLayer("管线", true);
             db.AddLine2p(P(0, 0), P(1, 0));
             db.CreateLayer("0", true);
-            Assert.Contains("没有名字为:无此层 的图层", Output(() => db.DelLayer("无此层")));
-            Assert.Contains("不能删除当前层", Output(() => db.DelLayer("0")));
-            Assert.Contains("图层存在其他图元,不能删除!", Output(() => db.DelLayer("管线")));
+            Assert.Contains("没有名字为:无此层 的图层", Drawing.Output(() => db.DelLayer("无此层")));
+            Assert.Contains("不能删除当前层", Drawing.Output(() => db.DelLayer("0")));
+            Assert.Contains("图层存在其他图元,不能删除!", Drawing.Output(() => db.DelLayer("管线")));
             var lt = (LayerTable)Db.LayerTableId.GetObject(OpenMode.ForRead);
             Assert.True(lt.Has("管线") && lt.Has("0"));
         }
@@ -315,7 +306,7 @@ namespace PrilaRen.Tests
             var line = db.AddLine2p(P(0, 0), P(1, 0));
             db.GetLayer("0", true);
             Tools.Erase(line);
-            Assert.Equal("", Output(() => db.DelLayer("管线")));
+            Assert.Equal("", Drawing.Output(() => db.DelLayer("管线")));
             Assert.True(id.IsErased);
             Assert.False(((LayerTable)Db.LayerTableId.GetObject(OpenMode.ForRead)).Has("管线"));
         }
@@ -332,7 +323,7 @@ namespace PrilaRen.Tests
             Assert.Equal(new[] { "tssdeng.shx", "hztxt.shx", "simsun.ttf", "" }, new[] { sa.FileName, sa.BigFontFileName, sb.FileName, sb.BigFontFileName });
             Assert.Equal(b, Db.Textstyle);
             ObjectId again = ObjectId.Null;
-            Assert.Contains("已存在名字为：工程字的字体", Output(() => again = db.CreateTextStyle("工程字", "x.shx", "", false, true)));
+            Assert.Contains("已存在名字为：工程字的字体", Drawing.Output(() => again = db.CreateTextStyle("工程字", "x.shx", "", false, true)));
             Assert.Equal(a, again);
             Assert.Equal(a, Db.Textstyle);
             Assert.Equal("tssdeng.shx", sa.FileName);
@@ -349,7 +340,7 @@ namespace PrilaRen.Tests
             Assert.Equal(id, db.GetTextStyle("工程字", true));
             Assert.Equal(id, Db.Textstyle);
             ObjectId none = id;
-            Assert.Contains("不存在名字为：无此字体的字体", Output(() => none = db.GetTextStyle("无此字体", true)));
+            Assert.Contains("不存在名字为：无此字体的字体", Drawing.Output(() => none = db.GetTextStyle("无此字体", true)));
             Assert.True(none.IsNull);
             Assert.Equal(id, Db.Textstyle);
         }
@@ -380,7 +371,7 @@ namespace PrilaRen.Tests
             db.AddLine2p(P(0, 0), P(10, 0));
             Drawing.Answer("5,0", "");
             ObjectId id = Db.Textstyle;
-            Assert.Contains("没选中文字", Output(() => id = db.GetTextStyle(true)));
+            Assert.Contains("没选中文字", Drawing.Output(() => id = db.GetTextStyle(true)));
             Assert.True(id.IsNull);
             Assert.Equal("Standard", Name(Db.Textstyle));
         }

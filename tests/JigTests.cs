@@ -21,11 +21,9 @@ namespace PrilaRen.Tests
         PromptStatus Drag(DrawJig jig, params string[] clicks)
         {
             Drawing.Answer(clicks);
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(output);
-            try { return Application.DocumentManager.MdiActiveDocument.Editor.Drag(jig).Status; }
-            finally { Console.SetOut(stdout); said = output.ToString(); }
+            var status = PromptStatus.None;
+            said = Drawing.Output(() => status = Application.DocumentManager.MdiActiveDocument.Editor.Drag(jig).Status);
+            return status;
         }
 
         static void Near(double x, double y, Point3d p) { Assert.True(p.DistanceTo(new Point3d(x, y, 0)) < 1e-6, "expected (" + x + "," + y + ") but got " + p); }

@@ -112,13 +112,8 @@ namespace PrilaRen.Tests
             var run = new[] { L(0, 0, 1000, 0), L(1000, 0, 1000, 1000), C(1000, 1000) };
             var gap = L(1000, 1100, 1000, 2000);
             var view = ed.GetCurrentView();
-            var said = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(said);
-            ObjectIdCollection got;
-            try { got = Me.CljA(Min, Max, 1); }
-            finally { Console.SetOut(stdout); }
-            Assert.Contains("共选择了3个实体", said.ToString());
+            ObjectIdCollection got = null;
+            Assert.Contains("共选择了3个实体", Drawing.Output(() => got = Me.CljA(Min, Max, 1)));
             // cha erases what it traces past the picked pipe, and the implied selection drops erased ids from the list.
             Assert.Equal(new[] { run[0] }, got.Cast<ObjectId>());
             Assert.True(run[1].IsErased && run[2].IsErased && !gap.IsErased);

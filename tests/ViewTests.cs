@@ -39,16 +39,6 @@ namespace PrilaRen.Tests
 
         static ObjectIdCollection Ids(params ObjectId[] ids) { return new ObjectIdCollection(ids); }
 
-        // What the job writes to the command line.
-        static string Output(Action job)
-        {
-            var stdout = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { job(); }
-            finally { Console.SetOut(stdout); }
-            return output.ToString();
-        }
 
         static readonly Point3d P00 = Point3d.Origin, P10050 = new Point3d(100, 50, 0);
 
@@ -64,7 +54,7 @@ namespace PrilaRen.Tests
         public void Window_zooms_centre_the_view_on_the_two_corners(string job, double x1, double y1, double x2, double y2)
         {
             Open();
-            Output(() => typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { new Point3d(x1, y1, 0), new Point3d(x2, y2, 0) }));
+            Drawing.Output(() => typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { new Point3d(x1, y1, 0), new Point3d(x2, y2, 0) }));
             AssertView((x1 + x2) / 2, (y1 + y2) / 2, Math.Abs(x2 - x1), Math.Abs(y2 - y1));
         }
 
@@ -104,9 +94,9 @@ namespace PrilaRen.Tests
         public void ZoomObjectIdCol_frames_only_the_given_entities_and_an_empty_collection_leaves_the_view(string job)
         {
             var ids = Open();
-            Output(() => typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { Ids(ids[0], ids[1]) }));
+            Drawing.Output(() => typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { Ids(ids[0], ids[1]) }));
             AssertView(80, 15, 260, 70);
-            Output(() => typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { Ids() }));
+            Drawing.Output(() => typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { Ids() }));
             AssertView(80, 15, 260, 70);
         }
 
@@ -128,7 +118,7 @@ namespace PrilaRen.Tests
         public void ZoomScaled_and_ZoomScale_divide_width_and_height_about_the_same_centre(string job, double scale)
         {
             Open();
-            Output(() => b.ZoomWindowk(P00, P10050));
+            Drawing.Output(() => b.ZoomWindowk(P00, P10050));
             typeof(BratetecDataBase).GetMethod(job).Invoke(b, new object[] { scale });
             AssertView(50, 25, 100 / scale, 50 / scale);
         }
@@ -147,7 +137,7 @@ namespace PrilaRen.Tests
         public void Zoom_about_a_centre_with_factor_0_moves_the_view_without_resizing_it()
         {
             Open();
-            Output(() => b.ZoomWindowk(P00, P10050));
+            Drawing.Output(() => b.ZoomWindowk(P00, P10050));
             b.Zoom(new Point3d(), new Point3d(), new Point3d(-5, 7, 0), 0);
             AssertView(-5, 7, 100, 50);
         }
@@ -184,7 +174,7 @@ namespace PrilaRen.Tests
         {
             Open();
             var id = b.CreateNamedView("V1", P00, P10050, false, false);
-            string said = Output(() => Assert.Equal(ObjectId.Null, b.CreateNamedView("V1", P00, new Point3d(10, 10, 0), false, true)));
+            string said = Drawing.Output(() => Assert.Equal(ObjectId.Null, b.CreateNamedView("V1", P00, new Point3d(10, 10, 0), false, true)));
             Assert.Contains("已存在名为：V1的视图", said);
             Assert.Equal(100, Drawing.Get<ViewTableRecord>(id).Width);
             AssertView(0, 0, 1000, 1000);
@@ -202,7 +192,7 @@ namespace PrilaRen.Tests
             b.EraseNamedView("V1");
             Assert.True(id.IsErased);
             b.ZoomScaled(2);
-            string said = Output(() => { b.SetCurrentNamedView("V1"); b.EraseNamedView("V1"); });
+            string said = Drawing.Output(() => { b.SetCurrentNamedView("V1"); b.EraseNamedView("V1"); });
             Assert.Equal(2, said.Split(new[] { "不存在名为：V1的视图" }, StringSplitOptions.None).Length - 1);
             AssertView(50, 25, 50, 25);
         }
@@ -247,7 +237,7 @@ namespace PrilaRen.Tests
         public void IfZoom_tells_whether_a_point_lies_outside_the_view(double x1, double y1, double x2, double y2, bool outside)
         {
             Open();
-            Output(() => b.ZoomWindowk(P00, P10050));
+            Drawing.Output(() => b.ZoomWindowk(P00, P10050));
             Assert.Equal(outside, View().IfZoom(new Point3d(x1, y1, 0), new Point3d(x2, y2, 0)));
         }
     }
