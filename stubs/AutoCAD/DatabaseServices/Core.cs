@@ -92,12 +92,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsErased { get; private set; }
 
         public void Erase() { Erase(true); }
-        public virtual void Erase(bool erasing)
-        {
-            if (IsErased == erasing) return;
-            IsErased = erasing;
-            if (db != null) db.OnErased(this, erasing);
-        }
+        public virtual void Erase(bool erasing) { IsErased = erasing; }
         public void UpgradeOpen() { }
         public void DowngradeOpen() { }
         public void Dispose() { }

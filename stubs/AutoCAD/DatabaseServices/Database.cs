@@ -77,8 +77,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return obj.ObjectId;
         }
 
-        internal virtual void OnErased(DBObject obj, bool erasing) { }
-
         public TransactionManager TransactionManager { get { return transactionManager; } }
         public ObjectId BlockTableId { get; private set; }
         public ObjectId LayerTableId { get; private set; }

@@ -108,6 +108,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Remove(ObjectIdCollection ids) { foreach (ObjectId id in ids) Remove(id); }
         public int NumEntities { get { return GetAllEntityIds().Length; } }
         public ObjectId[] GetAllEntityIds() { return ids.Where(i => !i.IsErased).ToArray(); }
-        internal override void CopyParts() { }
     }
 }

@@ -189,9 +189,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
         // ---- jigs ----
 
-        public PromptResult Drag(Jig jig)
+        public PromptResult Drag(DrawJig drawJig)
         {
-            var drawJig = (DrawJig)jig;
             var prompts = new JigPrompts(this);
             var status = drawJig.RunSampler(prompts);
             var last = prompts.Last;

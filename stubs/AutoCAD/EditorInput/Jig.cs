@@ -31,11 +31,7 @@ namespace Autodesk.AutoCAD.EditorInput
         }
     }
 
-    public abstract class Jig
-    {
-    }
-
-    public abstract class DrawJig : Jig
+    public abstract class DrawJig
     {
         protected abstract SamplerStatus Sampler(JigPrompts prompts);
         protected abstract bool WorldDraw(WorldDraw draw);
