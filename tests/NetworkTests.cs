@@ -114,10 +114,20 @@ namespace PrilaRen.Tests
             var view = ed.GetCurrentView();
             ObjectIdCollection got = null;
             Assert.Contains("共选择了3个实体", Drawing.Output(() => got = Me.CljA(Min, Max, 1)));
-            // cha erases what it traces past the picked pipe, and the implied selection drops erased ids from the list.
-            Assert.Equal(new[] { run[0] }, got.Cast<ObjectId>());
-            Assert.True(run[1].IsErased && run[2].IsErased && !gap.IsErased);
+            Assert.Equal(Set(run), Set(got.Cast<ObjectId>()));
             Assert.Equal((view.Width, view.CenterPoint), (ed.GetCurrentView().Width, ed.GetCurrentView().CenterPoint));
+        }
+
+        [Fact]
+        public void CljCs_and_CljA_leave_the_run_in_the_drawing_and_CljA_returns_it_as_the_implied_selection()
+        {
+            var ed = Drawing.Open("1500,1000").Editor;
+            var run = new[] { L(0, 0, 1000, 0), A(1000, 500, 500, -90, 0), L(1500, 500, 1500, 2000), Head(0, 0), C(1500, 2000) };
+            Assert.Equal(Set(run), Set(Me.CljCs(run[0], Min, Max, 1)));
+            Assert.Equal(Set(run), Set(Drawing.All<Entity>().Select(e => e.ObjectId)));
+            Assert.Equal(Set(run), Set(Me.CljA(Min, Max, 1).Cast<ObjectId>()));
+            Assert.Equal(Set(run), Set(Drawing.All<Entity>().Select(e => e.ObjectId)));
+            Assert.Equal(Set(run), Set(ed.SelectImplied().Value.GetObjectIds()));
         }
 
         [Fact]
@@ -130,6 +140,7 @@ namespace PrilaRen.Tests
             int k3, k4;
             Me.cha3(0, 2, pts, ids, out k3, out k4);
             Assert.Equal(Set(new[] { a, b, d, h }), Set(ids));
+            Assert.Equal(Set(new[] { a, b, d, h, far }), Set(Drawing.All<Entity>().Select(e => e.ObjectId)));
             Assert.Equal(2, k3);
             Assert.Equal(4, k4);
             Assert.Equal("1000,1000 2000,0", Pts(pts.Cast<Point3d>().Skip(2).OrderBy(p => p.X)));

@@ -399,7 +399,7 @@ namespace PrilaRen
                                     if (aa.DistanceTo(pt3d2) <= 0.1)
                                     {
                                         objIdCol.Add(oid2);
-                                        ent1.Erase();
+                                        ent1.Erase(false);
                                         point3dCol.Add(lin1.EndPoint);
                                         k4 = k4 + 1;
                                     }
@@ -409,7 +409,7 @@ namespace PrilaRen
                                         if (aa.DistanceTo(pt3d2) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
-                                            ent1.Erase();
+                                            ent1.Erase(false);
                                             point3dCol.Add(lin1.StartPoint);
                                             k4 = k4 + 1;
                                         }
@@ -424,7 +424,7 @@ namespace PrilaRen
                                         if (arc1.StartPoint.DistanceTo(pt3d2) <= 0.1 || arc1.EndPoint.DistanceTo(pt3d2) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
-                                            ent1.Erase();
+                                            ent1.Erase(false);
                                             point3dCol.Add(arc1.StartPoint);
                                             point3dCol.Add(arc1.EndPoint);
                                             k4 = k4 + 2;
@@ -446,7 +446,7 @@ namespace PrilaRen
                                                 if (pt33.DistanceTo(pt3d2) <= 0.1)
                                                 {
                                                     objIdCol.Add(oid2);
-                                                    ent1.Erase();
+                                                    ent1.Erase(false);
                                                     point3dCol.Add(pt34);
                                                     k4 = k4 + 1;
                                                 }
@@ -455,7 +455,7 @@ namespace PrilaRen
                                                     if (pt34.DistanceTo(pt3d2) <= 0.1)
                                                     {
                                                         objIdCol.Add(oid2);
-                                                        ent1.Erase();
+                                                        ent1.Erase(false);
                                                         point3dCol.Add(pt33);
                                                         k4 = k4 + 1;
                                                     }
@@ -469,7 +469,7 @@ namespace PrilaRen
                                                 }
                                             }
 
-                                            ent1.Erase();
+                                            ent1.Erase(false);
 
                                         }
                                         else
@@ -482,7 +482,7 @@ namespace PrilaRen
                                                 {
                                                     objIdCol.Add(oid2);
                                                 }
-                                                ent1.Erase();
+                                                ent1.Erase(false);
                                             }
 
 
@@ -511,7 +511,7 @@ namespace PrilaRen
                                     if (pt3d2.DistanceTo(br.Position) <= 0.1)
                                     {
                                         objIdCol.Add(oid2);
-                                        ent.Erase();
+                                        ent.Erase(false);
                                     }
                                 }
                                 else
@@ -522,7 +522,7 @@ namespace PrilaRen
                                         if (pt3d2.DistanceTo(cir.Center) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
-                                            ent.Erase();
+                                            ent.Erase(false);
                                         }
                                     }
                                 }
@@ -579,7 +579,7 @@ namespace PrilaRen
                                     if (aa.DistanceTo(pt3d2) <= 0.1)
                                     {
                                         objIdCol.Add(oid2);
-                                        ent1.Erase();
+                                        ent1.Erase(false);
                                         point3dCol.Add(lin1.EndPoint);
                                         k4 = k4 + 1;
                                     }
@@ -589,7 +589,7 @@ namespace PrilaRen
                                         if (aa.DistanceTo(pt3d2) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
-                                            ent1.Erase();
+                                            ent1.Erase(false);
                                             point3dCol.Add(lin1.StartPoint);
                                             k4 = k4 + 1;
                                         }
@@ -604,7 +604,7 @@ namespace PrilaRen
                                         if (arc1.StartPoint.DistanceTo(pt3d2) <= 0.1 || arc1.EndPoint.DistanceTo(pt3d2) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
-                                            ent1.Erase();
+                                            ent1.Erase(false);
                                             point3dCol.Add(arc1.StartPoint);
                                             point3dCol.Add(arc1.EndPoint);
                                             k4 = k4 + 2;
@@ -623,7 +623,7 @@ namespace PrilaRen
                                             }
 
 
-                                            ent1.Erase();
+                                            ent1.Erase(false);
 
                                         }
                                         else
@@ -636,7 +636,7 @@ namespace PrilaRen
                                                 {
                                                     objIdCol.Add(oid2);
                                                 }
-                                                ent1.Erase();
+                                                ent1.Erase(false);
                                             }
 
 
@@ -665,7 +665,7 @@ namespace PrilaRen
                                     if (pt3d2.DistanceTo(br.Position) <= 0.1)
                                     {
                                         objIdCol.Add(oid2);
-                                        ent.Erase();
+                                        ent.Erase(false);
                                     }
                                 }
                                 else
@@ -676,7 +676,7 @@ namespace PrilaRen
                                         if (pt3d2.DistanceTo(cir.Center) <= 0.1)
                                         {
                                             objIdCol.Add(oid2);
-                                            ent.Erase();
+                                            ent.Erase(false);
                                         }
                                     }
                                 }
