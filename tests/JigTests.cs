@@ -236,6 +236,24 @@ namespace PrilaRen.Tests
             Assert.Contains("间距为400", said);
         }
 
+        [Fact]
+        public void Move_jigs_on_a_whole_step_move_the_copies_to_the_click()
+        {
+            Drawing.Open();
+            var m = new MoveDbObjectCollection { point1 = new Point3d(0, 0, 0), fbc = 100, dbObjCol = Pipes() };
+            Drag(m, "1100,0");
+            Near(1100, 0, At(m.dbObjColNew[0]));
+            var m2 = new MoveDbObjectCollection2 { point1 = new Point3d(0, 0, 0), pointFirst = new Point3d(-1000, 0, 0), is_hasSecond = false, is_bc = true, fbc = 100, dbObjCol = Pipes() };
+            Drag(m2, "0,1100");
+            Near(0, 1100, At(m2.dbObjColNew[0]));
+            var m3 = new MoveDbObjectCollection3 { point1 = new Point3d(0, 0, 0), pointFirst = new Point3d(-1000, 0, 0), is_hasSecond = false, is_bc = true, fbc = 100, dbObjCol = Pipes() };
+            Drag(m3, "1100,300");   // projected onto the line to pointFirst
+            Near(1100, 0, At(m3.dbObjColNew[0]));
+            var dq = new MoveDbObjectCollectionDq { point1 = new Point3d(0, 0, 0), fbc = 100, ang = Math.PI / 2, dbObjCol = Pipes() };
+            Drag(dq, "1100,300");
+            Near(1100, 0, At(dq.dbObjColNew[0]));
+        }
+
         // ---- area jigs ----
 
         [Fact]
@@ -396,6 +414,17 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
+        public void ArcDrawJig_through_three_points_picked_clockwise_passes_the_second()
+        {
+            Drawing.Open();
+            var jig = new ArcDrawJig { intType = 1, pointqd = new Point3d(0, 0, 0), point2 = new Point3d(1000, 1000, 0) };
+            Drag(jig, "2000,0");
+            Near(1000, 0, jig.arc1.Center);
+            Assert.Equal(0, jig.arc1.StartAngle, 9);   // 0° to 180° counter-clockwise: over (1000,1000)
+            Assert.Equal(Math.PI, jig.arc1.EndAngle, 9);
+        }
+
+        [Fact]
         public void RectDrawJig_draws_the_box_on_its_diagonal_and_holds_it_on_a_flat_click()
         {
             Drawing.Open();
@@ -439,6 +468,16 @@ namespace PrilaRen.Tests
             jig.vec = new Vector2d(0, 1);   // moving along the boundary meets it nowhere
             Assert.Equal(PromptStatus.Cancel, Drag(jig, "500,500"));
             Assert.Contains("边界选择错误", said);
+        }
+
+        [Fact]
+        public void JjxsJig_hands_its_caller_the_point_on_the_boundary()
+        {
+            Drawing.Open();
+            var jig = new JjxsJig { pointStart = new Point3d(0, 0, 0), pointDes = new Point3d(1000, 0, 0) };
+            Drag(jig, "2500,800");
+            Assert.Contains("间距为2500", said);
+            Near(2500, 0, jig.point3);
         }
 
         [Fact]

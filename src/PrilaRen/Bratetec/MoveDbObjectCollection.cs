@@ -58,6 +58,7 @@ namespace PrilaRen
             {
 
                 int ljj2 = (int)(((int)(dPoint.DistanceTo(point1) / fbc)) * fbc);
+                point3 = dPoint;
                 if (Math.Abs(ljj2 - dPoint.DistanceTo(point1)) > 0.1)
                 {
                     double ang = vec.Angle;

@@ -75,6 +75,7 @@ namespace PrilaRen
             if (is_bc)
             {
                 int number = (int)(((int)(dPoint.DistanceTo(point1) / fbc)) * fbc);
+                point3 = dPoint;
                 if (Math.Abs(number - dPoint.DistanceTo(point1)) > 0.1)
                 {
                     double ang = (bratetecData.Point3dto2d(dPoint) - bratetecData.Point3dto2d(point1)).Angle;

@@ -63,6 +63,7 @@ namespace PrilaRen
             if (fbc > 0)
             {
                 int jj = (int)((int)(pwcs.DistanceTo(point1) / fbc) * fbc);
+                point3 = pwcs;
                 if (Math.Abs(jj - pwcs.DistanceTo(point1)) > .1)
                 {
                     double ja = vec.Angle;

@@ -78,6 +78,7 @@ namespace PrilaRen
                 }
                 CircularArc3d totalArc = new CircularArc3d(pointqd, point2, pointzd);
                 pointCen = new Point3d(totalArc.Center.X, totalArc.Center.Y, totalArc.Center.Z);
+                if (totalArc.Normal.Z < 0) { Point2d pt = pt2qd; pt2qd = pt2zd; pt2zd = pt; }
             }
             pt2Cen = new Point2d(pointCen.X, pointCen.Y);
             vec = pt2qd - pt2Cen;

@@ -80,7 +80,7 @@ namespace PrilaRen
 
             point2 = acPos;
             //绘制
-            Point3d point3 = megData.PointZto0(point2);
+            point3 = megData.PointZto0(point2);
             Point3d point4 = Tools.GetPolarPoint(point3, vec.Angle + Math.PI / 2 , 100);
             Line lineStart = new Line(megData.PointZto0(pointStart), megData.PointZto0(pointDes));
             Line lineMove = new Line(point3, point4);
