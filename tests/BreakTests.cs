@@ -142,6 +142,16 @@ namespace PrilaRen.Tests
             Assert.Equal("L 0,0 10,0|L 5,-5 5,5", Shape());
         }
 
+        // The small crossing window round the point takes a curve only where the curve enters it, not where its box does.
+        [Fact]
+        public void BreakAtPointCs_of_EditInput_leaves_a_slanted_line_28_units_off_the_point_whole()
+        {
+            Drawing.Open();
+            var a = L(0, 200, 100, 300);
+            Assert.Contains("未能选中实体", Drawing.Output(() => E.BreakAtPointCs(Ids(a), P(30, 270))));
+            Assert.Equal("L 0,200 100,300", Shape());
+        }
+
         [Fact]
         public void BreakAtCurvePointCs_at_a_point_replaces_the_curve_by_its_two_parts()
         {

@@ -1,6 +1,7 @@
 // Stand-in for AutoCAD's managed API (the Editor's selections), written for PrilaRen's callers; not AutoCAD.
 // Selections are computed from the model-space entities: windows and polygons by the entities' extents
-// (crossing = touches, window = inside), fence by intersection. An empty result has status Error.
+// (crossing = touches, and a curve only where it lies in or crosses the edges; window = inside), fence by
+// intersection. An empty result has status Error.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,7 +59,25 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptSelectionResult SelectCrossingWindow(Point3d pt1, Point3d pt2, SelectionFilter filter)
         {
             Point2d min, max; Box(pt1, pt2, out min, out max);
-            return Result(Entities().Where(e => { Extents3d x; return Extents(e, out x) && Touches(x, min, max); }), filter);
+            var poly = new List<Point2d> { min, new Point2d(max.X, min.Y), max, new Point2d(min.X, max.Y) };
+            return Result(Entities().Where(e => { Extents3d x; return Extents(e, out x) && Touches(x, min, max) && Enters(e, poly); }), filter);
+        }
+
+        // A curve is taken only where a point of it lies inside the polygon or it crosses an edge, seen in plan.
+        static bool Enters(Entity e, List<Point2d> poly)
+        {
+            var c = e as Curve;
+            if (c == null) return true;
+            Func<Point3d, Point3d> flat = p => new Point3d(p.X, p.Y, 0);
+            var segs = c.Segs().ConvertAll(s => s.IsArc ? Seg.Arc(flat(s.C), s.R, s.A0, s.Sweep, 0, 1) : Seg.Line(flat(s.A), flat(s.B), 0, 1));
+            if (InPolygon(poly, segs[0].A.X, segs[0].A.Y)) return true;
+            var found = new List<Point3d>();
+            for (int i = 0; i < poly.Count; i++)
+            {
+                var edge = Seg.Line(new Point3d(poly[i].X, poly[i].Y, 0), new Point3d(poly[(i + 1) % poly.Count].X, poly[(i + 1) % poly.Count].Y, 0), 0, 1);
+                foreach (var s in segs) Seg.Cross(s, edge, found);
+            }
+            return found.Count > 0;
         }
 
         public PromptSelectionResult SelectWindow(Point3d pt1, Point3d pt2) { return SelectWindow(pt1, pt2, null); }
@@ -126,7 +145,7 @@ namespace Autodesk.AutoCAD.EditorInput
                     for (int j = 0; j < 4; j++)
                         if (SegmentsCross(poly[i], poly[(i + 1) % poly.Count], box[j], box[(j + 1) % 4])) return true;
                 return false;
-            }), filter);
+            }).Where(e => Enters(e, poly)), filter);
         }
 
         public PromptSelectionResult SelectFence(Point3dCollection fence) { return SelectFence(fence, null); }
