@@ -330,7 +330,7 @@ namespace PrilaRen
         {
             using (Transaction ta = db.TransactionManager.StartTransaction()) //开启事务
             {
-                Extents3d point3ds = new Extents3d();
+                Extents3d point3ds = objIdCol.Count > 0 ? (ta.GetObject(objIdCol[0], OpenMode.ForRead) as Entity).GeometricExtents : new Extents3d();
                 foreach (ObjectId objId in objIdCol)
                 {
                     Entity ent = ta.GetObject(objId, OpenMode.ForRead) as Entity;
@@ -356,7 +356,7 @@ namespace PrilaRen
             {
                 try
                 {
-                    Extents3d extents3d = new Extents3d();
+                    Extents3d extents3d = objIdCol.Count > 0 ? (ta.GetObject(objIdCol[0], OpenMode.ForRead) as Entity).GeometricExtents : new Extents3d();
                     foreach (ObjectId objId in objIdCol)
                     {
                         Entity ent = ta.GetObject(objId, OpenMode.ForRead) as Entity;
@@ -530,7 +530,7 @@ namespace PrilaRen
                 BratetecDataBase db1 = new BratetecDataBase();
                 using (Transaction ta = db.TransactionManager.StartTransaction()) //开启事务
                 {
-                    Extents3d extents3d = new Extents3d();   //用于作为范围框
+                    Extents3d extents3d = objIdCol.Count > 0 ? (ta.GetObject(objIdCol[0], OpenMode.ForRead) as Entity).GeometricExtents : new Extents3d();   //用于作为范围框
                     foreach (ObjectId objId in objIdCol)
                     {
                         Entity ent = ta.GetObject(objId, OpenMode.ForRead) as Entity;

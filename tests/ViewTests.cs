@@ -110,6 +110,19 @@ namespace PrilaRen.Tests
             Assert.Empty(b.ZoomBj(Ids()));
         }
 
+        [Fact]
+        public void ZoomBj_and_ZoomObjectIdCol_of_a_circle_away_from_the_origin_frame_only_the_circle()
+        {
+            Open();
+            var far = Ids(b.AppendEntity(new Circle(new Point3d(200, 100, 0), Vector3d.ZAxis, 20)));
+            Assert.Equal(new[] { new Point3d(180, 80, 0), new Point3d(220, 120, 0) }, b.ZoomBj(far).Cast<Point3d>());
+            Drawing.Output(() => b.ZoomObjectIdCol(far));
+            AssertView(200, 100, 40, 40);
+            b.ZoomAll();
+            Drawing.Output(() => b.ZoomObjectIdCol1(far));
+            AssertView(200, 100, 40, 40);
+        }
+
         [Theory]
         [InlineData("ZoomScaled", 2)]
         [InlineData("ZoomScaled", 0.5)]
