@@ -225,6 +225,16 @@ namespace PrilaRen.Tests
             Assert.False(b.CreateXrecord(line2, "S", new[] { new TypedValue(1, "x") }));
         }
 
+        [Fact]
+        public void GetXrecord_of_a_name_the_extension_dictionary_lacks_says_so_and_returns_null()
+        {
+            Open();
+            b.CreateXrecord(line1, "R", new[] { new TypedValue(1, "x") });
+            ResultBuffer rb = new ResultBuffer();
+            Assert.Contains("未找到名为：S的扩展记录", Drawing.Output(() => rb = b.GetXrecord(line1, "S")));
+            Assert.Null(rb);
+        }
+
         [Theory]
         [InlineData("ZLSZ", "设备", 3)]
         [InlineData("XFSZ", "喷头", 0.25)]

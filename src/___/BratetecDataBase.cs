@@ -570,7 +570,8 @@ namespace PrilaRen
                     ed.WriteMessage("\n此实体没有扩展记录");
                     return null;
                 }
-                extDict = ((DBDictionary)ts.GetObject(extDict, OpenMode.ForRead)).GetAt(XrecordName);
+                DBDictionary dict = (DBDictionary)ts.GetObject(extDict, OpenMode.ForRead);
+                extDict = dict.Contains(XrecordName) ? dict.GetAt(XrecordName) : ObjectId.Null;
                 if (extDict == ObjectId.Null)
                 {
                     ed.WriteMessage("\n未找到名为：{0}的扩展记录", XrecordName);
