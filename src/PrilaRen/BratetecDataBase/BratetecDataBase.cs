@@ -267,7 +267,7 @@ namespace PrilaRen
                             }
                             else
                             {
-                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, para + ang, false);
+                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, lin.Angle + ang, false);
                             }
                         }
                         else
@@ -278,7 +278,7 @@ namespace PrilaRen
                             }
                             else
                             {
-                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, para + ang, false, ht);
+                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, lin.Angle + ang, false, ht);
                             }
                         }
 
@@ -310,7 +310,7 @@ namespace PrilaRen
                                 }
                                 else
                                 {
-                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, para + ang, false);
+                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(ply.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false);
                                 }
                             }
                             else
@@ -321,7 +321,7 @@ namespace PrilaRen
                                 }
                                 else
                                 {
-                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, para + ang, false, ht);
+                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(ply.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false, ht);
                                 }
                             }
 

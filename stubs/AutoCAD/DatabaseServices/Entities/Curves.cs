@@ -158,6 +158,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
             throw Off("parameter " + value);
         }
         public virtual Point3d GetPointAtParameter(double value) { double f; return SegAt(Segs(), value, out f).At(f); }
+        // The change of the point with the parameter: along a straight piece its chord, round an arc its tangent, over the piece's parameter span.
+        public virtual Vector3d GetFirstDerivative(double value)
+        {
+            double f; var s = SegAt(Segs(), value, out f);
+            if (s.P1 == s.P0) return new Vector3d();
+            if (!s.IsArc) return (s.B - s.A) * (1 / (s.P1 - s.P0));
+            double a = s.A0 + f * s.Sweep;
+            return new Vector3d(-Math.Sin(a), Math.Cos(a), 0) * (s.R * s.Sweep / (s.P1 - s.P0));
+        }
         public virtual double GetDistanceAtParameter(double value)
         {
             double f, d = 0;
