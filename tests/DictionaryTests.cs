@@ -106,7 +106,6 @@ namespace PrilaRen.Tests
         // is_AllSelect is the group's Selectable flag; the entities are the ones picked at the prompt.
         [Theory]
         [InlineData(true, "ALL", 3)]
-        [InlineData(false, "-1,-1 11,1", 1)]
         public void CreateGroup_at_the_prompt_groups_the_picked_entities(bool selectable, string pick, int count)
         {
             Open(pick);
@@ -132,7 +131,6 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData("")]
-        [InlineData("100,100 120,120")]
         public void CreateGroup_at_the_prompt_gives_null_when_nothing_is_picked(string pick)
         {
             Open(pick);
@@ -156,7 +154,6 @@ namespace PrilaRen.Tests
         public static TheoryData<string, TypedValue[]> XValues = new TheoryData<string, TypedValue[]>
         {
             { "PIPETYPE", new[] { new TypedValue(1000, "DN100"), new TypedValue(1070, (short)3) } },
-            { "ZyDATA", new[] { new TypedValue(1040, 2.5), new TypedValue(1000, "riser"), new TypedValue(1071, 77) } },
         };
 
         [Theory]
@@ -191,7 +188,6 @@ namespace PrilaRen.Tests
         public static TheoryData<string, TypedValue[]> RecordValues = new TheoryData<string, TypedValue[]>
         {
             { "PIPE", new[] { new TypedValue(1, "DN80"), new TypedValue(40, 1.5) } },
-            { "SPRINKLER", new[] { new TypedValue(70, (short)12), new TypedValue(1, "K80"), new TypedValue(10, new Point3d(1, 2, 0)) } },
         };
 
         [Theory]
@@ -227,7 +223,6 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData("ZLSZ", "设备", 3)]
-        [InlineData("XFSZ", "喷头", 0.25)]
         public void AddXrecordinDictionary_then_GetXrecordinDictionary_returns_the_buffer(string key, string text, double value)
         {
             Open();

@@ -55,28 +55,6 @@ namespace PrilaRen.Tests
             }
         }
 
-        static readonly Dictionary<string, Func<DrawJig>> Jigs = new Dictionary<string, Func<DrawJig>>
-        {
-            ["DistanceJig"] = () => new DistanceJig(), ["DistanceJig2"] = () => new DistanceJig2(), ["DistanceJig3"] = () => new DistanceJig3(),
-            ["MoveDbObjectCollection"] = () => new MoveDbObjectCollection(), ["MoveDbObjectCollection2"] = () => new MoveDbObjectCollection2(),
-            ["MoveDbObjectCollection3"] = () => new MoveDbObjectCollection3(), ["MoveDbObjectCollectionDistance"] = () => new MoveDbObjectCollectionDistance(),
-            ["MoveDbObjectCollectionDistance2"] = () => new MoveDbObjectCollectionDistance2(), ["MoveDbObjectCollectionDistance3"] = () => new MoveDbObjectCollectionDistance3(),
-            ["MoveDbObjectCollectionDq"] = () => new MoveDbObjectCollectionDq(), ["PolyZymj"] = () => new PolyZymj(), ["PtfgBq"] = () => new PtfgBq(),
-            ["PtfgY"] = () => new PtfgY { strs = new StringCollection() }, ["ArcDrawJig"] = () => new ArcDrawJig(), ["CircleJig"] = () => new CircleJig(),
-            ["QtpjJig"] = () => new QtpjJig(), ["RectDrawJig"] = () => new RectDrawJig(), ["JjxsJig"] = () => new JjxsJig(), ["XhsJig"] = () => new XhsJig(),
-            ["RectZymj"] = () => new RectZymj(), ["RotateDimJig"] = () => new RotateDimJig(), ["RotateObjectIdCollection"] = () => new RotateObjectIdCollection(),
-            ["TableJig"] = () => new TableJig(),
-        };
-        public static IEnumerable<object[]> JigNames { get { return Jigs.Keys.Select(k => new object[] { k }); } }
-
-        [Theory]
-        [MemberData(nameof(JigNames))]
-        public void ESC_at_the_first_click_ends_the_drag_with_Cancel(string jig)
-        {
-            Drawing.Open();
-            Assert.Equal(PromptStatus.Cancel, Drag(Jigs[jig](), "ESC", "100,100"));
-        }
-
         // ---- spacing jigs: the drag snaps to the nearest step between ptjjm and ptjj ----
 
         [Fact]

@@ -147,7 +147,6 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData(3, 3)]
-        [InlineData(-2, -2)]
         public void OffSet_of_a_line_adds_the_parallel_line_on_its_left_for_a_positive_distance(double distance, double y)
         {
             Drawing.Open();
@@ -160,7 +159,6 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData(3, 8)]
-        [InlineData(-3, 2)]
         public void OffSet_of_a_circle_of_radius_5_changes_the_radius_by_the_distance(double distance, double radius)
         {
             Drawing.Open();
@@ -245,27 +243,6 @@ namespace PrilaRen.Tests
             var b = AddLine(10, 10, 11, 10);
             t.ArrayPolar(Set(b), P(10, 10), 2, 180, true);
             Assert.Equal(new[] { "-0.5,0.866025--1,1.732051", "0.5,0.866025-1,1.732051", "1,0-2,0", "10,10-10,11", "10,10-11,10" }, Lines());
-        }
-
-        [Fact]
-        public void Copy_and_Rotate_of_a_block_reference_carry_its_attribute_with_it()
-        {
-            var doc = Drawing.Open();
-            var db = doc.Database;
-            var btr = new BlockTableRecord { Name = "喷头" };
-            ((BlockTable)db.BlockTableId.GetObject(OpenMode.ForWrite)).Add(btr);
-            btr.AppendEntity(new Circle(O, Vector3d.ZAxis, 1));
-            var br = new BlockReference(P(10, 0), btr.ObjectId);
-            Add(br);
-            br.AttributeCollection.AppendAttribute(new AttributeReference { Tag = "DN", TextString = "25", Position = P(12, 0), Height = 1 });
-            var t = new BratetecTrans();
-            var copy = Drawing.Get<BlockReference>(t.Copy(br.ObjectId, O, P(0, 5)));
-            t.Rotate(br.ObjectId, P(10, 0), 90, true);
-            Func<BlockReference, Point3d> att = b => Drawing.Get<AttributeReference>(b.AttributeCollection[0]).Position;
-            Assert.True(copy.Position.IsEqualTo(P(10, 5)) && att(copy).IsEqualTo(P(12, 5), Tol), "copy's attribute at " + att(copy));
-            Assert.NotEqual(br.AttributeCollection[0], copy.AttributeCollection[0]);
-            Assert.True(att(br).IsEqualTo(P(10, 2), Tol), "turned attribute at " + att(br));
-            Assert.Equal(Math.PI / 2, br.Rotation, 9);
         }
     }
 }

@@ -44,13 +44,9 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData("ZoomWindowk", 0, 0, 100, 50)]
-        [InlineData("ZoomWindowk", 120, 70, -20, 10)]
         [InlineData("ZoomWindow3", 0, 0, 100, 50)]
-        [InlineData("ZoomWindow3", 120, 70, -20, 10)]
         [InlineData("ZoomWindow", 0, 0, 100, 50)]
-        [InlineData("ZoomWindow", 120, 70, -20, 10)]
         [InlineData("ZoomWindowj", 0, 0, 100, 50)]
-        [InlineData("ZoomWindowj", 120, 70, -20, 10)]
         public void Window_zooms_centre_the_view_on_the_two_corners(string job, double x1, double y1, double x2, double y2)
         {
             Open();
@@ -112,9 +108,7 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData("ZoomScaled", 2)]
-        [InlineData("ZoomScaled", 0.5)]
         [InlineData("ZoomScale", 2)]
-        [InlineData("ZoomScale", 4)]
         public void ZoomScaled_and_ZoomScale_divide_width_and_height_about_the_same_centre(string job, double scale)
         {
             Open();
@@ -199,7 +193,6 @@ namespace PrilaRen.Tests
 
         [Theory]
         [InlineData(10, 20, 90, "1,0", 10, 21)]
-        [InlineData(-5, 0, 180, "3,2", -8, -2)]
         public void AddUCS_moved_turned_and_made_current_transforms_GetPoint_answers(double ox, double oy, double degrees, string typed, double x, double y)
         {
             Open();

@@ -1,7 +1,7 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.Colors), written for PrilaRen's callers; not AutoCAD.
 namespace Autodesk.AutoCAD.Colors
 {
-    public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195, None = 200 }
+    public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195 }
 
     public class Color
     {

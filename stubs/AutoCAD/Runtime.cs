@@ -10,12 +10,11 @@ namespace Autodesk.AutoCAD.Runtime
         public string GlobalName { get; }
     }
 
-    public enum ErrorStatus { OK = 0, InvalidInput, KeyNotFound, DuplicateKey, NotApplicable, WasErased, InvalidIndex, FilerError, NullObjectId }
+    public enum ErrorStatus { InvalidInput, KeyNotFound, DuplicateKey, NotApplicable, WasErased, InvalidIndex, FilerError, NullObjectId }
 
     public class Exception : System.Exception
     {
-        public Exception(ErrorStatus status) : base(status.ToString()) { ErrorStatus = status; }
-        public Exception(ErrorStatus status, string message) : base(message) { ErrorStatus = status; }
-        public ErrorStatus ErrorStatus { get; }
+        public Exception(ErrorStatus status) : base(status.ToString()) { }
+        public Exception(ErrorStatus status, string message) : base(message) { }
     }
 }

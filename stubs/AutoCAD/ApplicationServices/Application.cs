@@ -49,7 +49,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         Document active;
         int untitled;
 
-        public int Count { get { return documents.Count; } }
         public Document MdiActiveDocument
         {
             get { return active; }
@@ -61,7 +60,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
             }
         }
 
-        // A new drawing; the template names the drawing it starts from, or none for an empty one.
+        // A new, empty drawing (Drawing<n>.dwg) made the active one; the template name is not read.
         public Document Add(string templateFileName)
         {
             var db = new Database(true, false);
@@ -80,7 +79,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
             MdiActiveDocument = doc;
             return doc;
         }
-        public Document Open(string fileName) { return Open(fileName, false); }
 
         internal void Close(Document doc)
         {

@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.GraphicsInterface;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
+    public enum OpenMode { ForRead = 0, ForWrite = 1 }
 
     public struct Handle : IEquatable<Handle>
     {
@@ -47,7 +47,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectIdCollection() { }
         public ObjectIdCollection(ObjectId[] ids) { items.AddRange(ids); }
         public int Count { get { return items.Count; } }
-        public ObjectId this[int index] { get { return items[index]; } set { items[index] = value; } }
+        public ObjectId this[int index] { get { return items[index]; } }
         public int Add(ObjectId id) { items.Add(id); return items.Count - 1; }
         public void Remove(ObjectId id) { items.Remove(id); }
         public void RemoveAt(int index) { items.RemoveAt(index); }
@@ -55,7 +55,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public int IndexOf(ObjectId id) { return items.IndexOf(id); }
         public void Insert(int index, ObjectId id) { items.Insert(index, id); }
         public void Clear() { items.Clear(); }
-        public void CopyTo(ObjectId[] array, int index) { items.CopyTo(array, index); }
         public IEnumerator<ObjectId> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
     }
@@ -64,12 +63,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         readonly List<DBObject> items = new List<DBObject>();
         public int Count { get { return items.Count; } }
-        public DBObject this[int index] { get { return items[index]; } set { items[index] = value; } }
+        public DBObject this[int index] { get { return items[index]; } }
         public int Add(DBObject obj) { items.Add(obj); return items.Count - 1; }
-        public void Remove(DBObject obj) { items.Remove(obj); }
-        public void RemoveAt(int index) { items.RemoveAt(index); }
-        public bool Contains(DBObject obj) { return items.Contains(obj); }
-        public int IndexOf(DBObject obj) { return items.IndexOf(obj); }
         public void Clear() { items.Clear(); }
         public void Dispose() { }
         public IEnumerator<DBObject> GetEnumerator() { return items.GetEnumerator(); }
@@ -85,7 +80,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal ObjectId extensionDictionary;
 
         public ObjectId ObjectId { get { return db == null ? ObjectId.Null : new ObjectId(this); } }
-        public ObjectId Id { get { return ObjectId; } }
         public Handle Handle { get { return new Handle(handle); } }
         public Database Database { get { return db; } }
         public ObjectId OwnerId { get; internal set; }
@@ -185,7 +179,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (id.IsErased && !openErased) throw new Runtime.Exception(Runtime.ErrorStatus.WasErased);
             return id.Target;
         }
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer) { return GetObject(id, mode, openErased); }
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) { }
         public void Commit() { }
         public void Abort() { }

@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum DwgVersion { Current = 0, Newest = 0, AC1015 = 23, AC1021 = 27, AC1024 = 29, AC1027 = 31, AC1032 = 33 }
+    public enum DwgVersion { Current = 0 }
 
     public partial class Database : IDisposable
     {
@@ -15,7 +15,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly Dictionary<long, DBObject> objects = new Dictionary<long, DBObject>();
         readonly TransactionManager transactionManager;
 
-        public Database() : this(true, true) { }
         public Database(bool buildDefaultDrawing, bool noDocument)
         {
             transactionManager = new TransactionManager(this);
@@ -94,7 +93,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId Clayer { get; set; }
         public ObjectId Textstyle { get; set; }
         public ObjectId Dimstyle { get; set; }
-        public string Filename { get; internal set; } = "";
         // Model space is current (no layout).
         public bool TileMode { get; set; } = true;
 
@@ -127,12 +125,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var f in DwgFile.AllFields(typeof(Database)))
                 if (f.Name != "transactionManager") f.SetValue(this, f.GetValue(read));
             foreach (var obj in objects.Values) obj.db = this;
-            Filename = Path.GetFullPath(fileName);
         }
         public void SaveAs(string fileName, DwgVersion version)
         {
             DwgFile.Write(this, fileName);
-            Filename = Path.GetFullPath(fileName);
         }
         // The whole file is read at once.
         public void CloseInput(bool closeFile) { }

@@ -8,14 +8,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum DxfCode
     {
-        Operator = -4, Start = 0, Text = 1, BlockName = 2, LayerName = 8, XCoordinate = 10, Real = 40,
-        ExtendedDataAsciiString = 1000, ExtendedDataRegAppName = 1001, ExtendedDataReal = 1040, ExtendedDataInteger16 = 1070, ExtendedDataInteger32 = 1071
+        Operator = -4, Start = 0, BlockName = 2, LayerName = 8, XCoordinate = 10,
+        ExtendedDataAsciiString = 1000, ExtendedDataRegAppName = 1001
     }
 
     public struct TypedValue
     {
         public TypedValue(int typeCode, object value) { TypeCode = (short)typeCode; Value = value; }
-        public TypedValue(int typeCode) : this(typeCode, null) { }
         public short TypeCode { get; }
         public object Value { get; }
         public override string ToString() { return "(" + TypeCode + "," + Value + ")"; }
@@ -27,28 +26,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ResultBuffer() { }
         public ResultBuffer(params TypedValue[] values) { this.values.AddRange(values); }
         public void Add(TypedValue value) { values.Add(value); }
-        public void Add(object value) { values.Add((TypedValue)value); }
         public TypedValue[] AsArray() { return values.ToArray(); }
         public IEnumerator GetEnumerator() { return values.GetEnumerator(); }
         public void Dispose() { }
     }
 
-    public struct DBDictionaryEntry
-    {
-        public DBDictionaryEntry(string key, ObjectId value) { Key = key; Value = value; }
-        public string Key { get; }
-        public ObjectId Value { get; }
-    }
-
     // A dictionary of named objects owned by it; keys compare without case.
-    public class DBDictionary : DBObject, IEnumerable<DBDictionaryEntry>
+    public class DBDictionary : DBObject
     {
         readonly List<KeyValuePair<string, DBObject>> entries = new List<KeyValuePair<string, DBObject>>();
 
         int Find(string key) { return entries.FindIndex(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase) && !e.Value.IsErased); }
         public bool Contains(string key) { return Find(key) >= 0; }
-        public bool Contains(ObjectId id) { return entries.Any(e => e.Value.ObjectId == id && !e.Value.IsErased); }
-        public int Count { get { return entries.Count(e => !e.Value.IsErased); } }
         public ObjectId GetAt(string key)
         {
             int i = Find(key);
@@ -66,20 +55,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             else entries.Add(new KeyValuePair<string, DBObject>(key, value));
             return value.ObjectId;
         }
-        public ObjectId Remove(string key)
-        {
-            int i = Find(key);
-            if (i < 0) throw new Runtime.Exception(Runtime.ErrorStatus.KeyNotFound, key);
-            var id = entries[i].Value.ObjectId;
-            entries.RemoveAt(i);
-            return id;
-        }
-        public void Remove(ObjectId id) { entries.RemoveAll(e => e.Value.ObjectId == id); }
-        public IEnumerator<DBDictionaryEntry> GetEnumerator()
-        {
-            return entries.Where(e => !e.Value.IsErased).Select(e => new DBDictionaryEntry(e.Key, e.Value.ObjectId)).ToList().GetEnumerator();
-        }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class Xrecord : DBObject
@@ -96,7 +71,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Group : DBObject
     {
         readonly List<ObjectId> ids = new List<ObjectId>();
-        public Group() { }
         public Group(string description, bool selectable) { Description = description; Selectable = selectable; }
         public string Description { get; set; }
         public bool Selectable { get; set; } = true;
@@ -105,7 +79,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Clear() { ids.Clear(); }
         public bool Has(Entity entity) { return ids.Contains(entity.ObjectId); }
         public void Remove(ObjectId id) { ids.Remove(id); }
-        public void Remove(ObjectIdCollection ids) { foreach (ObjectId id in ids) Remove(id); }
         public int NumEntities { get { return GetAllEntityIds().Length; } }
         public ObjectId[] GetAllEntityIds() { return ids.Where(i => !i.IsErased).ToArray(); }
     }

@@ -18,7 +18,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return records.FirstOrDefault(r => !r.IsErased && string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
         }
         public bool Has(string name) { return Find(name) != null; }
-        public bool Has(ObjectId id) { return records.Any(r => !r.IsErased && r.ObjectId == id); }
         public ObjectId this[string name]
         {
             get
@@ -118,7 +117,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
         public ObjectId LinetypeObjectId { get; set; }
-        public LineWeight LineWeight { get; set; } = LineWeight.ByLineWeightDefault;
         // Whether an entity, here or in a block definition, stands on the layer.
         public bool IsUsed
         {

@@ -109,7 +109,6 @@ namespace Autodesk.AutoCAD.EditorInput
             return useBasePoint && TryParsePoint(a, out p) ? p - basePoint : (Vector3d?)null;
         }
 
-        public PromptPointResult GetPoint(string message) { return GetPoint(new PromptPointOptions(message)); }
         public PromptPointResult GetPoint(PromptPointOptions options) { return AskPoint(options.Text, options.Keywords, options.AllowNone); }
         public PromptPointResult GetCorner(PromptCornerOptions options) { return AskPoint(options.Text, options.Keywords, options.AllowNone); }
 

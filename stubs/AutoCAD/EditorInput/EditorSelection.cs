@@ -157,8 +157,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public void SetImpliedSelection(ObjectId[] selectedObjects) { implied = selectedObjects ?? new ObjectId[0]; }
 
         // "ALL", or two corners "x1,y1 x2,y2" of a crossing window; the filter applies.
-        public PromptSelectionResult GetSelection() { return GetSelection(new PromptSelectionOptions(), null); }
-        public PromptSelectionResult GetSelection(SelectionFilter filter) { return GetSelection(new PromptSelectionOptions(), filter); }
         public PromptSelectionResult GetSelection(PromptSelectionOptions options) { return GetSelection(options, null); }
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
@@ -177,7 +175,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         // "select object": the nearest entity of the allowed classes within the pick box of the point.
-        public PromptEntityResult GetEntity(string message) { return GetEntity(new PromptEntityOptions(message)); }
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {
             while (true)

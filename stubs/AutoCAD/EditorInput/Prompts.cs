@@ -8,11 +8,9 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
-    public enum PromptStatus { None = 5000, Modeless = 5027, Other = -5011, OK = 5100, Keyword = -5005, Cancel = -5002, Error = -5001 }
-    public enum CursorType { NotSpecified = 0, Crosshair = 1, RectangularCursor = 2, RubberBand = 3, NoSpecialCursor = 4 }
+    public enum PromptStatus { None = 5000, OK = 5100, Keyword = -5005, Cancel = -5002, Error = -5001 }
+    public enum CursorType { NotSpecified = 0, Crosshair = 1, RubberBand = 3 }
     public enum SamplerStatus { OK = 0, NoChange = 1, Cancel = 2 }
-    [Flags]
-    public enum UserInputControls { Accept3dCoordinates = 128, AcceptMouseUpAsPoint = 256, AnyBlankTerminatesInput = 512, GovernedByOrthoMode = 1, GovernedByUCSDetect = 2048, NoDwgLimitsChecking = 4, NoNegativeResponseAccepted = 16, NoZDirectionOrtho = 1024, NoZeroResponseAccepted = 8, NullResponseAccepted = 32, UseBasePointElevation = 4096 }
 
     public class Keyword
     {
@@ -26,11 +24,9 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         readonly List<Keyword> items = new List<Keyword>();
         public void Add(string globalName) { Add(globalName, globalName, globalName); }
-        public void Add(string globalName, string localName) { Add(globalName, localName, localName); }
         public void Add(string globalName, string localName, string displayName) { items.Add(new Keyword(globalName, localName, displayName)); }
         public void Add(string globalName, string localName, string displayName, bool visible, bool enabled) { if (enabled) Add(globalName, localName, displayName); }
         public int Count { get { return items.Count; } }
-        public Keyword this[int index] { get { return items[index]; } }
         // The keyword an answer names, by its local or global name, without case; null for none.
         internal Keyword Match(string answer)
         {
@@ -174,9 +170,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public class PromptEntityResult : PromptResult
     {
-        internal PromptEntityResult(PromptStatus status, ObjectId id, Point3d picked) : base(status, null) { ObjectId = id; PickedPoint = picked; }
+        internal PromptEntityResult(PromptStatus status, ObjectId id, Point3d picked) : base(status, null) { ObjectId = id; }
         public ObjectId ObjectId { get; }
-        public Point3d PickedPoint { get; }
     }
 
     public class PromptSelectionResult

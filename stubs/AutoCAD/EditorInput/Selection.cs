@@ -10,20 +10,11 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
-    public class SelectedObject
-    {
-        internal SelectedObject(ObjectId id) { ObjectId = id; }
-        public ObjectId ObjectId { get; }
-    }
-
-    public class SelectionSet : IEnumerable
+    public class SelectionSet
     {
         readonly ObjectId[] ids;
         internal SelectionSet(IEnumerable<ObjectId> ids) { this.ids = ids.ToArray(); }
-        public int Count { get { return ids.Length; } }
-        public SelectedObject this[int index] { get { return new SelectedObject(ids[index]); } }
         public ObjectId[] GetObjectIds() { return (ObjectId[])ids.Clone(); }
-        public IEnumerator GetEnumerator() { return ids.Select(i => new SelectedObject(i)).GetEnumerator(); }
         public static SelectionSet FromObjectIds(ObjectId[] ids) { return new SelectionSet(ids); }
     }
 
@@ -58,7 +49,6 @@ namespace Autodesk.AutoCAD.EditorInput
             switch (op)
             {
                 case "OR": return results.Any(r => r);
-                case "XOR": return results.Count(r => r) == 1;
                 case "NOT": return !results.All(r => r);
                 default: return results.All(r => r);
             }

@@ -3,8 +3,7 @@ using System;
 
 namespace Autodesk.AutoCAD.Geometry
 {
-    // The arc from startPoint through pointOnArc to endPoint. It runs counter-clockwise about Normal,
-    // from StartAngle 0 (along ReferenceVector, towards the start point) to EndAngle.
+    // The arc from startPoint through pointOnArc to endPoint: its centre, radius and Normal.
     public class CircularArc3d
     {
         public CircularArc3d(Point3d startPoint, Point3d pointOnArc, Point3d endPoint)
@@ -18,20 +17,10 @@ namespace Autodesk.AutoCAD.Geometry
             Center = startPoint + (w.CrossProduct(u) * v.DotProduct(v) + v.CrossProduct(w) * u.DotProduct(u)) / (2 * w2);
             Radius = Center.DistanceTo(startPoint);
             Normal = w.GetNormal();
-            ReferenceVector = (startPoint - Center).GetNormal();
-            StartAngle = 0;
-            EndAngle = ReferenceVector.GetAngleTo(endPoint - Center, Normal);
-            StartPoint = startPoint;
-            EndPoint = endPoint;
         }
 
         public Point3d Center { get; }
         public double Radius { get; }
         public Vector3d Normal { get; }
-        public Vector3d ReferenceVector { get; }
-        public double StartAngle { get; }
-        public double EndAngle { get; }
-        public Point3d StartPoint { get; }
-        public Point3d EndPoint { get; }
     }
 }

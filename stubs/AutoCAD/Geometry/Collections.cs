@@ -14,14 +14,12 @@ namespace Autodesk.AutoCAD.Geometry
 
     public class Point2dCollection : Collection<Point2d>
     {
-        public Point2dCollection() { }
         public Point2dCollection(Point2d[] points) : base(new List<Point2d>(points)) { }
     }
 
     public class DoubleCollection : Collection<double>
     {
         public DoubleCollection() { }
-        public DoubleCollection(double[] values) : base(new List<double>(values)) { }
         public new DoubleCollectionEnumerator GetEnumerator() => new DoubleCollectionEnumerator(this);
     }
 

@@ -3,9 +3,6 @@ namespace Autodesk.AutoCAD.Geometry
 {
     public struct CoordinateSystem3d
     {
-        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
-            : this(origin, xAxis, yAxis, xAxis.CrossProduct(yAxis).GetNormal()) { }
-
         internal CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis)
         {
             Origin = origin; Xaxis = xAxis; Yaxis = yAxis; Zaxis = zAxis;

@@ -28,8 +28,6 @@ namespace Autodesk.AutoCAD.Geometry
             0, 0, 0, 1.0
         });
 
-        private Vector3d Column(int c) => new Vector3d(this[0, c], this[1, c], this[2, c]);
-
         public static Matrix3d Displacement(Vector3d vector) => FromColumns(Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis, vector);
 
         public static Matrix3d Scaling(double scaleAll, Point3d center)
@@ -71,9 +69,6 @@ namespace Autodesk.AutoCAD.Geometry
             return FromColumns(cs.Xaxis, cs.Yaxis, cs.Zaxis, cs.Origin - Point3d.Origin);
         }
 
-        public static Matrix3d WorldToPlane(Vector3d normal) => PlaneToWorld(normal).Inverse();
-        public static Matrix3d WorldToPlane(Plane plane) => PlaneToWorld(plane).Inverse();
-
         public static Matrix3d AlignCoordinateSystem(Point3d fromOrigin, Vector3d fromXAxis, Vector3d fromYAxis, Vector3d fromZAxis,
                                                      Point3d toOrigin, Vector3d toXAxis, Vector3d toYAxis, Vector3d toZAxis)
         {
@@ -81,9 +76,6 @@ namespace Autodesk.AutoCAD.Geometry
             var to = FromColumns(toXAxis, toYAxis, toZAxis, toOrigin - Point3d.Origin);
             return to * from.Inverse();
         }
-
-
-        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(Point3d.Origin + Column(3), Column(0), Column(1), Column(2));
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {

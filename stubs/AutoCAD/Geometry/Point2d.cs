@@ -10,19 +10,12 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
 
-        public static Point2d Origin => new Point2d(0, 0);
-
         public double DistanceTo(Point2d point) => GetVectorTo(point).Length;
         public Vector2d GetVectorTo(Point2d point) => new Vector2d(point.X - X, point.Y - Y);
 
-        public bool IsEqualTo(Point2d point) => IsEqualTo(point, Tolerance.Global);
-        public bool IsEqualTo(Point2d point, Tolerance tolerance) => DistanceTo(point) <= tolerance.EqualPoint;
+        public bool IsEqualTo(Point2d point) => DistanceTo(point) <= Tolerance.Global.EqualPoint;
 
-        public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);
-        public static Point2d operator -(Point2d p, Vector2d v) => new Point2d(p.X - v.X, p.Y - v.Y);
         public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
-        public static bool operator ==(Point2d a, Point2d b) => a.IsEqualTo(b);
-        public static bool operator !=(Point2d a, Point2d b) => !a.IsEqualTo(b);
 
         public bool Equals(Point2d other) => IsEqualTo(other);
         public override bool Equals(object obj) => obj is Point2d p && IsEqualTo(p);

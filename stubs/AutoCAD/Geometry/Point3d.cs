@@ -24,7 +24,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double DistanceTo(Point3d point) => GetVectorTo(point).Length;
         public Vector3d GetVectorTo(Point3d point) => new Vector3d(point.X - X, point.Y - Y, point.Z - Z);
-        public Point3d Add(Vector3d vector) => this + vector;
         public Point3d TransformBy(Matrix3d matrix) => matrix.Apply(this);
         public Point3d RotateBy(double angle, Vector3d axis, Point3d center) => TransformBy(Matrix3d.Rotation(angle, axis, center));
 

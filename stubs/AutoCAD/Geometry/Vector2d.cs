@@ -10,9 +10,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
 
-        public static Vector2d XAxis => new Vector2d(1, 0);
-        public static Vector2d YAxis => new Vector2d(0, 1);
-
         public double Length => Math.Sqrt(X * X + Y * Y);
 
         // Angle from the X axis, counter-clockwise, in [0, 2pi).
@@ -26,35 +23,15 @@ namespace Autodesk.AutoCAD.Geometry
             }
         }
 
-        public Vector2d GetNormal()
-        {
-            double len = Length;
-            return len == 0 ? this : this / len;
-        }
-
-        public Vector2d Negate() => -this;
         public double DotProduct(Vector2d v) => X * v.X + Y * v.Y;
 
         // Unsigned angle between the two vectors, in [0, pi].
         public double GetAngleTo(Vector2d vector) => Math.Atan2(Math.Abs(X * vector.Y - Y * vector.X), DotProduct(vector));
 
-        public Vector2d RotateBy(double angle)
-        {
-            double c = Math.Cos(angle), s = Math.Sin(angle);
-            return new Vector2d(X * c - Y * s, X * s + Y * c);
-        }
-
         public bool IsEqualTo(Vector2d vector) => IsEqualTo(vector, Tolerance.Global);
         public bool IsEqualTo(Vector2d vector, Tolerance tolerance) => (this - vector).Length <= tolerance.EqualVector;
 
-        public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.X + b.X, a.Y + b.Y);
         public static Vector2d operator -(Vector2d a, Vector2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
-        public static Vector2d operator -(Vector2d v) => new Vector2d(-v.X, -v.Y);
-        public static Vector2d operator *(Vector2d v, double d) => new Vector2d(v.X * d, v.Y * d);
-        public static Vector2d operator *(double d, Vector2d v) => v * d;
-        public static Vector2d operator /(Vector2d v, double d) => new Vector2d(v.X / d, v.Y / d);
-        public static bool operator ==(Vector2d a, Vector2d b) => a.IsEqualTo(b);
-        public static bool operator !=(Vector2d a, Vector2d b) => !a.IsEqualTo(b);
 
         public bool Equals(Vector2d other) => IsEqualTo(other);
         public override bool Equals(object obj) => obj is Vector2d v && IsEqualTo(v);

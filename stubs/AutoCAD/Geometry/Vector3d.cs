@@ -23,7 +23,6 @@ namespace Autodesk.AutoCAD.Geometry
             return len == 0 ? this : this / len;
         }
 
-        public Vector3d Negate() => -this;
         public Vector3d DivideBy(double value) => this / value;
         public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
@@ -31,33 +30,17 @@ namespace Autodesk.AutoCAD.Geometry
         // Unsigned angle between the two vectors, in [0, pi].
         public double GetAngleTo(Vector3d vector) => Math.Atan2(CrossProduct(vector).Length, DotProduct(vector));
 
-        // Angle from this vector to the other, counter-clockwise about the reference vector, in [0, 2pi).
-        public double GetAngleTo(Vector3d vector, Vector3d referenceVector)
-        {
-            double angle = GetAngleTo(vector);
-            if (CrossProduct(vector).DotProduct(referenceVector) < 0) angle = 2 * Math.PI - angle;
-            return angle >= 2 * Math.PI ? 0 : angle;
-        }
-
         public Vector3d RotateBy(double angle, Vector3d axis) => TransformBy(Matrix3d.Rotation(angle, axis, Point3d.Origin));
         public Vector3d TransformBy(Matrix3d matrix) => matrix.Apply(this);
 
         public bool IsZeroLength() => IsZeroLength(Tolerance.Global);
         public bool IsZeroLength(Tolerance tolerance) => Length <= tolerance.EqualVector;
-        public bool IsParallelTo(Vector3d vector) => IsParallelTo(vector, Tolerance.Global);
-        public bool IsParallelTo(Vector3d vector, Tolerance tolerance) =>
-            !IsZeroLength(tolerance) && !vector.IsZeroLength(tolerance) && GetNormal().CrossProduct(vector.GetNormal()).Length <= tolerance.EqualVector;
-        public bool IsPerpendicularTo(Vector3d vector) => IsPerpendicularTo(vector, Tolerance.Global);
-        public bool IsPerpendicularTo(Vector3d vector, Tolerance tolerance) =>
-            !IsZeroLength(tolerance) && !vector.IsZeroLength(tolerance) && Math.Abs(GetNormal().DotProduct(vector.GetNormal())) <= tolerance.EqualVector;
         public bool IsEqualTo(Vector3d vector) => IsEqualTo(vector, Tolerance.Global);
         public bool IsEqualTo(Vector3d vector, Tolerance tolerance) => (this - vector).Length <= tolerance.EqualVector;
 
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static Vector3d operator -(Vector3d v) => new Vector3d(-v.X, -v.Y, -v.Z);
         public static Vector3d operator *(Vector3d v, double d) => new Vector3d(v.X * d, v.Y * d, v.Z * d);
-        public static Vector3d operator *(double d, Vector3d v) => v * d;
         public static Vector3d operator /(Vector3d v, double d) => new Vector3d(v.X / d, v.Y / d, v.Z / d);
         public static bool operator ==(Vector3d a, Vector3d b) => a.IsEqualTo(b);
         public static bool operator !=(Vector3d a, Vector3d b) => !a.IsEqualTo(b);

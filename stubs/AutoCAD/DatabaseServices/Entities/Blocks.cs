@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
+    public enum UnitsValue { Millimeters = 4 }
 
     // The attributes a reference owns; they join the database with it. Enumerating gives their ids.
     public class AttributeCollection : IEnumerable
@@ -45,7 +45,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId BlockTableRecord { get; private set; }
         public Scale3d ScaleFactors { get; set; } = new Scale3d(1);
         public double Rotation { get; set; }
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public UnitsValue BlockUnit { get; set; }
         public AttributeCollection AttributeCollection { get; private set; }
         public string Name { get { return ((BlockTableRecord)BlockTableRecord.GetObject(OpenMode.ForRead)).Name; } }

@@ -350,7 +350,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Ellipse : Curve
     {
-        public Ellipse() { }
         public Ellipse(Point3d center, Vector3d unitNormal, Vector3d majorAxis, double radiusRatio, double startAngle, double endAngle)
         {
             Center = center; Normal = unitNormal; MajorAxis = majorAxis; RadiusRatio = radiusRatio; StartAngle = startAngle; EndAngle = endAngle;
@@ -402,16 +401,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Spline : Curve
     {
-        public Spline() { }
         public Spline(Point3dCollection point, int order, double fitTolerance)
         {
             FitPoints = new Point3dCollection();
             foreach (Point3d p in point) FitPoints.Add(p);
-            Degree = order; FitTolerance = fitTolerance;
         }
         internal Point3dCollection FitPoints { get; set; } = new Point3dCollection();
-        public int Degree { get; set; }
-        public double FitTolerance { get; set; }
         public int NumFitPoints { get { return FitPoints.Count; } }
         public Point3d GetFitPointAt(int index) { return FitPoints[index]; }
         internal override string DxfName { get { return "SPLINE"; } }
@@ -452,7 +447,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Polyline() { }
         public Polyline(int vertices) { }
         public double Elevation { get; set; }
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public override bool Closed { get { return closed; } set { closed = value; } }
         public int NumberOfVertices { get { return vertices.Count; } }
         public double Length { get { double l = 0; foreach (var s in Segs()) l += s.Length; return l; } }

@@ -7,11 +7,11 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum HatchPatternType { UserDefined = 0, PreDefined = 1, CustomDefined = 2 }
-    public enum GradientPatternType { PreDefinedGradient = 0, UserDefinedGradient = 1 }
+    public enum HatchPatternType { PreDefined = 1, CustomDefined = 2 }
+    public enum GradientPatternType { PreDefinedGradient = 0 }
     public enum HatchObjectType { HatchObject = 0, GradientObject = 1 }
     [Flags]
-    public enum HatchLoopTypes { Default = 0, External = 1, Polyline = 2, Derived = 4, Textbox = 8, Outermost = 16 }
+    public enum HatchLoopTypes { Default = 0 }
 
     public struct GradientColor
     {
