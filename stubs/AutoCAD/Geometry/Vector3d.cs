@@ -30,6 +30,14 @@ namespace Autodesk.AutoCAD.Geometry
         // Unsigned angle between the two vectors, in [0, pi].
         public double GetAngleTo(Vector3d vector) => Math.Atan2(CrossProduct(vector).Length, DotProduct(vector));
 
+        // Angle from this vector to the other, counter-clockwise about the reference vector, in [0, 2pi).
+        public double GetAngleTo(Vector3d vector, Vector3d referenceVector)
+        {
+            double angle = GetAngleTo(vector);
+            if (CrossProduct(vector).DotProduct(referenceVector) < 0) angle = 2 * Math.PI - angle;
+            return angle >= 2 * Math.PI ? 0 : angle;
+        }
+
         public Vector3d RotateBy(double angle, Vector3d axis) => TransformBy(Matrix3d.Rotation(angle, axis, Point3d.Origin));
         public Vector3d TransformBy(Matrix3d matrix) => matrix.Apply(this);
 
