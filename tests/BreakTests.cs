@@ -27,12 +27,6 @@ namespace PrilaRen.Tests
             D.CreateBlock(Ids(), "B", false);
             return D.InsertBlock("B", at, new Scale3d(1), 0, false, layer);
         }
-        // The riser block the intersection breaks insert, with its three attributes.
-        static void RiserDef()
-        {
-            var atts = new[] { "起点标高(M)", "终点标高(M)", "管径(MM)" }.Select(t => new AttributeDefinition { Tag = t, TextString = "0" }).ToArray();
-            D.CreateBlock(Ids(), "riser", atts, true);
-        }
         // The fire layer table in the named dictionary ZLSZ: 74 rows of 8 values, row 0 a "设备" (device) row on the given layer.
         static void Zlsz(string deviceLayer)
         {
@@ -250,12 +244,11 @@ namespace PrilaRen.Tests
         }
 
         // Pipes at heights 0 and 3 that cross in plan: with the riser setting both break there and a riser joins them,
-        // marked with the pipe type of the pipe (PIPETYPE) and the pipe size 25.
+        // marked with the pipe type of the pipe (PIPETYPE) and the pipe size 25. The riser block comes from tuku/riser.dwg.
         [Fact]
         public void BreakAtIntersectCs_with_risers_breaks_pipes_crossing_in_plan_and_inserts_a_riser()
         {
             Drawing.Open();
-            RiserDef();
             ObjectId a = L(0, 0, 10, 0), b = Add(new Line(P(5, -5, 3), P(5, 5, 3))), layer = D.CreateLayer("R", false);
             D.AddXData(a, "PIPETYPE", new[] { new TypedValue(1000, "PVC") });
             D.BreakAtIntersectCs(Ids(a, b), true, 1000, 1, layer);
@@ -266,16 +259,13 @@ namespace PrilaRen.Tests
             Assert.Equal("PVC", D.GetXData(riser.ObjectId, "PIPETYPE", 1000));
         }
 
-        // Without the riser setting, or without a riser block to insert (none in the drawing, no tuku\riser.dwg), nothing breaks.
-        [Theory]
-        [InlineData(true, false)]
-        [InlineData(false, true)]
-        public void BreakAtIntersectCs_with_risers_leaves_pipes_apart_in_height_without_the_setting_or_the_block(bool riserDef, bool isLg)
+        // Without the riser setting, nothing breaks.
+        [Fact]
+        public void BreakAtIntersectCs_leaves_pipes_apart_in_height_without_the_riser_setting()
         {
             Drawing.Open();
-            if (riserDef) RiserDef();
             ObjectId a = L(0, 0, 10, 0), b = Add(new Line(P(5, -5, 3), P(5, 5, 3)));
-            var ids = D.BreakAtIntersectCs(Ids(a, b), isLg, 1000, 1, D.CreateLayer("R", false));
+            var ids = D.BreakAtIntersectCs(Ids(a, b), false, 1000, 1, D.CreateLayer("R", false));
             Assert.Equal(new[] { a, b }, ids.Cast<ObjectId>());
             Assert.Equal("L 0,0 10,0|L 5,-5,3 5,5,3", Shape());
         }
@@ -306,7 +296,6 @@ namespace PrilaRen.Tests
         public void BreakAtIntersectCsFq_with_risers_breaks_the_window_s_pipes_and_inserts_a_riser(bool filtered, string expected)
         {
             Drawing.Open();
-            RiserDef();
             Add(new Line(P(0, 0), P(10, 0)), "P"); Add(new Line(P(5, -5, 3), P(5, 5, 3)), "P"); L(2, -5, 2, 5);
             var layer = D.CreateLayer("R", false);
             if (filtered) D.BreakAtIntersectCsFq(P(-1, -1), P(11, 1), new[] { new TypedValue(8, "P") }, true, 1000, 1, layer);

@@ -326,28 +326,21 @@ namespace PrilaRen.Tests
             Assert.Equal("1", File.ReadAllText(Path.Combine(jig.GetPathNow(), "fcadini", "insertbs.dat")).Trim());
             Drag(jig, "-300,50");
             Near(-300, 50, jig.circle1.Center);
-            jig.TypeA = 1;   // xhssno: not in the drawing nor in tuku
-            Assert.Equal(PromptStatus.Cancel, Drag(jig, "0,0"));
         }
 
+        // In a new drawing the jig brings its block from tuku/ beside the library: xhsdno, or xhssno with TypeA 1.
         [Fact]
         public void XhsJig_brings_a_missing_block_from_tuku_beside_the_library()
         {
-            string tuku = Path.Combine(new XhsJig().GetPathNow(), "tuku");
-            Directory.CreateDirectory(tuku);
-            try
+            foreach (var name in new[] { "xhsdno", "xhssno" })
             {
                 Drawing.Open();
-                new BratetecDataBase().AppendEntity(new Circle(Point3d.Origin, Vector3d.ZAxis, 300));
-                new BratetecDataBase().SaveAs(Path.Combine(tuku, "xhssno.dwg"));
-                Drawing.Open();
-                var jig = new XhsJig { TypeA = 1, dblR = 1 };
+                var jig = new XhsJig { TypeA = name == "xhsdno" ? 0 : 1, dblR = 1 };
                 Assert.Equal(PromptStatus.OK, Drag(jig, "50,60"));
-                Assert.Equal("xhssno", jig.blkRef.Name);
-                Assert.Equal(300, ((Circle)Drawing.Get<BlockTableRecord>(jig.blkRef.BlockTableRecord).Cast<ObjectId>().Select(id => id.GetObject(OpenMode.ForRead)).Single()).Radius);
+                Assert.Equal(name, jig.blkRef.Name);
+                Assert.NotEmpty(Drawing.Get<BlockTableRecord>(jig.blkRef.BlockTableRecord).Cast<ObjectId>());
                 Near(50, 60, jig.blkRef.Position);
             }
-            finally { Directory.Delete(tuku, true); }
         }
 
         [Fact]
