@@ -544,6 +544,19 @@ namespace PrilaRen.Tests
             Assert.Equal(Math.PI / 2, arcs[1].EndAngle, 9);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Ptdz_and_Ptdzfq_keep_a_head_lying_on_a_pipe_there_though_another_pipe_is_near(bool fq)
+        {
+            Drawing.Open("ALL");
+            L(0, 0, 3000, 0); L(0, 60, 3000, 60);
+            var h = Head(1000, 0);
+            if (fq) Me.Ptdzfq(100, P(900, -100), P(1100, 100)); else Me.Ptdz(100);
+            Assert.Equal("1000,0", Where(h));
+            Assert.Equal("0,0 1000,0; 0,60 3000,60; 1000,0 3000,0", Lines());
+        }
+
         [Fact]
         public void Tkzq_replaces_the_entities_by_copies_at_the_same_places_in_the_id_list_and_leaves_risers()
         {

@@ -158,7 +158,7 @@ namespace PrilaRen
                 }
 
 
-                if (objIdColz1 == null || objIdColz1.Count == 0)
+                if (objIdColz1 == null)
                 {
                     this.ed.WriteMessage("\n没有实体被选择");
                     return objIdColz2;
@@ -205,7 +205,7 @@ namespace PrilaRen
             {
                 ObjectIdCollection objIdColzAll = new ObjectIdCollection();
                 ObjectIdCollection objIdColz2 = new ObjectIdCollection();
-                if (objIdColz == null || objIdColz.Count == 0)
+                if (objIdColz == null)
                 {
                     this.ed.WriteMessage("\n没有实体被选择");
                     return objIdColz2;
@@ -218,7 +218,7 @@ namespace PrilaRen
                 }
 
 
-                if (objIdColz1 == null || objIdColz1.Count == 0)
+                if (objIdColz1 == null)
                 {
                     this.ed.WriteMessage("\n没有实体被选择");
                     return objIdColz2;
@@ -507,7 +507,7 @@ namespace PrilaRen
                             {
                                 pt2 = cv.GetClosestPointTo(centerPt,false);
                                 dis = pt2.DistanceTo(centerPt);
-                                if (dis1 == 0)
+                                if (objId1 == ObjectId.Null)
                                 {
                                     dis1 = dis;
                                     pt1 = pt2;

@@ -71,7 +71,7 @@ namespace PrilaRen
                             {
                                 point = curve.GetClosestPointTo(pointJet, false);
                                 distance = point.DistanceTo(pointJet);
-                                if (mindistance == 0)
+                                if (objId_min == ObjectId.Null)
                                 {
                                     mindistance = distance;
                                     pointMid = point;
