@@ -159,6 +159,15 @@ namespace PrilaRen.Tests
             Assert.Equal(("PIPE", 2), (drawn.Layer, drawn.ColorIndex));
         }
 
+        [Fact]
+        public void CkdCs_without_a_line_draws_on_the_current_layer()
+        {
+            Drawing.Open("500,500");
+            new BratetecDataBase().CreateLayer("PT", true);
+            Assert.Equal(2, Me.CkdCs(Ids(C(0, 0), C(300, 0)), ObjectId.Null, false));
+            Assert.Equal("PT PT", string.Join(" ", Drawing.All<Line>().Select(l => l.Layer)));
+        }
+
         [Theory]
         [InlineData(false, 3)]
         [InlineData(true, 2)]

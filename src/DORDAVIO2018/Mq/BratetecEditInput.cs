@@ -30,7 +30,7 @@ namespace PrilaRen
                 Point3dCollection pt3dCol = new Point3dCollection();
                 ObjectIdCollection objIdCol3 = new ObjectIdCollection();
                 Point3dCollection pt3dCol3 = new Point3dCollection();
-                Line ln = new Line();
+                ObjectId lnId = ObjectId.Null;
 
                 TypedValue tvCh = new TypedValue(0, "Insert,Circle,Line,Arc");
                 TypedValue[] tvCh2 = new TypedValue[] { tvCh };
@@ -67,7 +67,7 @@ namespace PrilaRen
                                 Line line = ent as Line;
                                 if (line != null)
                                 {
-                                    ln = line;
+                                    lnId = ss;
                                     pt3dCol3.Add(line.StartPoint);
                                     pt3dCol3.Add(line.EndPoint);
                                     objIdCol3.Add(ss);
@@ -206,8 +206,9 @@ namespace PrilaRen
                         ObjectId objId2 = mm.AddLine2p(ptt, pt33);
                         try
                         {
-                            if (ln != null)
+                            if (lnId != ObjectId.Null)
                             {
+                                Line ln = (Line)ts.GetObject(lnId, OpenMode.ForRead);
                                 Entity ent1 = ts.GetObject(objId2, OpenMode.ForWrite) as Entity;
                                 ent1.Layer = ln.Layer;
                                 ent1.LinetypeId = ln.LinetypeId;
