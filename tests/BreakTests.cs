@@ -355,6 +355,16 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
+        public void ConLineCsReturn_gives_Null_for_lines_that_are_not_parallel()
+        {
+            Drawing.Open();
+            ObjectId a = L(0, 0, 10, 0), b = L(20, 5, 20, 10);
+            Assert.Equal(ObjectId.Null, E.ConLineCsReturn(a, b, false, false));
+            Assert.Equal(ObjectId.Null, E.ConLineCsReturn(a, b, 100, false, true));
+            Assert.Equal("L 0,0 10,0|L 20,5 20,10", Shape());
+        }
+
+        [Fact]
         public void sendEsccommand_drops_the_gripped_selection()
         {
             Drawing.Open();

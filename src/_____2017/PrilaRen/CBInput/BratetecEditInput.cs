@@ -56,7 +56,7 @@ namespace PrilaRen
                             entOrign.Draw();
                             try
                             {
-                                pointCol[0] = entOrign.GetClosestPointTo(pointCol[0], false);
+                                pointCol[0] = entOrign.GetClosestPointTo(pointKd, false);
                                 DoubleCollection doubleCol = new DoubleCollection();
                                 for (int i = 0; i < pointCol.Count; i++)
                                 {
@@ -518,6 +518,10 @@ namespace PrilaRen
                                 return objIdNull;
                             }
                         }
+                        else
+                        {
+                            return objIdNull;
+                        }
                         trans.Commit();
                     }
 
@@ -692,6 +696,10 @@ namespace PrilaRen
                                 return objIdNull;
                             }
 
+                        }
+                        else
+                        {
+                            return objIdNull;
                         }
                         trans.Commit();
                     }
