@@ -246,7 +246,7 @@ namespace PrilaRen
             }
             catch
             {
-                result = objectIdCollection;
+                result = new ObjectIdCollection();
             }
             return result;
         }
@@ -314,7 +314,7 @@ namespace PrilaRen
             }
             catch
             {
-                result = objectIdCollection;
+                result = new ObjectIdCollection();
             }
             return result;
         }
@@ -381,7 +381,7 @@ namespace PrilaRen
             }
             catch
             {
-                result = objectIdCollection;
+                result = new ObjectIdCollection();
             }
             return result;
         }
