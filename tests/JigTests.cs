@@ -100,14 +100,13 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
-        public void DistanceJig3_drags_a_DistanceJig2_from_the_snapped_point()
+        public void DistanceJig3_snaps_the_spacing_on_one_click()
         {
             Drawing.Open();
             var jig = new DistanceJig3 { Point1 = new Point3d(0, 0, 0), ptjj = 3600, ptjjm = 2800, fbc = 100 };
             Assert.Equal(PromptStatus.OK, Drag(jig, "3040,0", "6000,0"));
             Near(3000, 0, jig.pointsc);
-            // the nested jig spaces from (3000,0) to the click (6000,0), its wall the first click (3040,0)
-            Assert.Contains("共1列;列间距为3000;距边墙间距为2960", said);
+            Assert.Equal("6000,0", Console.In.ReadLine());   // no drag inside the drag takes the next answer
 
             Assert.Equal(PromptStatus.OK, Drag(jig, "100,0"));
             Assert.False(jig.is_Between);
@@ -189,16 +188,15 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
-        public void MoveDbObjectCollectionDistance3_moves_copies_then_drags_the_columns_on()
+        public void MoveDbObjectCollectionDistance3_moves_copies_to_the_snapped_spacing_on_one_click()
         {
             Drawing.Open();
             var jig = new MoveDbObjectCollectionDistance3 { Point1 = new Point3d(0, 0, 0), ptjj = 3600, ptjjm = 2800, fbc = 100, dbObjCol = Pipes() };
             Assert.Equal(PromptStatus.OK, Drag(jig, "3040,0", "6000,0"));
             Near(3000, 0, At(jig.dbObjColNew[0]));
-            Assert.Contains("共1列;列间距为3000;距边墙间距为2960", said);
-            Assert.Equal(PromptStatus.OK, Drag(jig, "0,3333", "0,9000"));
+            Assert.Equal("6000,0", Console.In.ReadLine());   // no drag inside the drag takes the next answer
+            Assert.Equal(PromptStatus.OK, Drag(jig, "0,3333"));
             Near(0, 3300, At(jig.dbObjColNew[1]));
-            Assert.Contains("列间距为5700", said);
         }
 
         [Fact]

@@ -64,19 +64,7 @@ namespace PrilaRen
                 draw.Geometry.Draw(circle);
             }
 
-            if (is_Between)
-            {
-                DistanceJig2 distanceJig = new DistanceJig2();
-                distanceJig.Point1 = pointsc;
-                distanceJig.ptjj = 3600;
-                distanceJig.ptjjm = 2800;
-                distanceJig.fbc = 100;
-                distanceJig.pointDest = point2;
-                PromptResult pr = ed.Drag(distanceJig);
-                return true;
-            }
-
-
+            draw.Geometry.Draw(dbText);
             return true;
             
         }

@@ -77,15 +77,8 @@ namespace PrilaRen
                         draw.Geometry.Draw(entNew);
                     }
                 }
-                MoveDbObjectCollectionDistance2 moveDbObjectCollectionDistance2 = new MoveDbObjectCollectionDistance2();
-                moveDbObjectCollectionDistance2.Point1 = pointsc;
-                moveDbObjectCollectionDistance2.dbObjCol = this.dbObjCol;
-                moveDbObjectCollectionDistance2.ptjj = 3600;
-                moveDbObjectCollectionDistance2.ptjjm = 2800;
-                moveDbObjectCollectionDistance2.fbc = 100;
-                moveDbObjectCollectionDistance2.pointDest = this.point2;
-                PromptResult pr3 = ed.Drag(moveDbObjectCollectionDistance2);
             }
+            draw.Geometry.Draw(dbText);
 
             return true;
         }
