@@ -57,6 +57,7 @@ namespace PrilaRen
                     circle.LayerId = layerId;
                 }
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
             
             draw.Geometry.Draw(linex);                       
@@ -71,9 +72,11 @@ namespace PrilaRen
                     xline.LayerId = layerId;
                 }
                 draw.Geometry.Draw(xline);
+                xline.Dispose();
                 Circle circle = new Circle(p, new Vector3d(0, 0, 1), 10);
                 circle.ColorIndex =4;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
 
             if (is_Between)
@@ -85,6 +88,7 @@ namespace PrilaRen
                 {
                     xlineOut.LayerId = layerId;
                 }
+                circleOut.Dispose();
                 circleOut = new Circle(pointsc, new Vector3d(0, 0, 1), 50);
                 circleOut.ColorIndex = 4;
             }
@@ -146,6 +150,7 @@ namespace PrilaRen
                 
                 ljj = distansOut;
                 newPoint = point3;
+                linex.Dispose();
                 linex = new Line(point1, point3);
                 dbText.TextString = ((Int32)distansOut).ToString();
                 dbText.Rotation = vec.Angle;
@@ -158,6 +163,7 @@ namespace PrilaRen
             else
             {
                 is_Between = false;
+                linex.Dispose();
                 linex = new Line(point1, newPoint);
                 dbText.TextString = ((Int32)point1.DistanceTo(newPoint)).ToString();
                 dbText.Rotation = vec.Angle;

@@ -67,12 +67,16 @@ namespace PrilaRen
                 xline.SecondPoint = Tools.GetPolarPoint(p, vec.Angle + (Math.PI / 2), 200);
                 xline.Color = Color.FromRgb(36, 36, 36);
                 draw.Geometry.Draw(xline);
+                xline.Dispose();
                 Circle circle = new Circle(p, new Vector3d(0, 0, 1), 10);
                 circle.ColorIndex = 4;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
+            foreach (DBObject obj in objIdColOutput) obj.Dispose();
             objIdColOutput.Clear();
             point3dOutput = new Point3dCollection();
+            foreach (DBObject obj in objidColOutputCircle) obj.Dispose();
             objidColOutputCircle.Clear();
             if (is_between)
             {
@@ -111,6 +115,7 @@ namespace PrilaRen
                     dbText2.ColorIndex = 2;
                     draw.Geometry.Draw(dbText2);
                     ed.WriteMessage("\n共" + (point3dCol2.Count+1).ToString() + "列;列间距为" + dbText.TextString+ ";距边墙间距为"+ dbText2.TextString);
+                    dbText2.Dispose();
                 }
             }
             draw.Geometry.Draw(dbText);
@@ -179,6 +184,7 @@ namespace PrilaRen
                 point3 = Tools.GetPolarPoint(point1, this.vec.Angle, distansOut);
                 newPoint = point3;
                 pointsc = point3;
+                linex.Dispose();
                 linex = new Line(point1, point3);
                 point3dCol2 = new Point3dCollection();
                 int num = (int)(distMax / distansOut) - 1;
@@ -205,6 +211,7 @@ namespace PrilaRen
             {
                 is_between = false;
 
+                linex.Dispose();
                 linex = new Line(point1, newPoint);
                 pointsc = newPoint;
                 dbText.TextString = ((Int32)point1.DistanceTo(newPoint)).ToString();

@@ -49,6 +49,7 @@ namespace PrilaRen
                 Circle circle = new Circle(pointsc, new Vector3d(0, 0, 1), ptjj / Math.Sqrt(2));
                 circle.ColorIndex = 2;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
 
             draw.Geometry.Draw(linex);
@@ -59,9 +60,11 @@ namespace PrilaRen
                 xline.SecondPoint = Tools.GetPolarPoint(p, vec.Angle + (Math.PI / 2), 200);
                 xline.Color = Color.FromRgb(36, 36, 36);
                 draw.Geometry.Draw(xline);
+                xline.Dispose();
                 Circle circle = new Circle(p, new Vector3d(0, 0, 1), 10);
                 circle.ColorIndex = 4;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
 
             draw.Geometry.Draw(dbText);
@@ -120,6 +123,7 @@ namespace PrilaRen
 
                 point3 = Tools.GetPolarPoint(point1, this.vec.Angle, distansOut);
                 newPoint = point3;
+                linex.Dispose();
                 linex = new Line(point1, point3);
                 dbText.TextString = ((Int32)distansOut).ToString();
                 dbText.Rotation = vec.Angle;
@@ -131,6 +135,7 @@ namespace PrilaRen
             {
                 is_Between = false;
 
+                linex.Dispose();
                 linex = new Line(point1, newPoint);
                 dbText.TextString = ((Int32)point1.DistanceTo(newPoint)).ToString();
                 dbText.Rotation = vec.Angle;

@@ -24,6 +24,7 @@ namespace PrilaRen
         protected override bool WorldDraw(WorldDraw draw)//绘制几何图像
         {
             draw.Geometry.Draw(line);
+            foreach (DBObject obj in dbObjColNew) obj.Dispose();
             dbObjColNew = new DBObjectCollection();
             foreach (var item in dbObjCol)
             {
@@ -73,6 +74,7 @@ namespace PrilaRen
             {
                 point3 = point2;
             }
+            line.Dispose();
             line = new Line(point1,dPoint);
             if (fbc > 0)
             {

@@ -31,6 +31,7 @@ namespace PrilaRen
         protected override bool WorldDraw(WorldDraw draw)//绘制几何图像
         {
             draw.Geometry.Draw(line);
+            foreach (DBObject obj in dbObjColNew) obj.Dispose();
             dbObjColNew = new DBObjectCollection();
             foreach (var item in dbObjCol)
             {
@@ -89,6 +90,7 @@ namespace PrilaRen
             {
                 point3 = dPoint;
             }
+            line.Dispose();
             line = new Line(point1, dPoint);
             dbText.TextString = ((int)pointFirst.DistanceTo(point3)).ToString();
             dbText.Rotation = vec.Angle;

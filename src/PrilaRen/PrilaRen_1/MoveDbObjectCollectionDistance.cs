@@ -58,10 +58,12 @@ namespace PrilaRen
                 xline.SecondPoint = Tools.GetPolarPoint(item, vec.Angle + Math.PI / 2, 200);
                 xline.Color = Color.FromRgb(36, 36, 36);
                 draw.Geometry.Draw(xline);
+                xline.Dispose();
 
                 Circle circle = new Circle(item, new Vector3d(0, 0, 1), 10);
                 circle.ColorIndex = 4;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
             if (is_Between)
             {
@@ -70,9 +72,11 @@ namespace PrilaRen
                 xlineOut.SecondPoint = Tools.GetPolarPoint(pointsc, vec.Angle + Math.PI / 2, 200);
                 xlineOut.Color = Color.FromRgb(36, 36, 36);
 
+                circleOut.Dispose();
                 circleOut = new Circle(pointsc, new Vector3d(0, 0, 1), 50);
                 circleOut.ColorIndex = 4;
 
+                foreach (DBObject obj in dbObjColNew) obj.Dispose();
                 dbObjColNew = new DBObjectCollection();
                 foreach (DBObject item in dbObjCol)
                 {
@@ -149,6 +153,7 @@ namespace PrilaRen
 
                 this.ljj = aa;
 
+                linex.Dispose();
                 linex = new Line(point1, point3);
 
                 dbText.TextString = ((int)aa).ToString();
@@ -159,6 +164,7 @@ namespace PrilaRen
             else
             {
                 is_Between = false;
+                linex.Dispose();
                 linex = new Line(point1, pointNew);
 
                 dbText.TextString = ((int)(point1.DistanceTo(pointNew))).ToString();

@@ -70,14 +70,18 @@ namespace PrilaRen
                 xline.SecondPoint = Tools.GetPolarPoint(item, vec.Angle + Math.PI / 2, 200);
                 xline.Color = Color.FromRgb(36, 36, 36);
                 draw.Geometry.Draw(xline);
+                xline.Dispose();
 
                 Circle circle = new Circle(item, new Vector3d(0, 0, 1), 10);
                 circle.ColorIndex = 4;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
 
+            foreach (DBObject obj in objIdColOutput) obj.Dispose();
             objIdColOutput.Clear();
             point3dOutput = new Point3dCollection();
+            foreach (DBObject obj in objidColOutputCircle) obj.Dispose();
             objidColOutputCircle.Clear();
 
             if (is_between)
@@ -93,6 +97,7 @@ namespace PrilaRen
                 circleOut.ColorIndex = 4;
                 objidColOutputCircle.Add(circleOut);
 
+                foreach (DBObject obj in dbObjColNew) obj.Dispose();
                 dbObjColNew = new DBObjectCollection();
                 foreach (DBObject item in dbObjCol)
                 {
@@ -146,6 +151,7 @@ namespace PrilaRen
                     + ";距边墙间距为"
                     + dbText2.TextString
                     );
+                dbText2.Dispose();
             }
             draw.Geometry.Draw(dbText);
             if (!is_between)
@@ -211,6 +217,7 @@ namespace PrilaRen
                 point3 = Tools.GetPolarPoint(point1, vec.Angle, aa);
                 pointNew = point3;
                 pointsc = point3;
+                linex.Dispose();
                 linex = new Line(point1, point3);
                 point3dCol2 = new Point3dCollection();
                 int numDistAdd = ((int)(distMax / aa)) - 1;
@@ -236,6 +243,7 @@ namespace PrilaRen
             else
             {
                 is_between = false;
+                linex.Dispose();
                 linex = new Line(point1, pointNew);
                 pointsc = pointNew;
 

@@ -60,13 +60,16 @@ namespace PrilaRen
                 xline.SecondPoint = Tools.GetPolarPoint(item, vec.Angle + Math.PI / 2, 200);
                 xline.Color = Color.FromRgb(36, 36, 36);
                 draw.Geometry.Draw(xline);
+                xline.Dispose();
 
                 Circle circle = new Circle(item, new Vector3d(0, 0, 1), 10);
                 circle.ColorIndex = 4;
                 draw.Geometry.Draw(circle);
+                circle.Dispose();
             }
             if (is_Between)
             {
+                foreach (DBObject obj in dbObjColNew) obj.Dispose();
                 dbObjColNew = new DBObjectCollection();
                 foreach (DBObject item in dbObjCol)
                 {
@@ -141,6 +144,7 @@ namespace PrilaRen
                 point3 = Tools.GetPolarPoint(point1, vec.Angle, aa);
                 pointNew = point3;
 
+                linex.Dispose();
                 linex = new Line(point1, point3);
 
                 dbText.TextString = ((int)aa).ToString();
@@ -150,6 +154,7 @@ namespace PrilaRen
             else
             {
                 is_Between = false;
+                linex.Dispose();
                 linex = new Line(point1, pointNew);
 
                 dbText.TextString = ((int)(point1.DistanceTo(pointNew))).ToString();

@@ -26,6 +26,7 @@ namespace PrilaRen
         protected override bool WorldDraw(WorldDraw draw)
         {
             draw.Geometry.Draw(line);
+            foreach (DBObject obj in dbObjColNew) obj.Dispose();
             dbObjColNew = new DBObjectCollection();
             foreach (var item in dbObjCol)
             {
@@ -55,6 +56,7 @@ namespace PrilaRen
             Point3d pwcs = result.Value;
             Line lpre = new Line(pwcs, Tools.GetPolarPoint(pwcs, ang, 100));
             pwcs = ProjectLine(point1, lpre);
+            lpre.Dispose();
             if (pwcs == point2)
                 return SamplerStatus.NoChange;
             point2 = pwcs;
@@ -77,6 +79,7 @@ namespace PrilaRen
             {
                 point3 = point2;
             }
+            line.Dispose();
             line = new Line(point1, pwcs);
             if (fbc > 0)
                 dbText.TextString = ((int)(point1.DistanceTo(pwcs))).ToString();
@@ -97,6 +100,7 @@ namespace PrilaRen
             Line line2 = new Line(Tools.GetPolarPoint(pointOrg, vec.Angle + Math.PI / 2, 100), pointOrg);
             Point3dCollection pts = new Point3dCollection();
             Tools.IntersectWithA(line1, line2, Intersect.ExtendBoth, pts, 0, 0);
+            line2.Dispose();
             if (pts.Count == 1)
                 return pts[0];
             else

@@ -31,6 +31,7 @@ namespace PrilaRen
         protected override bool WorldDraw(WorldDraw draw)//绘制几何图像
         {
             draw.Geometry.Draw(line);
+            foreach (DBObject obj in dbObjColNew) obj.Dispose();
             dbObjColNew = new DBObjectCollection();
             foreach (var item in dbObjCol)
             {
@@ -71,6 +72,8 @@ namespace PrilaRen
             Line line1 = new Line(pointFirst, point1);
             Line line2 = new Line(dPoint, Tools.GetPolarPoint(dPoint, vec.Angle + Math.PI / 2, 100));
             Tools.IntersectWithA(line1, line2, Intersect.ExtendBoth, p3Ds, 0, 0);
+            line1.Dispose();
+            line2.Dispose();
             if (p3Ds.Count != 1) { return SamplerStatus.NoChange; }
             dPoint = p3Ds[0];
             this.point2 = dPoint;
@@ -92,6 +95,7 @@ namespace PrilaRen
             {
                 point3 = dPoint;
             }
+            line.Dispose();
             line = new Line(point1, dPoint);
             dbText.TextString = ((int)pointFirst.DistanceTo(point3)).ToString();
             dbText.Rotation = vec.Angle;
