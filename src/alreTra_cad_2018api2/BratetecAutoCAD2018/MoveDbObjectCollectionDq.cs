@@ -39,6 +39,7 @@ namespace PrilaRen
                 dbObjColNew.Add(ent1);
                 draw.Geometry.Draw(ent1);
             }
+            draw.Geometry.Draw(dbText);
             ed.WriteMessage("\n间距为" + dbText.TextString);
             return true;
         }
