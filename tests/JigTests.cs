@@ -17,7 +17,7 @@ namespace PrilaRen.Tests
     {
         string said;
 
-        // One drag: the answers are its clicks (a nested drag takes the next one); what the jig wrote goes to `said`.
+        // One drag: the answers are its clicks (one a click); what the jig wrote goes to `said`.
         PromptStatus Drag(DrawJig jig, params string[] clicks)
         {
             Drawing.Answer(clicks);
