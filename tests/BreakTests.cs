@@ -303,6 +303,22 @@ namespace PrilaRen.Tests
             Assert.Equal(expected, Shape());
         }
 
+        // An arc at height 0 and a line at 3 cross twice in plan: each form breaks both at both crossings, with a riser at each.
+        [Theory]
+        [InlineData("ids")]
+        [InlineData("window")]
+        [InlineData("filter")]
+        public void BreakAtIntersectCs_with_risers_breaks_and_joins_pipes_at_every_crossing_in_plan(string form)
+        {
+            Drawing.Open();
+            ObjectId arc = Add(new Arc(Point3d.Origin, 10, 0, Math.PI)), b = Add(new Line(P(-20, 5, 3), P(20, 5, 3))), layer = D.CreateLayer("R", false);
+            if (form == "ids") D.BreakAtIntersectCs(Ids(arc, b), true, 1000, 1, layer);
+            else if (form == "window") D.BreakAtIntersectCsFq(P(-21, -1), P(21, 11), true, 1000, 1, layer);
+            else D.BreakAtIntersectCsFq(P(-21, -1), P(21, 11), new[] { new TypedValue(8, "0") }, true, 1000, 1, layer);
+            string x = R(10 * Math.Sqrt(0.75));
+            Assert.Equal("A 0,0 r10 0..30|A 0,0 r10 150..180|A 0,0 r10 30..150|L -20,5,3 -" + x + ",5,3|L -" + x + ",5,3 " + x + ",5,3|L " + x + ",5,3 20,5,3|riser -" + x + ",5 R|riser " + x + ",5 R", Shape());
+        }
+
         [Fact]
         public void GetIntersectPointCs_lists_each_crossing_once_and_leaves_the_drawing()
         {

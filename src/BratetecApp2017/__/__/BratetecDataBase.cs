@@ -179,6 +179,8 @@ namespace PrilaRen
                                     new Point3dCollection();
                                 foreach (Point3d pts3 in picks1)
                                 {
+                                    picks2.Clear();
+                                    picks3.Clear();
                                     Line line = new Line(pts3, new Point3d(pts3.X, pts3.Y, 200));
                                     Tools.IntersectWithA(
                                         line,
@@ -489,6 +491,8 @@ namespace PrilaRen
                                     new Point3dCollection();
                                 foreach (Point3d pts3 in picks1)
                                 {
+                                    picks2.Clear();
+                                    picks3.Clear();
                                     Line line = new Line(pts3, new Point3d(pts3.X, pts3.Y, 200));
                                     Tools.IntersectWithA(
                                         line,

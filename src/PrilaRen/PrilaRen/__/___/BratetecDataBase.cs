@@ -343,6 +343,8 @@ namespace PrilaRen
                                     Point3dCollection p3dcoll5 = new Point3dCollection();
                                     foreach (Point3d p in p3dcoll3)
                                     {
+                                        p3dcoll4.Clear();
+                                        p3dcoll5.Clear();
                                         Line l1 = new Line(p, new Point3d(p.X, p.Y,  200));
                                         Tools.IntersectWithA(l1, curve1, Intersect.ExtendBoth, p3dcoll4, 0, 0);
                                         Tools.IntersectWithA(l1, curve2, Intersect.ExtendBoth, p3dcoll5, 0, 0);
