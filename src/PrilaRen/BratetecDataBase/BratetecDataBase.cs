@@ -354,7 +354,7 @@ namespace PrilaRen
                                     else
                                     {
 
-                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, para + ang, false);
+                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(arc.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false);
                                     }
                                 }
                                 else
@@ -365,7 +365,7 @@ namespace PrilaRen
                                     }
                                     else
                                     {
-                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, para + ang, false, ht);
+                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(arc.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false, ht);
                                     }
                                 }
 
