@@ -88,7 +88,7 @@ namespace PrilaRen
                             ent.Draw();
                             try
                             {
-                                pnts[0] = ent.GetClosestPointTo(pnts[0], false);
+                                pnts[0] = ent.GetClosestPointTo(pointKd, false);
                                 DoubleCollection ds = new DoubleCollection();
                                 for (int i = 0; i < pnts.Count; i++)
                                 {
