@@ -61,9 +61,10 @@ namespace PrilaRen
                 if(!btrAtt.HasAttributeDefinitions)
                 {
                     ed.WriteMessage("\n此块不包含属性");
+                    trans.Commit();
                     return blockObjId;
                 }
-                BlockReference br = (BlockReference)trans.GetObject(blockObjId, OpenMode.ForRead);
+                BlockReference br = (BlockReference)trans.GetObject(blockObjId, OpenMode.ForWrite);
                 BlockTableRecordEnumerator it = btrAtt.GetEnumerator();
                 while (it.MoveNext())
                 {
@@ -73,10 +74,8 @@ namespace PrilaRen
                     {
                         AttributeDefinition attDef = (AttributeDefinition)obj;
                         attRef.SetAttributeFromBlock(attDef, br.BlockTransform);
-                        attRef.Position = new Point3d(br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X +attDef.Position.X,
-                                                       br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y + attDef.Position.Y,
-                                                        br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z  +attDef.Position.Z).TransformBy(ed.CurrentUserCoordinateSystem);
-                        attRef.TextString = hash[attDef.Tag].ToString();
+                        attRef.Position = attDef.Position.TransformBy(br.BlockTransform);
+                        if (hash[attDef.Tag] != null) attRef.TextString = hash[attDef.Tag].ToString();
                         br.AttributeCollection.AppendAttribute(attRef);
                         trans.AddNewlyCreatedDBObject(attRef, true);
                     }
@@ -102,9 +101,10 @@ namespace PrilaRen
                 if (!btrAtt.HasAttributeDefinitions)
                 {
                     ed.WriteMessage("\n此块不包含属性");
+                    trans.Commit();
                     return blockObjId;
                 }
-                BlockReference br = (BlockReference)trans.GetObject(blockObjId, OpenMode.ForRead);
+                BlockReference br = (BlockReference)trans.GetObject(blockObjId, OpenMode.ForWrite);
                 BlockTableRecordEnumerator it = btrAtt.GetEnumerator();
                 while (it.MoveNext())
                 {
@@ -114,10 +114,8 @@ namespace PrilaRen
                     {
                         AttributeDefinition attDef = (AttributeDefinition)obj;
                         attRef.SetAttributeFromBlock(attDef, br.BlockTransform);
-                        attRef.Position = new Point3d(br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X + attDef.Position.X,
-                                                       br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y + attDef.Position.Y,
-                                                        br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z + attDef.Position.Z).TransformBy(ed.CurrentUserCoordinateSystem);
-                        attRef.TextString = hash[attDef.Tag].ToString();
+                        attRef.Position = attDef.Position.TransformBy(br.BlockTransform);
+                        if (hash[attDef.Tag] != null) attRef.TextString = hash[attDef.Tag].ToString();
                         attRef.LayerId = blockLayerId;
                         br.AttributeCollection.AppendAttribute(attRef);
                         trans.AddNewlyCreatedDBObject(attRef, true);
@@ -144,9 +142,10 @@ namespace PrilaRen
                 if (!btrAtt.HasAttributeDefinitions)
                 {
                     ed.WriteMessage("\n此块不包含属性");
+                    trans.Commit();
                     return blockObjId;
                 }
-                BlockReference br = (BlockReference)trans.GetObject(blockObjId, OpenMode.ForRead);
+                BlockReference br = (BlockReference)trans.GetObject(blockObjId, OpenMode.ForWrite);
                 BlockTableRecordEnumerator it = btrAtt.GetEnumerator();
                 while (it.MoveNext())
                 {
@@ -156,10 +155,8 @@ namespace PrilaRen
                     {
                         AttributeDefinition attDef = (AttributeDefinition)obj;
                         attRef.SetAttributeFromBlock(attDef, br.BlockTransform);
-                        attRef.Position = new Point3d(br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X + attDef.Position.X,
-                                                       br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y + attDef.Position.Y,
-                                                        br.Position.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z + attDef.Position.Z).TransformBy(ed.CurrentUserCoordinateSystem);
-                        attRef.TextString = hash[attDef.Tag].ToString();
+                        attRef.Position = attDef.Position.TransformBy(br.BlockTransform);
+                        if (hash[attDef.Tag] != null) attRef.TextString = hash[attDef.Tag].ToString();
                         attRef.Layer = LayerName;
                         br.AttributeCollection.AppendAttribute(attRef);
                         trans.AddNewlyCreatedDBObject(attRef, true);
@@ -259,7 +256,7 @@ namespace PrilaRen
                         }
                         catch
                         {
-
+                            return;
                         }
 
                     }
