@@ -245,9 +245,11 @@ namespace PrilaRen
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
                 }
@@ -263,9 +265,11 @@ namespace PrilaRen
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
                 }
@@ -319,32 +323,35 @@ namespace PrilaRen
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                             blockTableRecord.Origin = pointCrd;
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
                 }
                 else
                 {
+                    blockTableRecord.Name = blockName;
+                    blockTableRecord.Origin = pointCrd;
+                    objId = blockTable.Add(blockTableRecord);
+                    tran.AddNewlyCreatedDBObject(blockTableRecord, true);
+
                     foreach (ObjectId entId in objIdCol)
                     {
                         try
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
-                    blockTableRecord.Name = blockName;
-                    blockTableRecord.Origin = pointCrd;
-                    objId = blockTable.Add(blockTableRecord);
-                    tran.AddNewlyCreatedDBObject(blockTableRecord, true);
-
-                   
                 }
                 tran.Commit();
                 return objId;
@@ -377,14 +384,17 @@ namespace PrilaRen
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
                     foreach (AttributeDefinition att in atts)
                     {
                         blockTableRecord.AppendEntity(att);
+                        tran.AddNewlyCreatedDBObject(att, true);
                     }
                 }
                 else
@@ -399,14 +409,17 @@ namespace PrilaRen
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
                     foreach (AttributeDefinition att in atts)
                     {
                         blockTableRecord.AppendEntity(att);
+                        tran.AddNewlyCreatedDBObject(att, true);
                     }
                 }
                 tran.Commit();
@@ -440,15 +453,18 @@ namespace PrilaRen
                         {
                             Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                             blockTableRecord.AppendEntity(ent);
+                            tran.AddNewlyCreatedDBObject(ent, true);
                             blockTableRecord.Origin = pointCrd;
                         }
                         catch
                         {
+                            return ObjectId.Null;
                         }
                     }
                     foreach (AttributeDefinition att in atts)
                     {
                         blockTableRecord.AppendEntity(att);
+                        tran.AddNewlyCreatedDBObject(att, true);
                     }
                 }
                 else
@@ -466,14 +482,17 @@ namespace PrilaRen
                             {
                                 Entity ent = tran.GetObject(entId, OpenMode.ForWrite).Clone() as Entity;
                                 blockTableRecord.AppendEntity(ent);
+                                tran.AddNewlyCreatedDBObject(ent, true);
                             }
                             catch
                             {
+                                return ObjectId.Null;
                             }
                         }
                         foreach (AttributeDefinition att in atts)
                         {
                             blockTableRecord.AppendEntity(att);
+                            tran.AddNewlyCreatedDBObject(att, true);
                         }
                     
                 }
