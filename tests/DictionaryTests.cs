@@ -209,7 +209,7 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
-        public void CreateXrecord_on_many_ids_refuses_an_entity_that_already_has_one()
+        public void CreateXrecord_refuses_a_name_the_entity_already_has_and_adds_another_to_its_dictionary()
         {
             Open();
             Assert.Null(b.GetXrecord(line2, "R"));
@@ -218,7 +218,8 @@ namespace PrilaRen.Tests
             b.CreateXrecord(Ids(line1, line2), "R", new[] { new TypedValue(1, "new") });
             Assert.Equal("old", b.GetXrecord(line1, "R", 1));
             Assert.Equal("new", b.GetXrecord(line2, "R", 1));
-            Assert.False(b.CreateXrecord(line2, "S", new[] { new TypedValue(1, "x") }));
+            Assert.True(b.CreateXrecord(line2, "S", new[] { new TypedValue(1, "x") }));
+            Assert.Equal("x", b.GetXrecord(line2, "S", 1));
         }
 
         [Fact]

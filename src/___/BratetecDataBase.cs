@@ -520,12 +520,12 @@ namespace PrilaRen
                 Entity ent = (Entity)ts.GetObject(objId, OpenMode.ForWrite);
                 ObjectId extDict = ent.ExtensionDictionary;
                 //获取实体的扩展字典，如果实体开始没有在该实体的扩展记录中创建一个字典
-                if (extDict != ObjectId.Null)
+                if (extDict != ObjectId.Null && ((DBDictionary)ts.GetObject(extDict, OpenMode.ForRead)).Contains(XrecordName))
                 {
                     ed.WriteMessage("\n此实体已存在扩展记录");
                     return false;
                 }
-                ent.CreateExtensionDictionary();
+                if (extDict == ObjectId.Null) ent.CreateExtensionDictionary();
                 extDict = ent.ExtensionDictionary;
                 DBDictionary extDictObj = (DBDictionary)ts.GetObject(extDict, OpenMode.ForWrite);
                 extDictObj.SetAt(XrecordName, xRecord);//在扩展字典中创建一个Xrecord
