@@ -299,24 +299,23 @@ namespace PrilaRen
         public ObjectId Mirror(ObjectId objIdSource, Point3d mirrorPt1, Point3d mirrorPt2, bool is_erasesourceObject)
         {
             Entity ent;
+            ObjectId oid;
+            Matrix3d matrix = Matrix3d.Mirroring(new Line3d(mirrorPt1, mirrorPt2));
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 ent = (Entity)trans.GetObject(objIdSource, OpenMode.ForWrite);
-                trans.Commit();
-            }
-           
-            ObjectId oid;
-            Matrix3d matrix = Matrix3d.Mirroring(new Line3d(mirrorPt1, mirrorPt2));
 
-            if (is_erasesourceObject)
-            {
-                ent.TransformBy(matrix);
-                oid = ent.ObjectId;
-            }
-            else
-            {
-                Entity entCopy = ent.GetTransformedCopy(matrix);
-                oid = bratetecDB.AppendEntity(entCopy);
+                if (is_erasesourceObject)
+                {
+                    ent.TransformBy(matrix);
+                    oid = ent.ObjectId;
+                }
+                else
+                {
+                    Entity entCopy = ent.GetTransformedCopy(matrix);
+                    oid = bratetecDB.AppendEntity(entCopy);
+                }
+                trans.Commit();
             }
             return oid;
         }
@@ -335,18 +334,18 @@ namespace PrilaRen
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
                     ent = (Entity)trans.GetObject(objId, OpenMode.ForWrite);
+                    if (is_erasesourceObject)
+                    {
+                        ent.TransformBy(matrix);
+                        objIdCol_cp = objIdCol;
+                    }
+                    else
+                    {
+                        Entity entCopy = ent.GetTransformedCopy(matrix);
+                        objId_cp = bratetecDB.AppendEntity(entCopy);
+                        objIdCol_cp.Add(objId_cp);
+                    }
                     trans.Commit();
-                }
-                if (is_erasesourceObject)
-                {
-                    ent.TransformBy(matrix);
-                    objIdCol_cp = objIdCol;
-                }
-                else
-                {
-                    Entity entCopy = ent.GetTransformedCopy(matrix);
-                    objId_cp = bratetecDB.AppendEntity(entCopy);
-                    objIdCol_cp.Add(objId_cp);
                 }
             }
             return objIdCol_cp;
