@@ -328,6 +328,18 @@ namespace PrilaRen.Tests
             Near(-300, 50, jig.circle1.Center);
         }
 
+        [Fact]
+        public void XhsJig_mends_a_settings_file_whose_first_line_is_not_a_number()
+        {
+            Drawing.Open();
+            Settings("", "x");
+            Block("xhsdno");
+            var jig = new XhsJig { dblR = 2 };
+            Assert.Equal(PromptStatus.OK, Drag(jig, "100,100"));
+            Assert.Equal(2000, jig.circle1.Radius, 9);
+            Assert.Equal("1", File.ReadAllText(Path.Combine(jig.GetPathNow(), "fcadini", "blxs.dat")).Trim());
+        }
+
         // In a new drawing the jig brings its block from tuku/ beside the library: xhsdno, or xhssno with TypeA 1.
         [Fact]
         public void XhsJig_brings_a_missing_block_from_tuku_beside_the_library()
@@ -382,6 +394,16 @@ namespace PrilaRen.Tests
             Assert.Equal(Math.PI, jig.arc1.EndAngle, 9);
             Drag(jig, "-100,200");   // on the line through pointqd and point2
             Assert.Equal(Math.PI, jig.arc1.EndAngle, 9);
+        }
+
+        [Fact]
+        public void ArcDrawJig_through_three_points_keeps_the_arc_when_they_line_up_but_for_rounding()
+        {
+            Drawing.Open();
+            var jig = new ArcDrawJig { intType = 1, pointqd = new Point3d(0, 0, 0), point2 = new Point3d(300, 100, 0) };
+            Drag(jig, "600,0");
+            Assert.Equal(PromptStatus.OK, Drag(jig, "600.3,200.1"));   // on y = x/3
+            Near(300, -400, jig.arc1.Center);
         }
 
         [Fact]

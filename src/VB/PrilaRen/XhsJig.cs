@@ -73,9 +73,10 @@ namespace PrilaRen
             {
                 try
                 {
-                    StreamReader FCADsr = new StreamReader(GetPathNow() + @"/fcadini/blxs.dat");
-                    dblbs = double.Parse(FCADsr.ReadLine().Trim());
-                    FCADsr.Close();
+                    using (StreamReader FCADsr = new StreamReader(GetPathNow() + @"/fcadini/blxs.dat"))
+                    {
+                        dblbs = double.Parse(FCADsr.ReadLine().Trim());
+                    }
                 }
                 catch
                 {
@@ -104,9 +105,10 @@ namespace PrilaRen
             {
                 try
                 {
-                    StreamReader FCADsr = new StreamReader(GetPathNow() + @"/fcadini/insertbs.dat");
-                    dblpc = double.Parse(FCADsr.ReadLine().Trim());
-                    FCADsr.Close();
+                    using (StreamReader FCADsr = new StreamReader(GetPathNow() + @"/fcadini/insertbs.dat"))
+                    {
+                        dblpc = double.Parse(FCADsr.ReadLine().Trim());
+                    }
                 }
                 catch
                 {

@@ -72,7 +72,7 @@ namespace PrilaRen
                 pt2 = new Point2d(point2.X, point2.Y);
                 Vector2d tempVec1 = pt2qd.GetVectorTo(pt2);
                 Vector2d tempVec2 = pt2qd.GetVectorTo(pt2zd);
-                if (tempVec1.GetAngleTo(tempVec2) == 0 || tempVec1.GetAngleTo(tempVec2) == Math.PI)
+                if (tempVec1.GetAngleTo(tempVec2) < Tolerance.Global.EqualVector || Math.PI - tempVec1.GetAngleTo(tempVec2) < Tolerance.Global.EqualVector)
                 {
                     return SamplerStatus.NoChange;
                 }
