@@ -67,6 +67,8 @@ namespace PrilaRen
 
             if (tempPoint2 == point2) return SamplerStatus.NoChange;
 
+            foreach (Entity ent in ArcList) ent.Dispose();
+            foreach (Entity ent in LineList) ent.Dispose();
             ArcList = new ArrayList();
             LineList = new ArrayList();
             point2 = tempPoint2;

@@ -85,7 +85,7 @@ namespace PrilaRen
             upperLeft = new Point3d(xMin, yMax, point1.Z);
             upperRight = new Point3d(xMax, yMax, point1.Z);
             
-
+            linex.Dispose(); line1.Dispose(); line2.Dispose(); line3.Dispose(); line4.Dispose();
             linex = new Line(point1, point2);
             line1 = new Line(lowerLeft, lowerRight); line1.LayerId = layerId;
             line2 = new Line(lowerLeft, upperLeft); line2.LayerId = layerId;
@@ -189,7 +189,7 @@ namespace PrilaRen
             upperLeft = new Point3d(xMin, yMax, point1.Z);
             upperRight = new Point3d(xMax, yMax, point1.Z);
             BratetecTrans trans = new BratetecTrans();
-
+            linex.Dispose(); line1.Dispose(); line2.Dispose(); line3.Dispose(); line4.Dispose();
             linex = new Line(point1, point2);
             linex.LayerId = layerId;
             line1 = new Line(lowerLeft, lowerRight); line1.LayerId = layerId;

@@ -96,8 +96,8 @@ namespace PrilaRen
             }
             else
             {
-                Line line11 = new Line();
-                Line line22 = new Line();
+                Line line11;
+                Line line22;
                 Line line33 = new Line(point1, point1.GetPolarPoint(ang + Math.PI / 2, 200));
                 line11 = new Line(point2, Point2.GetPolarPoint(ang + Math.PI / 2, 200));
                 line22 = new Line(pointText, pointText.GetPolarPoint(ang, 200));
@@ -109,6 +109,7 @@ namespace PrilaRen
                 Point3d p1 = points[0];
                 points.Clear();
                 line11.IntersectWithA(line22, Intersect.ExtendBoth, points, 0, 0);
+                line11.Dispose(); line22.Dispose(); line33.Dispose();
                 if (points.Count != 1)
                 { return SamplerStatus.NoChange; }
                 line2 = new Line(point2, points[0]);

@@ -52,6 +52,7 @@ namespace PrilaRen
                 return SamplerStatus.NoChange;
             }
             point2 = res.Value;
+            line1 = null;
             if (point1.DistanceTo(new Point3d(0, 0, 0)) > 0.1 && point1.DistanceTo(point2) > 0.1)
             {
                 line1 = new Line(point1, point2);
