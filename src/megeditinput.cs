@@ -333,6 +333,7 @@ namespace PrilaRen
             }
             catch
             {
+                iPaixu = 0;
                 return objIdCol1;
             }
         }

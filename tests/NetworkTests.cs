@@ -196,6 +196,17 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
+        public void XPaixuObjectId_gives_no_rows_when_a_head_cannot_be_opened()
+        {
+            Drawing.Open();
+            var heads = Heads(0, 0, 0, 500, 0, 1000);
+            Drawing.Get<Entity>(heads[2]).Erase();
+            int[] num; int n;
+            Me.XPaixuObjectId(Ids(heads), 10, out num, out n);
+            Assert.Equal(0, n);
+        }
+
+        [Fact]
         public void XPaixuObjectId2_groups_heads_into_columns_by_X_snapping_them_and_orders_each_column_by_Y()
         {
             Drawing.Open();
@@ -205,12 +216,13 @@ namespace PrilaRen.Tests
         }
 
         [Fact]
-        public void XPaixuObjectId3_groups_heads_into_rows_at_the_given_angle_and_snaps_the_blocks()
+        public void XPaixuObjectId3_groups_heads_into_rows_at_the_given_angle_and_snaps_them_onto_the_row()
         {
             Drawing.Open();
             int[] num; int n;
-            var g = Me.XPaixuObjectId3(Ids(Heads(2000, 0, 0, 505, 1000, 0, 2000, 498, 0, 0, 1000, 500, 1000, 1000, 0, 1000)), 0, 10, out num, out n);
-            Assert.Equal("0,0 1000,0 2000,0 | 0,505 1000,500 2000,498 | 0,1000 1000,1000", Groups(g, n, num));
+            var el = new BratetecDataBase().AddEllipse(P(3000, 503), new Vector3d(100, 0, 0), 0.5);
+            var g = Me.XPaixuObjectId3(Ids(Heads(2000, 0, 0, 505, 1000, 0, 2000, 498, 0, 0, 1000, 500, 1000, 1000, 0, 1000).Concat(new[] { el }).ToArray()), 0, 10, out num, out n);
+            Assert.Equal("0,0 1000,0 2000,0 | 0,505 1000,505 2000,505 3000,505 | 0,1000 1000,1000", Groups(g, n, num));
             Drawing.Open();
             // Rows turned by 30 degrees: head (i, j) stands at i*1000 along the row and j*500 across it.
             Func<int, int, double[]> at = (i, j) => new[] { i * 1000 * Math.Cos(Math.PI / 6) - j * 500 * Math.Sin(Math.PI / 6), i * 1000 * Math.Sin(Math.PI / 6) + j * 500 * Math.Cos(Math.PI / 6) };
@@ -300,6 +312,15 @@ namespace PrilaRen.Tests
             Drawing.Open();
             var pts = Me.Cxbz(new Point3dCollection(new[] { P(known, 0) }), P(0, 0), P(x2, 0), 0, 3000, 2000, 500, 100);
             Assert.Equal(expected, Pts(pts.Cast<Point3d>()));
+        }
+
+        [Fact]
+        public void Cxbz_shortens_the_last_steps_to_keep_the_least_margin_and_centres_the_heads_on_them()
+        {
+            Drawing.Open();
+            // 9050 in steps of 2200 leaves margins under 1300: the last two steps take 2100 and the margins 1325 each.
+            var pts = Me.Cxbz(new Point3dCollection(new[] { P(0, 0) }), P(0, 0), P(9050, 0), 0, 3000, 2000, 1300, 100);
+            Assert.Equal("1300,0 3500,0 5600,0 7700,0", Pts(pts.Cast<Point3d>()));
         }
 
         // ---- point queries ----

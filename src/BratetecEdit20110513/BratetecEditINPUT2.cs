@@ -26,7 +26,7 @@ namespace PrilaRen
                     {
                         iSame = 0;
                         pointX2 = new double[1000];
-                        Entity ent = (Entity)acTrans.GetObject(item, OpenMode.ForWrite);
+                        Entity ent = (Entity)acTrans.GetObject(item, OpenMode.ForRead);
                         BlockReference br = ent as BlockReference;
                         if (br != null)
                         {
@@ -49,6 +49,8 @@ namespace PrilaRen
 
                             Point3dCollection point3dCollectionPoint = new Point3dCollection();
                             Tools.IntersectWithA(lineUpDown, Line2, Intersect.ExtendBoth, point3dCollectionPoint, 0, 0);
+                            lineUpDown.Dispose();
+                            Line2.Dispose();
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
@@ -122,6 +124,8 @@ namespace PrilaRen
 
                             Point3dCollection point3dCollectionPoint = new Point3dCollection();
                             Tools.IntersectWithA(lineUpDown, Line2, Intersect.ExtendBoth, point3dCollectionPoint, 0, 0);
+                            lineUpDown.Dispose();
+                            Line2.Dispose();
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
@@ -195,6 +199,8 @@ namespace PrilaRen
 
                             Point3dCollection point3dCollectionPoint = new Point3dCollection();
                             Tools.IntersectWithA(lineUpDown, Line2, Intersect.ExtendBoth, point3dCollectionPoint, 0, 0);
+                            lineUpDown.Dispose();
+                            Line2.Dispose();
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
@@ -249,7 +255,7 @@ namespace PrilaRen
                     foreach (ObjectId item in objIdCol)
                     {
                         int iNum0 = 0;
-                        Entity ent = (Entity)acTrans.GetObject(item, OpenMode.ForWrite);
+                        Entity ent = (Entity)acTrans.GetObject(item, OpenMode.ForRead);
                         BlockReference br = ent as BlockReference;
                         if (br != null)
                         {
@@ -272,6 +278,8 @@ namespace PrilaRen
 
                             Point3dCollection point3dCollectionPoint = new Point3dCollection();
                             Tools.IntersectWithA(lineUpDown, Line2, Intersect.ExtendBoth, point3dCollectionPoint, 0, 0);
+                            lineUpDown.Dispose();
+                            Line2.Dispose();
                             Point3d pt = new Point3d();
                                 pt = point;
                             point = point3dCollectionPoint[0];
@@ -334,6 +342,8 @@ namespace PrilaRen
 
                             Point3dCollection point3dCollectionPoint = new Point3dCollection();
                             Tools.IntersectWithA(lineUpDown, Line2, Intersect.ExtendBoth, point3dCollectionPoint, 0, 0);
+                            lineUpDown.Dispose();
+                            Line2.Dispose();
                             Point3d pt = new Point3d();
                             pt = point;
                             point = point3dCollectionPoint[0];
@@ -396,6 +406,8 @@ namespace PrilaRen
 
                             Point3dCollection point3dCollectionPoint = new Point3dCollection();
                             Tools.IntersectWithA(lineUpDown, Line2, Intersect.ExtendBoth, point3dCollectionPoint, 0, 0);
+                            lineUpDown.Dispose();
+                            Line2.Dispose();
                             Point3d pt = new Point3d();
                             pt = point;
 
@@ -444,6 +456,7 @@ namespace PrilaRen
             }
             catch
             {
+                iPaixu = 0;
                 return objIDLines;
             }
 

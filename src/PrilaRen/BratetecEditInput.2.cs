@@ -94,6 +94,8 @@ namespace PrilaRen
                             Point3dCollection ptCol = new Point3dCollection();
                             Tools.IntersectWithA(LnChuixian, LnLine1, Intersect
                                 .ExtendBoth, ptCol, 0L, 0L);
+                            LnChuixian.Dispose();
+                            LnLine1.Dispose();
                             Point3d point3D = ptCol[0];
 
                             //根据绘图横坐标从小到大对ObjId进行排序
@@ -204,6 +206,8 @@ namespace PrilaRen
                                 Point3dCollection ptCol = new Point3dCollection();
                                 Tools.IntersectWithA(LnChuixian, LnLine1, Intersect
                                     .ExtendBoth, ptCol, 0L, 0L);
+                                LnChuixian.Dispose();
+                                LnLine1.Dispose();
                                 Point3d point3D = ptCol[0];
 
                                 //根据绘图横坐标从小到大对ObjId进行排序
@@ -313,6 +317,8 @@ namespace PrilaRen
                                     Point3dCollection ptCol = new Point3dCollection();
                                     Tools.IntersectWithA(LnChuixian, LnLine1, Intersect
                                         .ExtendBoth, ptCol, 0L, 0L);
+                                    LnChuixian.Dispose();
+                                    LnLine1.Dispose();
                                     Point3d point3D = ptCol[0];
 
                                     //根据绘图横坐标从小到大对ObjId进行排序
@@ -434,6 +440,8 @@ namespace PrilaRen
                             Point3dCollection ptCol = new Point3dCollection();
                             Tools.IntersectWithA(LnChuixian, LnLine1, Intersect
                                 .ExtendBoth, ptCol, 0L, 0L);
+                            LnChuixian.Dispose();
+                            LnLine1.Dispose();
                             Point3d pt1 = new Point3d(0.0, 0.0, 0.0);
                             pt1 = pt;
                             Point3d point3D = ptCol[0];
@@ -537,6 +545,8 @@ namespace PrilaRen
                                 Point3dCollection ptCol = new Point3dCollection();
                                 Tools.IntersectWithA(LnChuixian, LnLine1, Intersect
                                     .ExtendBoth, ptCol, 0L, 0L);
+                                LnChuixian.Dispose();
+                                LnLine1.Dispose();
                                 Point3d pt1 = new Point3d(0.0, 0.0, 0.0);
                                 pt1 = pt;
                                 Point3d point3D = ptCol[0];
@@ -641,6 +651,8 @@ namespace PrilaRen
                                     Point3dCollection ptCol = new Point3dCollection();
                                     Tools.IntersectWithA(LnChuixian, LnLine1, Intersect
                                         .ExtendBoth, ptCol, 0L, 0L);
+                                    LnChuixian.Dispose();
+                                    LnLine1.Dispose();
                                     Point3d pt1 = new Point3d(0.0, 0.0, 0.0);
                                     pt1 = pt;
                                     Point3d point3D = ptCol[0];
@@ -709,6 +721,7 @@ namespace PrilaRen
             }
             catch
             {
+                iPaixu = 0;
                 return objId;
             }
         }

@@ -590,6 +590,7 @@ namespace PrilaRen
                             Point3d point3d = new Point3d();
                             pointS = p1.PointZto0(line88.StartPoint);
                             pointE = p1.PointZto0(line88.EndPoint);
+                            point3d = p1.GetCenPoint(pointS, pointE);
                             if (pointS.DistanceTo(pointHxpx1[b]) < 0.1 && pointE.DistanceTo(pointHxpx1[b + 1]) < 0.1 || pointS.DistanceTo(pointHxpx1[b + 1]) < 0.1 && pointE.DistanceTo(pointHxpx1[b]) < 0.1)
                             {
                                 objIdCol2.Add(item);
@@ -662,7 +663,7 @@ namespace PrilaRen
                 {
                     if (sz * l2 != sz2)
                     {
-                        b2 = (int)((sz2 - sz * l2) / 2 / 10) * 10;
+                        b2 = (int)((sz2 - sz * l2 + k * fbc) / 2 / 10) * 10;
                         Vector2d vec1 = p1.Point3dto2d(point2) - p1.Point3dto2d(point1);
                         point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
                         for (int a = 0; a < sz; a++)
@@ -674,8 +675,8 @@ namespace PrilaRen
                             }
                             else
                             {
-                                pointD = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (sz - k) * l2 + (a - (sz - k)) * (l2 - fbc));
-                                pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (sz - k) * l2 + (a + 1 - (sz - k)) * (l2 - fbc));
+                                pointD = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (sz - k) * l2 + (a + 1 - (sz - k)) * (l2 - fbc));
+                                pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (sz - k) * l2 + (a - (sz - k)) * (l2 - fbc));
                             }
                             if (point3dCol3.Count == 0)
                             {

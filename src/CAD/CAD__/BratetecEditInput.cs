@@ -27,7 +27,7 @@ namespace PrilaRen{
                     {
                         int iF = 0;
                         double[] d2Tem = new double[1000];
-                        Entity ent = tr.GetObject(objId, OpenMode.ForRead) as Entity;
+                        Entity ent = tr.GetObject(objId, OpenMode.ForWrite) as Entity;
 
                         //BlockReference块
                         BlockReference br = ent as BlockReference;
@@ -434,6 +434,7 @@ namespace PrilaRen{
             }
             catch
             {
+                iPaixu = 0;
                 return c;
 
             }
@@ -480,7 +481,7 @@ namespace PrilaRen{
                     {
                         int iF = 0;
                         double[] d2Tem = new double[1000];
-                        Entity ent = tr.GetObject(objId, OpenMode.ForRead) as Entity;
+                        Entity ent = tr.GetObject(objId, OpenMode.ForWrite) as Entity;
 
                         //BlockReference块
                         BlockReference br = ent as BlockReference;
@@ -572,6 +573,9 @@ namespace PrilaRen{
                                     Point3d rtPoint = dPoint.TransformBy(CS.Inverse());
                                     if (Math.Abs(itemp - rtPoint.Y) <= jd)
                                     {
+                                        Point3d MovePint = Tools.GetPolarPoint(dPoint,
+                                                    lineXs.Angle, (itemp - rtPoint.Y) / Math.Sin(lineXs.Angle - angle1));
+                                        bratetecTrans.Move(cl, dPoint, new Point3d(MovePint.X, MovePint.Y, dPoint.Z));
                                         iF = 1;
                                         i = iPaixu + 1;
                                     }
@@ -645,6 +649,9 @@ namespace PrilaRen{
                                         Point3d rtPoint = dPoint.TransformBy(CS.Inverse());
                                         if (Math.Abs(itemp - rtPoint.Y) <= jd)
                                         {
+                                            Point3d MovePint = Tools.GetPolarPoint(dPoint,
+                                                        lineXs.Angle, (itemp - rtPoint.Y) / Math.Sin(lineXs.Angle - angle1));
+                                            bratetecTrans.Move(el, dPoint, new Point3d(MovePint.X, MovePint.Y, dPoint.Z));
                                             iF = 1;
                                             i = iPaixu + 1;
                                         }
@@ -877,12 +884,14 @@ namespace PrilaRen{
                         }
                     }
                     tr.Commit();
+                    lineXs.Dispose();
                 }
                 return c;
 
             }
             catch
             {
+                iPaixu = 0;
                 return c;
             }
         }
