@@ -219,7 +219,7 @@ namespace PrilaRen
             Point2d ptt3 = Point3dto2d(point3);
             Vector2d v1 = ptt1.GetVectorTo(ptt2);
             Vector2d v2 = ptt1.GetVectorTo(ptt3);
-            if (v1.GetAngleTo(v2) == 0 || v1.GetAngleTo(v2) == Math.PI)
+            if (v1.GetAngleTo(v2) < Tolerance.Global.EqualVector || Math.PI - v1.GetAngleTo(v2) < Tolerance.Global.EqualVector)
             {
                 return ObjectId.Null;
             }
@@ -336,7 +336,7 @@ namespace PrilaRen
             Point2d ptt3 = Point3dto2d(point3);
             Vector2d v1 = ptt1.GetVectorTo(ptt2);
             Vector2d v2 = ptt1.GetVectorTo(ptt3);
-            if (v1.GetAngleTo(v2) == 0 || v1.GetAngleTo(v2) == Math.PI)
+            if (v1.GetAngleTo(v2) < Tolerance.Global.EqualVector || Math.PI - v1.GetAngleTo(v2) < Tolerance.Global.EqualVector)
             {
                 return ObjectId.Null;
             }

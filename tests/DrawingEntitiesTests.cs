@@ -106,6 +106,9 @@ namespace PrilaRen.Tests
             var db = new BratetecDataBase();
             Assert.True(db.AddCirclecvr(P(0, 0), P(1, 1), P(3, 3)).IsNull);
             Assert.True(db.AddArc3d(P(0, 0), P(2, 0), P(-5, 0)).IsNull);
+            // In a line but for rounding: y = x/3.
+            Assert.True(db.AddCirclecvr(P(0, 0), P(300, 100), P(600.3, 200.1)).IsNull);
+            Assert.True(db.AddArc3d(P(0, 0), P(300, 100), P(600.3, 200.1)).IsNull);
             Assert.Empty(Drawing.All<Entity>());
         }
 
