@@ -300,21 +300,10 @@ namespace PrilaRen
         {
             Entity ent;
             ObjectId oid;
-            Matrix3d matrix = Matrix3d.Mirroring(new Line3d(mirrorPt1, mirrorPt2));
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 ent = (Entity)trans.GetObject(objIdSource, OpenMode.ForWrite);
-
-                if (is_erasesourceObject)
-                {
-                    ent.TransformBy(matrix);
-                    oid = ent.ObjectId;
-                }
-                else
-                {
-                    Entity entCopy = ent.GetTransformedCopy(matrix);
-                    oid = bratetecDB.AppendEntity(entCopy);
-                }
+                oid = Mirror(ent, mirrorPt1, mirrorPt2, is_erasesourceObject);
                 trans.Commit();
             }
             return oid;
