@@ -15,8 +15,8 @@ namespace PrilaRen
         public static Point3d GetPolarPoint(this Point3d p1,double ang,double len)
         {
             Point3d p2 = new Point3d(p1.X + len, p1.Y, p1.Z);
-            Point3d p22 = p2.RotateBy(ang, Vector3d.ZAxis, p1);
-            return new Point3d(p22.X, p22.Y, 0);
+            Point3d rotated = p2.RotateBy(ang, Vector3d.ZAxis, p1);
+            return new Point3d(rotated.X, rotated.Y, 0);
         }
 
         public static Point3d PointAtLine(this Line line, Point3d p1)
@@ -25,11 +25,11 @@ namespace PrilaRen
 
             try
             {
-                Point3d p22 = line.StartPoint;
-                Point3d p222 = line.EndPoint;
-                double dis1 = new Point3d(p1.X, p1.Y, 0).DistanceTo(new Point3d(p22.X, p22.Y, 0));
-                double dis = new Point3d(p222.X, p222.Y, 0).DistanceTo(new Point3d(p22.X, p22.Y, 0));
-                pE1 = new Point3d(p1.X, p1.Y, p22.Z + dis1 / dis * (p222.Z - p22.Z));
+                Point3d pStart = line.StartPoint;
+                Point3d pEnd = line.EndPoint;
+                double dis1 = new Point3d(p1.X, p1.Y, 0).DistanceTo(new Point3d(pStart.X, pStart.Y, 0));
+                double dis = new Point3d(pEnd.X, pEnd.Y, 0).DistanceTo(new Point3d(pStart.X, pStart.Y, 0));
+                pE1 = new Point3d(p1.X, p1.Y, pStart.Z + dis1 / dis * (pEnd.Z - pStart.Z));
             }
             catch
             { }
@@ -114,7 +114,7 @@ namespace PrilaRen
             Intersect intersectType, Point3dCollection points, long thisGraphicSystemMarker = 0, long otherGraphicSystemMarker = 0)
         {
 
-            ent.IntersectWith(entityPointer, intersectType, points, (IntPtr)0, (IntPtr)0);
+            ent.IntersectWith(entityPointer, intersectType, points, IntPtr.Zero, IntPtr.Zero);
         }
     }
 }
