@@ -15,17 +15,17 @@ namespace PrilaRen
         public static ObjectId AddUCS(this Database db, string UCSName)
         {
             TransactionManager myTM = db.TransactionManager;
-            UcsTable UCS = (UcsTable)myTM.GetObject(db.UcsTableId, OpenMode.ForRead, false);
-            if (!UCS.Has(UCSName))
+            UcsTable ucsTable = (UcsTable)myTM.GetObject(db.UcsTableId, OpenMode.ForRead, false);
+            if (!ucsTable.Has(UCSName))
             {
                 UcsTableRecord myUCS = new UcsTableRecord();
                 myUCS.Name = UCSName;
-                UCS.UpgradeOpen();
-                UCS.Add(myUCS);
+                ucsTable.UpgradeOpen();
+                ucsTable.Add(myUCS);
                 myTM.AddNewlyCreatedDBObject(myUCS, true);
-                UCS.DowngradeOpen();
+                ucsTable.DowngradeOpen();
             }
-            return UCS[UCSName];
+            return ucsTable[UCSName];
         }
         //***************************************************************************
         //** 函数名称: SetCurrentUCS
@@ -36,11 +36,11 @@ namespace PrilaRen
         {
             TransactionManager tm = db.TransactionManager;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-            UcsTable UCS = (UcsTable)tm.GetObject(db.UcsTableId, OpenMode.ForRead, false);
-            if (!UCS.Has(UCSName)) return false;
+            UcsTable ucsTable = (UcsTable)tm.GetObject(db.UcsTableId, OpenMode.ForRead, false);
+            if (!ucsTable.Has(UCSName)) return false;
             //获取当前视口并设置UCS
             ViewportTableRecord ctr = (ViewportTableRecord)tm.GetObject(db.CurrentViewportTableRecordId, OpenMode.ForWrite, false);
-            ctr.SetUcs(UCS[UCSName]);
+            ctr.SetUcs(ucsTable[UCSName]);
             ctr.DowngradeOpen();
             //更新屏幕
             ed.UpdateTiledViewportsFromDatabase();
@@ -72,34 +72,34 @@ namespace PrilaRen
             if (ucsRec == null) return;
             ucsRec.UpgradeOpen();
             Vector3d xAxis = ucsRec.XAxis;
-            Vector3d YAxis = ucsRec.YAxis;
+            Vector3d yAxis = ucsRec.YAxis;
 
             ucsRec.XAxis = xAxis.RotateBy(rotateAngle * Math.PI / 180, rotateAxis);
-            ucsRec.YAxis = YAxis.RotateBy(rotateAngle * Math.PI / 180, rotateAxis);
+            ucsRec.YAxis = yAxis.RotateBy(rotateAngle * Math.PI / 180, rotateAxis);
             ucsRec.DowngradeOpen();
         }
         //点是否超出当前视图
         public static bool IfZoom(this ViewTableRecord viewTblRec, Point3d p1, Point3d p2)
         {
-            bool isPointsInvie = false;
+            bool isPointsOutOfView = false;
             try
             {
                 Point2d viewCen = viewTblRec.CenterPoint;
-                double viewHeigh = viewTblRec.Height / 2;
-                double viewWidth = viewTblRec.Width / 2;
-                double minX = viewCen.X - viewWidth;
-                double maxX = viewCen.X + viewWidth;
-                double minY = viewCen.Y - viewHeigh;
-                double maxY = viewCen.Y + viewHeigh;
+                double halfHeight = viewTblRec.Height / 2;
+                double halfWidth = viewTblRec.Width / 2;
+                double minX = viewCen.X - halfWidth;
+                double maxX = viewCen.X + halfWidth;
+                double minY = viewCen.Y - halfHeight;
+                double maxY = viewCen.Y + halfHeight;
                 if (!(p1.X <= maxX && p1.X >= minX && p1.Y <= maxY && p1.Y >= minY && p2.X <= maxX && p2.X >= minX && p2.Y <= maxY && p2.Y >= minY))
                 {
-                    isPointsInvie = true;
+                    isPointsOutOfView = true;
                 }
             }
             catch
             {
             }
-            return isPointsInvie;
+            return isPointsOutOfView;
         }
     }
 }
