@@ -528,9 +528,6 @@ namespace PrilaRen
         /// <param name="blkName">图块名称</param>
         public void BlockLayerTo0B(string blkName)
         {
-            BratetecDataBase bratetecDB = new BratetecDataBase();
-            BratetecEditInput bratetecInput = new BratetecEditInput();
-            
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 BlockTable bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
