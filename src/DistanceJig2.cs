@@ -155,11 +155,9 @@ namespace PrilaRen
             this.vec = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
             point3dCol = new Point3dCollection();
 
-            for (double aa = ptjjm; aa <= ptjj; aa += fbc)
+            for (double step = ptjjm; step <= ptjj; step += fbc)
             {
-                Point3d pointOut = new Point3d();
-                pointOut = Tools.GetPolarPoint(point1, this.vec.Angle, aa);
-                point3dCol.Add(pointOut);
+                point3dCol.Add(Tools.GetPolarPoint(point1, this.vec.Angle, step));
             }
             double dist = 0;
             dist = point1.DistanceTo(point2);
@@ -170,14 +168,14 @@ namespace PrilaRen
                 double distansOut;
                 double neededPtjj = Math.Abs(dist - ptjjm);
                 distansOut = ptjjm;
-                for (double aa = ptjjm; aa <= ptjj; aa += fbc)
+                for (double step = ptjjm; step <= ptjj; step += fbc)
                 {
-                    double ptjj2 = Math.Abs(dist - aa);
+                    double dst = Math.Abs(dist - step);
                    
-                    if (ptjj2 < neededPtjj)
+                    if (dst < neededPtjj)
                     {
-                        neededPtjj = ptjj2;
-                        distansOut = aa;
+                        neededPtjj = dst;
+                        distansOut = step;
                     }
                 }
                 ljj = distansOut;
@@ -188,9 +186,9 @@ namespace PrilaRen
                 linex = new Line(point1, point3);
                 point3dCol2 = new Point3dCollection();
                 int num = (int)(distMax / distansOut) - 1;
-                for (int aa = 1; aa <= num; aa++)
+                for (int i = 1; i <= num; i++)
                 {
-                    point3dCol2.Add(Tools.GetPolarPoint(point1,vec.Angle, (aa+1)*(distansOut)));
+                    point3dCol2.Add(Tools.GetPolarPoint(point1,vec.Angle, (i+1)*(distansOut)));
                 }
                 if (num<=0)
                 {

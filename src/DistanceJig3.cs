@@ -95,11 +95,9 @@ namespace PrilaRen
             this.vec = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
             point3dCol = new Point3dCollection();
 
-            for (double aa = ptjjm; aa <= ptjj; aa += fbc)
+            for (double step = ptjjm; step <= ptjj; step += fbc)
             {
-                Point3d pointOut = new Point3d();
-                pointOut = Tools.GetPolarPoint(point1, this.vec.Angle, aa);
-                point3dCol.Add(pointOut);
+                point3dCol.Add(Tools.GetPolarPoint(point1, this.vec.Angle, step));
             }
             double dist = 0;
             dist = point1.DistanceTo(point2);
@@ -110,13 +108,13 @@ namespace PrilaRen
                 double distansOut;
                 double neededPtjj = Math.Abs(dist - ptjjm);
                 distansOut = ptjjm;
-                for (double aa = ptjjm; aa <= ptjj; aa += fbc)
+                for (double step = ptjjm; step <= ptjj; step += fbc)
                 {
-                    double ptjj2 = Math.Abs(dist - aa);
-                    if (ptjj2 < neededPtjj)
+                    double dst = Math.Abs(dist - step);
+                    if (dst < neededPtjj)
                     {
-                        neededPtjj = ptjj2;
-                        distansOut = aa;
+                        neededPtjj = dst;
+                        distansOut = step;
 
                     }
                 }
