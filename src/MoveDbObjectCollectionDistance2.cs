@@ -190,9 +190,7 @@ namespace PrilaRen
             point3dCol = new Point3dCollection();
             for (double i = ptjjm; i <= ptjj; i += fbc)
             {
-                Point3d point3d = new Point3d();
-                point3d = Tools.GetPolarPoint(point1, vec.Angle, i);
-                point3dCol.Add(point3d);
+                point3dCol.Add(Tools.GetPolarPoint(point1, vec.Angle, i));
             }
 
             double distance = 0;
@@ -202,28 +200,28 @@ namespace PrilaRen
             if (distance >= ptjjm && distance <= ptjj)
             {
                 is_between = true;
-                double lc = Math.Abs(distance - ptjjm);
-                double aa = ptjjm;
+                double minDst = Math.Abs(distance - ptjjm);
+                double spacing = ptjjm;
                 for (double i = ptjjm; i <= ptjj; i += fbc)
                 {
                     double dst = Math.Abs(distance - i);
-                    if (dst < lc)
+                    if (dst < minDst)
                     {
-                        lc = dst;
-                        aa = i;
+                        minDst = dst;
+                        spacing = i;
                     }
                 }
-                ljj = aa;
-                point3 = Tools.GetPolarPoint(point1, vec.Angle, aa);
+                ljj = spacing;
+                point3 = Tools.GetPolarPoint(point1, vec.Angle, spacing);
                 pointNew = point3;
                 pointsc = point3;
                 linex.Dispose();
                 linex = new Line(point1, point3);
                 point3dCol2 = new Point3dCollection();
-                int numDistAdd = ((int)(distMax / aa)) - 1;
+                int numDistAdd = ((int)(distMax / spacing)) - 1;
                 for (int i = 1; i <= numDistAdd; i++)
                 {
-                    point3dCol2.Add(Tools.GetPolarPoint(point1, vec.Angle, (i + 1) * aa));
+                    point3dCol2.Add(Tools.GetPolarPoint(point1, vec.Angle, (i + 1) * spacing));
                 }
                 if (numDistAdd <= 0)
                 {
@@ -236,7 +234,7 @@ namespace PrilaRen
                     dist2 = point4.DistanceTo(pointDest);
                 }
 
-                dbText.TextString = ((int)aa).ToString();
+                dbText.TextString = ((int)spacing).ToString();
                 dbText.Rotation = vec.Angle;
                 dbText.Position = bratetecData.GetCenPoint(point1, point3);
             }

@@ -118,9 +118,7 @@ namespace PrilaRen
             point3dCol = new Point3dCollection();
             for (double i = ptjjm; i <= ptjj; i += fbc)
             {
-                Point3d point3d = new Point3d();
-                point3d = Tools.GetPolarPoint(point1, vec.Angle, i);
-                point3dCol.Add(point3d);
+                point3dCol.Add(Tools.GetPolarPoint(point1, vec.Angle, i));
             }
 
             double distance = 0;
@@ -130,24 +128,24 @@ namespace PrilaRen
             if (distance >= ptjjm && distance <= ptjj)
             {
                 is_Between = true;
-                double lc = Math.Abs(distance - ptjjm);
-                double aa = ptjjm;
+                double minDst = Math.Abs(distance - ptjjm);
+                double spacing = ptjjm;
                 for (double i = ptjjm; i <= ptjj; i += fbc)
                 {
                     double dst = Math.Abs(distance - i);
-                    if (dst < lc)
+                    if (dst < minDst)
                     {
-                        lc = dst;
-                        aa = i;
+                        minDst = dst;
+                        spacing = i;
                     }
                 }
-                point3 = Tools.GetPolarPoint(point1, vec.Angle, aa);
+                point3 = Tools.GetPolarPoint(point1, vec.Angle, spacing);
                 pointNew = point3;
 
                 linex.Dispose();
                 linex = new Line(point1, point3);
 
-                dbText.TextString = ((int)aa).ToString();
+                dbText.TextString = ((int)spacing).ToString();
                 dbText.Rotation = vec.Angle;
                 dbText.Position = bratetecData.GetCenPoint(point1, point3);
             }
