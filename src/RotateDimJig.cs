@@ -96,20 +96,20 @@ namespace PrilaRen
             }
             else
             {
-                Line line11;
-                Line line22;
-                Line line33 = new Line(point1, point1.GetPolarPoint(ang + Math.PI / 2, 200));
-                line11 = new Line(point2, Point2.GetPolarPoint(ang + Math.PI / 2, 200));
-                line22 = new Line(pointText, pointText.GetPolarPoint(ang, 200));
+                Line extLine2;
+                Line dimLine;
+                Line extLine1 = new Line(point1, point1.GetPolarPoint(ang + Math.PI / 2, 200));
+                extLine2 = new Line(point2, Point2.GetPolarPoint(ang + Math.PI / 2, 200));
+                dimLine = new Line(pointText, pointText.GetPolarPoint(ang, 200));
                 Point3dCollection points = new Point3dCollection();
-                line33.IntersectWithA(line22, Intersect.ExtendBoth, points, 0, 0);
+                extLine1.IntersectWithA(dimLine, Intersect.ExtendBoth, points, 0, 0);
                 if (points.Count != 1)
                 {return SamplerStatus.NoChange;}
                 line1 = new Line(point1, points[0]);
                 Point3d p1 = points[0];
                 points.Clear();
-                line11.IntersectWithA(line22, Intersect.ExtendBoth, points, 0, 0);
-                line11.Dispose(); line22.Dispose(); line33.Dispose();
+                extLine2.IntersectWithA(dimLine, Intersect.ExtendBoth, points, 0, 0);
+                extLine2.Dispose(); dimLine.Dispose(); extLine1.Dispose();
                 if (points.Count != 1)
                 { return SamplerStatus.NoChange; }
                 line2 = new Line(point2, points[0]);
