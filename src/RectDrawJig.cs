@@ -152,8 +152,8 @@ namespace PrilaRen
             if (tempPoint2 == point2) return SamplerStatus.NoChange;
             point2 = res.Value;
             double len = point2.DistanceTo(Point1);
-            BratetecDataBase MGDB = new BratetecDataBase();
-            Vector2d vector = MGDB.Point3dto2d(point2) - MGDB.Point3dto2d(point1);
+            BratetecDataBase bratetecData = new BratetecDataBase();
+            Vector2d vector = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
             point3 = Tools.GetPolarPoint(point1, vector.Angle - ang, len);
             double x1 = point1.X;
             double x2 = point3.X;

@@ -154,15 +154,15 @@ namespace PrilaRen
                 point2 = p;
             }
 
-            double dx1;
-            double II;
+            double len;
+            double dragAng;
 
             //求point3
-            dx1 = point2.DistanceTo(Point1);
+            len = point2.DistanceTo(Point1);
             BratetecDataBase megdata = new BratetecDataBase();
             Vector2d vx = megdata.Point3dto2d(point2) - megdata.Point3dto2d(point1);
-            II = vx.Angle;
-            point3 = Tools.GetPolarPoint(point1, II - ang, dx1);
+            dragAng = vx.Angle;
+            point3 = Tools.GetPolarPoint(point1, dragAng - ang, len);
             double X1, X2, Y1, Y2;
             X1 = point1.X;
             X2 = point3.X;
