@@ -22,7 +22,7 @@ namespace PrilaRen
         public Line line5 = new Line();
         public Line line6 = new Line();
         public Line line7 = new Line();
-        ArrayList ArcList = new ArrayList();
+        ArrayList CircleList = new ArrayList();
         ArrayList LineList = new ArrayList();
         Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
 
@@ -41,9 +41,9 @@ namespace PrilaRen
         protected override bool WorldDraw(WorldDraw draw)
         {
 
-            for (int i = 0; i < ArcList.Count; i++)
+            for (int i = 0; i < CircleList.Count; i++)
             {
-                draw.Geometry.Draw((Circle)ArcList[i]);
+                draw.Geometry.Draw((Circle)CircleList[i]);
             }
             for (int i = 0; i < LineList.Count; i++)
             {
@@ -67,9 +67,9 @@ namespace PrilaRen
 
             if (tempPoint2 == point2) return SamplerStatus.NoChange;
 
-            foreach (Entity ent in ArcList) ent.Dispose();
+            foreach (Entity ent in CircleList) ent.Dispose();
             foreach (Entity ent in LineList) ent.Dispose();
-            ArcList = new ArrayList();
+            CircleList = new ArrayList();
             LineList = new ArrayList();
             point2 = tempPoint2;
             Vector2d vector = new Autodesk.AutoCAD.Geometry.Point2d(point2.X, point2.Y) - new Autodesk.AutoCAD.Geometry.Point2d(point1.X , point1.Y);
@@ -127,13 +127,13 @@ namespace PrilaRen
                         iP = Tools.GetPolarPoint(iP, ang, j * dblD + dblD / 2);
                         idot.Center = iP;
                         idot.Diameter = dblD;
-                        ArcList.Add(idot);
+                        CircleList.Add(idot);
                         idot = new Circle();
                         iP = Tools.GetPolarPoint(dPoint, ang + Math.PI / 2, dblD / 2);
                         iP = Tools.GetPolarPoint(iP, ang, j * dblD + dblD / 2);
                         idot.Center = iP;
                         idot.Diameter = dblD;
-                        ArcList.Add(idot);
+                        CircleList.Add(idot);
                     }
                 }
                 else
@@ -187,13 +187,13 @@ namespace PrilaRen
                         iP = Tools.GetPolarPoint(iP, ang, j * dblD + dblD / 2);
                         idot.Center = iP;
                         idot.Diameter = dblD;
-                        ArcList.Add(idot);
+                        CircleList.Add(idot);
                         idot = new Circle();
                         iP = Tools.GetPolarPoint(dPoint, ang + Math.PI / 2, dblD / 2);
                         iP = Tools.GetPolarPoint(iP, ang, j * dblD + dblD / 2);
                         idot.Center = iP;
                         idot.Diameter = dblD;
-                        ArcList.Add(idot);
+                        CircleList.Add(idot);
                     }
                 }
             }
