@@ -88,9 +88,9 @@ namespace PrilaRen
                 DirectoryInfo dir = new DirectoryInfo(GetPathNow() + "/fcadini");
                 if (!dir.Exists)
                     Directory.CreateDirectory(GetPathNow() + "/fcadini");
-                FileStream file11 = new FileStream(GetPathNow() + "/fcadini/blxs.dat", FileMode.Create);
-                file11.Close();
-                file11.Dispose();
+                FileStream fs = new FileStream(GetPathNow() + "/fcadini/blxs.dat", FileMode.Create);
+                fs.Close();
+                fs.Dispose();
                 StreamWriter sw = new StreamWriter(GetPathNow() + "/fcadini/blxs.dat");
                 sw.WriteLine(1);
                 sw.Close();
