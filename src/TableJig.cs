@@ -14,7 +14,7 @@ namespace PrilaRen
     {
         Point3d point2;
         public Table table = new Table();
-        Table table2 = new Table();
+        Table hitRowTable = new Table();
         public int iHitRow;
         bool is_In;
         int rowNum;
@@ -24,22 +24,22 @@ namespace PrilaRen
         double yMaxThisRow;
         protected override bool WorldDraw(WorldDraw draw)
         {
-            table2.Position = new Point3d(pointCrd.X, yMaxThisRow, point2.Z);
-            table2.SetSize(1, 7);
-            table2.SetRowHeight(300);
-            table2.SetColumnWidth(1000);
+            hitRowTable.Position = new Point3d(pointCrd.X, yMaxThisRow, point2.Z);
+            hitRowTable.SetSize(1, 7);
+            hitRowTable.SetRowHeight(300);
+            hitRowTable.SetColumnWidth(1000);
             if (is_In == false)
             {
-                table2.ColorIndex = 1;
-                table2.Visible = false;
+                hitRowTable.ColorIndex = 1;
+                hitRowTable.Visible = false;
             }
             else
             {
-                table2.Visible = true;
-                table2.ColorIndex = 5;
+                hitRowTable.Visible = true;
+                hitRowTable.ColorIndex = 5;
             }
             
-            draw.Geometry.Draw(table2);
+            draw.Geometry.Draw(hitRowTable);
             return true;
 
         }
