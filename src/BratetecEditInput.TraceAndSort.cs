@@ -12,8 +12,8 @@ namespace PrilaRen
         /// </summary>
         public void chaSameRow(int k1, int k2, double ang, Point3dCollection point3dCol, ObjectIdCollection objIdCol,out int k3, out int k4)
         {
-            BratetecDataBase p1 = new BratetecDataBase();
-            BratetecEditInput p2 = new BratetecEditInput();
+            BratetecDataBase bratetecData = new BratetecDataBase();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             int k;
             k = k1;
             k3 = k2;
@@ -37,17 +37,17 @@ namespace PrilaRen
                         pointk = point3dCol[k];
                         Point3d point1 = new Point3d(pointk.X-0.1, pointk.Y-0.1, pointk.Z);
                         Point3d point2 = new Point3d(pointk.X + 0.1, pointk.Y + 0.1, pointk.Z);
-                        ObjectIdCollection objId = p2.GetSelectionCrossingWindow(point1, point2);
-                        objId = p2.GetDistinctObjIdCol(objId, objIdCol);
-                        foreach (ObjectId item in objId)
+                        ObjectIdCollection ids = bratetecEdit.GetSelectionCrossingWindow(point1, point2);
+                        ids = bratetecEdit.GetDistinctObjIdCol(ids, objIdCol);
+                        foreach (ObjectId item in ids)
                         {
                             if (!objIdCol.Contains(item))
                             {
                                 Entity ent = trans.GetObject(item, OpenMode.ForWrite) as Entity;
-                                Autodesk.AutoCAD.DatabaseServices.Line line88 = ent as Autodesk.AutoCAD.DatabaseServices.Line;
-                                if (line88 != null)
+                                Autodesk.AutoCAD.DatabaseServices.Line line = ent as Autodesk.AutoCAD.DatabaseServices.Line;
+                                if (line != null)
                                 {
-                                    double ang1 = line88.Angle;
+                                    double ang1 = line.Angle;
                                     while (ang1 < 0)
                                     {
                                         ang1 = ang1 + Math.PI;
@@ -60,22 +60,22 @@ namespace PrilaRen
                                     if (Math.Abs(ang-ang1)<=0.01||Math.Abs(Math.Abs(ang - ang1)-Math.PI) <= 0.01 || Math.Abs(Math.Abs(ang - ang1) - 2*Math.PI) <= 0.01)
                                     {
                                         int c = 0;
-                                        Point3d pp = line88.StartPoint;
+                                        Point3d pp = line.StartPoint;
                                         if (pp.DistanceTo(pointk) <= 0.1)
                                         {
                                             objIdCol.Add(item);
                                             ent.Erase(false);
-                                            point3dCol.Add(line88.EndPoint);
+                                            point3dCol.Add(line.EndPoint);
                                             c++;
                                         }
                                         else
                                         {
-                                            pp = line88.EndPoint;
+                                            pp = line.EndPoint;
                                             if (pp.DistanceTo(pointk) <= 0.1)
                                             {
                                                 objIdCol.Add(item);
                                                 ent.Erase(false);
-                                                point3dCol.Add(line88.StartPoint);
+                                                point3dCol.Add(line.StartPoint);
                                                 c++;
                                             }
                                         }
@@ -113,8 +113,8 @@ namespace PrilaRen
                         };
                         point1 = new Point3d(pointk.X - 400, pointk.Y - 400, pointk.Z);
                         point2 = new Point3d(pointk.X + 400, pointk.Y + 400, pointk.Z);
-                        objId = p2.GetSelectionCrossingWindow(point1, point2, new SelectionFilter(arrayOfTypedValues));
-                        foreach (ObjectId item in objId)
+                        ids = bratetecEdit.GetSelectionCrossingWindow(point1, point2, new SelectionFilter(arrayOfTypedValues));
+                        foreach (ObjectId item in ids)
                         {
                             if (!objIdCol.Contains(item))
                             {
@@ -158,8 +158,8 @@ namespace PrilaRen
         /// <param name="blxsz">桥线设置</param>
         public ObjectIdCollection CljCs(ObjectId objId, Point3d pointViewMin, Point3d pointViewMax, double blxsz)
         {
-            BratetecDataBase p1 = new BratetecDataBase();
-            BratetecEditInput p2 = new BratetecEditInput();
+            BratetecDataBase bratetecData = new BratetecDataBase();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             ObjectIdCollection objIdCol = new ObjectIdCollection();
             try
             {
@@ -250,7 +250,7 @@ namespace PrilaRen
 
         public void PaixuObjectId(ObjectIdCollection objIdCol, double ang, out DoubleCollection xPaixu, out DoubleCollection xPaixuLength, out ObjectIdCollection objIdCol2, out Point3d pointMin, out Point3d pointMax)
         {
-            BratetecDataBase p1 = new BratetecDataBase();
+            BratetecDataBase bratetecData = new BratetecDataBase();
             xPaixu = new DoubleCollection();
             xPaixuLength = new DoubleCollection();
             objIdCol2 = new ObjectIdCollection();
@@ -262,21 +262,21 @@ namespace PrilaRen
                 {
                     foreach (ObjectId item in objIdCol)
                     {
-                        Autodesk.AutoCAD.DatabaseServices.Line line88 = trans.GetObject(item, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Line;
+                        Autodesk.AutoCAD.DatabaseServices.Line line = trans.GetObject(item, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Line;
                         Point3d pointStart = new Point3d();
                         Point3d pointEnd = new Point3d();
                         Point3d pointCen = new Point3d();
-                        pointStart = line88.StartPoint;
-                        pointEnd = line88.EndPoint;
+                        pointStart = line.StartPoint;
+                        pointEnd = line.EndPoint;
                         int k = 0;
-                        pointCen = p1.GetCenPoint(pointStart, pointEnd);
+                        pointCen = bratetecData.GetCenPoint(pointStart, pointEnd);
                         if (Math.Abs(ang - Math.PI / 2) < 0.1)
                         {
                             if (objIdCol2.Count == 0)
                             {
                                 objIdCol2.Add(item);
                                 xPaixu.Add(pointCen.Y);
-                                xPaixuLength.Add(line88.Length);
+                                xPaixuLength.Add(line.Length);
                                 if (pointStart.Y < pointEnd.Y)
                                 {
                                     pointMin = pointStart;
@@ -320,7 +320,7 @@ namespace PrilaRen
                                         {
                                             xPaixu.Insert(a - 1, pointCen.Y);
                                             objIdCol2.Insert(a - 1, item);
-                                            xPaixuLength.Insert(a - 1, line88.Length);
+                                            xPaixuLength.Insert(a - 1, line.Length);
                                             k = 1;
                                         }
                                     }
@@ -329,7 +329,7 @@ namespace PrilaRen
                                 {
                                     xPaixu.Add(pointCen.Y);
                                     objIdCol2.Add(item);
-                                    xPaixuLength.Add(line88.Length);
+                                    xPaixuLength.Add(line.Length);
                                 }
                             }
                         }
@@ -339,7 +339,7 @@ namespace PrilaRen
                             {
                                 objIdCol2.Add(item);
                                 xPaixu.Add(pointCen.X);
-                                xPaixuLength.Add(line88.Length);
+                                xPaixuLength.Add(line.Length);
                                 if (pointStart.X < pointEnd.X)
                                 {
                                     pointMin = pointStart;
@@ -383,7 +383,7 @@ namespace PrilaRen
                                         {
                                             xPaixu.Insert(a - 1, pointCen.X);
                                             objIdCol2.Insert(a - 1, item);
-                                            xPaixuLength.Insert(a - 1, line88.Length);
+                                            xPaixuLength.Insert(a - 1, line.Length);
                                             k = 1;
                                         }
                                     }
@@ -392,7 +392,7 @@ namespace PrilaRen
                                 {
                                     xPaixu.Add(pointCen.X);
                                     objIdCol2.Add(item);
-                                    xPaixuLength.Add(line88.Length);
+                                    xPaixuLength.Add(line.Length);
                                 }
                             }
                         }
@@ -405,7 +405,7 @@ namespace PrilaRen
 
         public void PaixuPoint2(Point3dCollection pointCol, double ang, out DoubleCollection xPaixu, out Point3dCollection pointColPx)
         {
-            BratetecDataBase p1 = new BratetecDataBase();
+            BratetecDataBase bratetecData = new BratetecDataBase();
             xPaixu = new DoubleCollection();
             pointColPx = new Point3dCollection();
             try
@@ -488,7 +488,7 @@ namespace PrilaRen
 
         public void PaixuPoint(Point3dCollection pointCol, double ang, out DoubleCollection xPaixu, out Point3dCollection pointColPx)
         {
-            BratetecDataBase p1 = new BratetecDataBase();
+            BratetecDataBase bratetecData = new BratetecDataBase();
             xPaixu = new DoubleCollection();
             pointColPx = new Point3dCollection();
             try
@@ -571,7 +571,7 @@ namespace PrilaRen
 
         public void PaixuObjectIdHx(ObjectIdCollection objIdCol, Point3dCollection pointHxpx1, out DoubleCollection xPaixu, out DoubleCollection xPaixuLength, out ObjectIdCollection objIdCol2)
         {
-            BratetecDataBase p1 = new BratetecDataBase();
+            BratetecDataBase bratetecData = new BratetecDataBase();
             xPaixu = new DoubleCollection();
             xPaixuLength = new DoubleCollection();
             objIdCol2 = new ObjectIdCollection();
@@ -584,18 +584,18 @@ namespace PrilaRen
                         for (int a = 0; a <= objIdCol.Count - 1; a++)
                         {
                             ObjectId item = objIdCol[a];
-                            Autodesk.AutoCAD.DatabaseServices.Line line88 = trans.GetObject(item, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Line;
+                            Autodesk.AutoCAD.DatabaseServices.Line line = trans.GetObject(item, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Line;
                             Point3d pointS = new Point3d();
                             Point3d pointE = new Point3d();
                             Point3d point3d = new Point3d();
-                            pointS = p1.PointZto0(line88.StartPoint);
-                            pointE = p1.PointZto0(line88.EndPoint);
-                            point3d = p1.GetCenPoint(pointS, pointE);
+                            pointS = bratetecData.PointZto0(line.StartPoint);
+                            pointE = bratetecData.PointZto0(line.EndPoint);
+                            point3d = bratetecData.GetCenPoint(pointS, pointE);
                             if (pointS.DistanceTo(pointHxpx1[b]) < 0.1 && pointE.DistanceTo(pointHxpx1[b + 1]) < 0.1 || pointS.DistanceTo(pointHxpx1[b + 1]) < 0.1 && pointE.DistanceTo(pointHxpx1[b]) < 0.1)
                             {
                                 objIdCol2.Add(item);
                                 xPaixu.Add(point3d.Y);
-                                xPaixuLength.Add(line88.Length);
+                                xPaixuLength.Add(line.Length);
                                 a = objIdCol.Count + 1;
                             }
                         }
@@ -610,7 +610,7 @@ namespace PrilaRen
         {
             try
             {
-                BratetecDataBase p1 = new BratetecDataBase();
+                BratetecDataBase bratetecData = new BratetecDataBase();
                 ObjectIdCollection objIdCol = new ObjectIdCollection();
                 Point3dCollection point3dCol3 = new Point3dCollection();
                 ObjectIdCollection objIdCol2 = new ObjectIdCollection();
@@ -664,7 +664,7 @@ namespace PrilaRen
                     if (sz * l2 != sz2)
                     {
                         b2 = (int)((sz2 - sz * l2 + k * fbc) / 2 / 10) * 10;
-                        Vector2d vec1 = p1.Point3dto2d(point2) - p1.Point3dto2d(point1);
+                        Vector2d vec1 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
                         point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
                         for (int a = 0; a < sz; a++)
                         {
@@ -691,7 +691,7 @@ namespace PrilaRen
                     }
                     else
                     {
-                        Vector2d vec1 = p1.Point3dto2d(point2) - p1.Point3dto2d(point1);
+                        Vector2d vec1 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
                         point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
                         sz = sz - 1;
                         if (sz == 0)
@@ -717,7 +717,7 @@ namespace PrilaRen
                 else
                 {
                     b2 = (int)(sz2 / 2 / 10) * 10;
-                    Vector2d vec1 = p1.Point3dto2d(point2) - p1.Point3dto2d(point1);
+                    Vector2d vec1 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
                     point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
                     point3dCol3.Add(point4);
                 }
@@ -725,7 +725,7 @@ namespace PrilaRen
                 int kk = 0;
                 foreach (Point3d point31 in point3dCol2)
                 {
-                    Vector2d vec2 = p1.Point3dto2d(point31) - p1.Point3dto2d(point1);
+                    Vector2d vec2 = bratetecData.Point3dto2d(point31) - bratetecData.Point3dto2d(point1);
                     double hd2 = vec2.Angle;
                     while (hd2 < 0)
                     {
@@ -735,7 +735,7 @@ namespace PrilaRen
                     {
                         hd2 = hd2 - 2 * Math.PI;
                     }
-                    Vector2d vec22 = p1.Point3dto2d(point2) - p1.Point3dto2d(point1);
+                    Vector2d vec22 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
                     double hd22 = vec22.Angle;
                     while (hd22 < 0)
                     {
@@ -759,11 +759,11 @@ namespace PrilaRen
                     }
 
                 }
-                double ld1 = p1.PointZto0(point3dCol3[0]).DistanceTo(p1.PointZto0(point3dCol2[0]));
+                double ld1 = bratetecData.PointZto0(point3dCol3[0]).DistanceTo(bratetecData.PointZto0(point3dCol2[0]));
                 int ld2 = (int)((int)(ld1 / fbc) * fbc);
                 foreach (Point3d point5 in point3dCol3)
                 {
-                    Vector2d vec1 = p1.Point3dto2d(point3dCol3[0]) - p1.Point3dto2d(point3dCol2[0]);
+                    Vector2d vec1 = bratetecData.Point3dto2d(point3dCol3[0]) - bratetecData.Point3dto2d(point3dCol2[0]);
                     Point3d point31 = Tools.GetPolarPoint(point5, vec1.Angle, ld2 - ld1);
                     point31 = new Point3d(point31.X, point31.Y, point5.Z);
                     point3dColhc.Add(point31);
