@@ -614,9 +614,9 @@ namespace PrilaRen
                 ObjectIdCollection objIdCol = new ObjectIdCollection();
                 Point3dCollection point3dCol3 = new Point3dCollection();
                 ObjectIdCollection objIdCol2 = new ObjectIdCollection();
-                double l2 = 0, b2 = 0;
-                int sz = 0;
-                int sz2 = 0;
+                double spacing = 0, margin = 0;
+                int spaces = 0;
+                int total = 0;
                 Point3d pointD = new Point3d();
                 Point3d pointD2 = new Point3d();
                 Point3d point4 = new Point3d(point1.X, point1.Y, point1.Z);
@@ -626,57 +626,57 @@ namespace PrilaRen
                 double y2 = point2.Y;
                 double x3 = point1.X;
                 double y3 = point1.Y;
-                sz2 = (int)(point1.DistanceTo(point2));
+                total = (int)(point1.DistanceTo(point2));
                 double minlg = 0;
-                l2 = maxl;
+                spacing = maxl;
                 int k = 0;
-                sz = (int)(sz2 / l2);
-                if (sz * l2 != sz2)
+                spaces = (int)(total / spacing);
+                if (spaces * spacing != total)
                 {
-                    sz = sz + 1;
-                    l2 = (int)(sz2 / sz / fbc) * fbc;
-                    b2 = (sz2 - (sz - 1) * l2) / 2;
-                    sz = sz - 1;
-                    while ((l2 < minl || b2 > maxl / 2) && b2 > minb)
+                    spaces = spaces + 1;
+                    spacing = (int)(total / spaces / fbc) * fbc;
+                    margin = (total - (spaces - 1) * spacing) / 2;
+                    spaces = spaces - 1;
+                    while ((spacing < minl || margin > maxl / 2) && margin > minb)
                     {
-                        l2 = l2 + fbc;
-                        sz = (int)(sz2 / l2);
-                        b2 = (sz2 - sz * l2) / 2;
+                        spacing = spacing + fbc;
+                        spaces = (int)(total / spacing);
+                        margin = (total - spaces * spacing) / 2;
                     }
                     k = 0;
-                    if (b2 < minb && (l2 - fbc >= minl))
+                    if (margin < minb && (spacing - fbc >= minl))
                     {
-                        minlg = k * (l2 - fbc) + (sz - k) * l2;
-                        while (minlg > (sz2 - 2 * minb))
+                        minlg = k * (spacing - fbc) + (spaces - k) * spacing;
+                        while (minlg > (total - 2 * minb))
                         {
                             k++;
-                            minlg = k * (l2 - fbc) + (sz - k) * l2;
+                            minlg = k * (spacing - fbc) + (spaces - k) * spacing;
                         }
-                        b2 = (sz2 - minlg) / 2;
+                        margin = (total - minlg) / 2;
                     }
                 }
                 else
                 {
-                    b2 = l2 / 2;
+                    margin = spacing / 2;
                 }
-                if (sz > 0)
+                if (spaces > 0)
                 {
-                    if (sz * l2 != sz2)
+                    if (spaces * spacing != total)
                     {
-                        b2 = (int)((sz2 - sz * l2 + k * fbc) / 2 / 10) * 10;
+                        margin = (int)((total - spaces * spacing + k * fbc) / 2 / 10) * 10;
                         Vector2d vec1 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
-                        point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
-                        for (int a = 0; a < sz; a++)
+                        point4 = Tools.GetPolarPoint(point1, vec1.Angle, margin);
+                        for (int a = 0; a < spaces; a++)
                         {
-                            if (a < (sz - k))
+                            if (a < (spaces - k))
                             {
-                                pointD = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (a + 1) * l2);
-                                pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, b2 + a * l2);
+                                pointD = Tools.GetPolarPoint(point1, vec1.Angle, margin + (a + 1) * spacing);
+                                pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, margin + a * spacing);
                             }
                             else
                             {
-                                pointD = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (sz - k) * l2 + (a + 1 - (sz - k)) * (l2 - fbc));
-                                pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (sz - k) * l2 + (a - (sz - k)) * (l2 - fbc));
+                                pointD = Tools.GetPolarPoint(point1, vec1.Angle, margin + (spaces - k) * spacing + (a + 1 - (spaces - k)) * (spacing - fbc));
+                                pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, margin + (spaces - k) * spacing + (a - (spaces - k)) * (spacing - fbc));
                             }
                             if (point3dCol3.Count == 0)
                             {
@@ -692,16 +692,16 @@ namespace PrilaRen
                     else
                     {
                         Vector2d vec1 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
-                        point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
-                        sz = sz - 1;
-                        if (sz == 0)
+                        point4 = Tools.GetPolarPoint(point1, vec1.Angle, margin);
+                        spaces = spaces - 1;
+                        if (spaces == 0)
                         {
                             point3dCol3.Add(point4);
                         }
-                        for (int a = 0; a < sz; a++)
+                        for (int a = 0; a < spaces; a++)
                         {
-                            pointD = Tools.GetPolarPoint(point1, vec1.Angle, b2 + (a + 1) * l2);
-                            pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, b2 + a * l2);
+                            pointD = Tools.GetPolarPoint(point1, vec1.Angle, margin + (a + 1) * spacing);
+                            pointD2 = Tools.GetPolarPoint(point1, vec1.Angle, margin + a * spacing);
                             if (point3dCol3.Count == 0)
                             {
                                 point3dCol3.Add(pointD);
@@ -716,9 +716,9 @@ namespace PrilaRen
                 }
                 else
                 {
-                    b2 = (int)(sz2 / 2 / 10) * 10;
+                    margin = (int)(total / 2 / 10) * 10;
                     Vector2d vec1 = bratetecData.Point3dto2d(point2) - bratetecData.Point3dto2d(point1);
-                    point4 = Tools.GetPolarPoint(point1, vec1.Angle, b2);
+                    point4 = Tools.GetPolarPoint(point1, vec1.Angle, margin);
                     point3dCol3.Add(point4);
                 }
                 Point3dCollection point3dColhc = new Point3dCollection();
