@@ -16,21 +16,21 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase megAppCom = new BratetecDataBase();
                 Point3d startPoint = arc.StartPoint;
                 Point3d endPoint = arc.EndPoint;
                 TypedValue tvb = new TypedValue(0, "Insert");
                 TypedValue tv = new TypedValue(8, layerName);
                 TypedValue tv2 = new TypedValue(10, startPoint);
-                ObjectIdCollection result2 = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                ObjectIdCollection result2 = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv,
                     tv2
                 }));
                 tv2 = new TypedValue(10, endPoint);
-                ObjectIdCollection objectIdCollection = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                ObjectIdCollection objectIdCollection = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv,
@@ -57,12 +57,12 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase megAppCom = new BratetecDataBase();
                 TypedValue tvb = new TypedValue(0, "Insert");
                 TypedValue tv = new TypedValue(8, layerName);
                 TypedValue tv2 = new TypedValue(10, pointOrign);
-                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                result = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv,
@@ -81,11 +81,11 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase megAppCom = new BratetecDataBase();
                 TypedValue tvb = new TypedValue(0, "Insert,Circle");
                 TypedValue tv = new TypedValue(10, pointOrign);
-                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                result = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv
@@ -103,11 +103,11 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase megAppCom = new BratetecDataBase();
                 Point3d pt = new Point3d(pointOrign.X - jd, pointOrign.Y - jd, pointOrign.Z);
                 Point3d pt2 = new Point3d(pointOrign.X + jd, pointOrign.Y + jd, pointOrign.Z);
-                result = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+                result = bratetecEdit.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
             }
             catch
             {
@@ -121,12 +121,12 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase megAppCom = new BratetecDataBase();
                 TypedValue tvb = new TypedValue(0, "Circle");
                 TypedValue tv = new TypedValue(40, radius);
                 TypedValue tv2 = new TypedValue(10, pointOrign);
-                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                result = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv,
@@ -142,7 +142,7 @@ namespace PrilaRen
 
         public int GetBlockNuminPoint(Point3d pointOrign)
         {
-            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             BratetecDataBase megAppCom = new BratetecDataBase();
             int result = 0;
             int result2;
@@ -150,7 +150,7 @@ namespace PrilaRen
             {
                 TypedValue tvb = new TypedValue(0, "Insert");
                 TypedValue tv = new TypedValue(10, pointOrign);
-                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                result = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv
@@ -166,14 +166,14 @@ namespace PrilaRen
 
         public ObjectIdCollection GetBlockNuminPoint(Point3d pointOrign, string blockName)
         {
-            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             BratetecDataBase megAppCom = new BratetecDataBase();
             ObjectIdCollection result;
             try
             {
                 TypedValue tvb = new TypedValue(2, blockName);
                 TypedValue tv = new TypedValue(10, pointOrign);
-                result = megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                result = bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                 {
                     tvb,
                     tv
@@ -188,11 +188,11 @@ namespace PrilaRen
 
         public ObjectIdCollection MoveEntinPoint(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, bool is_IncludeBlock)
         {
-            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             BratetecDataBase megAppCom = new BratetecDataBase();
             Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
             Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
-            ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            ObjectIdCollection selectionCrossingWindow = bratetecEdit.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
             ObjectIdCollection objectIdCollection = new ObjectIdCollection();
             ObjectIdCollection result;
             try
@@ -230,7 +230,7 @@ namespace PrilaRen
                     {
                         TypedValue tvb = new TypedValue(0, "Insert");
                         TypedValue tv = new TypedValue(10, pointOrign);
-                        foreach (ObjectId item in megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                        foreach (ObjectId item in bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                         {
                             tvb,
                             tv
@@ -253,13 +253,13 @@ namespace PrilaRen
 
         public ObjectIdCollection MoveEntinPoint(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, bool is_IncludeBlock, string LayerName)
         {
-            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             BratetecDataBase megAppCom = new BratetecDataBase();
             Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
             Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
-            ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            ObjectIdCollection selectionCrossingWindow = bratetecEdit.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
             ObjectIdCollection blockinEndPoint = new ObjectIdCollection();
-            blockinEndPoint = megEditSHIJI.GetBlockinEndPoint(selectionCrossingWindow, LayerName);
+            blockinEndPoint = bratetecEdit.GetBlockinEndPoint(selectionCrossingWindow, LayerName);
             ObjectIdCollection objectIdCollection = new ObjectIdCollection();
             ObjectIdCollection result;
             try
@@ -297,7 +297,7 @@ namespace PrilaRen
                     {
                         TypedValue tvb = new TypedValue(0, "Insert");
                         TypedValue tv = new TypedValue(10, pointOrign);
-                        foreach (ObjectId item in megEditSHIJI.GetSelectionAll(new SelectionFilter(new TypedValue[]
+                        foreach (ObjectId item in bratetecEdit.GetSelectionAll(new SelectionFilter(new TypedValue[]
                         {
                             tvb,
                             tv
@@ -308,7 +308,7 @@ namespace PrilaRen
                         }
                     }
                     transaction.Commit();
-                    megEditSHIJI.Tkzq(blockinEndPoint, blockinEndPoint);
+                    bratetecEdit.Tkzq(blockinEndPoint, blockinEndPoint);
                 }
                 result = objectIdCollection;
             }
@@ -321,11 +321,11 @@ namespace PrilaRen
 
         public ObjectIdCollection MoveEntinPoint2(Point3d pointOrign, Point3d pointTo, TypedValue[] tvs, ObjectIdCollection objIdXuan, bool is_IncludeBlock)
         {
-            BratetecEditInput megEditSHIJI = new BratetecEditInput();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             BratetecDataBase megAppCom = new BratetecDataBase();
             Point3d pt = new Point3d(pointOrign.X - 1.0, pointOrign.Y - 1.0, pointOrign.Z);
             Point3d pt2 = new Point3d(pointOrign.X + 1.0, pointOrign.Y + 1.0, pointOrign.Z);
-            ObjectIdCollection selectionCrossingWindow = megEditSHIJI.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
+            ObjectIdCollection selectionCrossingWindow = bratetecEdit.GetSelectionCrossingWindow(pt, pt2, new SelectionFilter(tvs));
             ObjectIdCollection objectIdCollection = new ObjectIdCollection();
             ObjectIdCollection result;
             try
@@ -365,7 +365,7 @@ namespace PrilaRen
                         TypedValue tv = new TypedValue(10, pointOrign);
                         Point3d pt3 = new Point3d(pointOrign.X - 400.0, pointOrign.Y - 400.0, pointOrign.Z);
                         Point3d pt4 = new Point3d(pointOrign.X + 400.0, pointOrign.Y + 400.0, pointOrign.Z);
-                        foreach (ObjectId item in megEditSHIJI.GetSelectionCrossingWindow(pt3, pt4, new SelectionFilter(new TypedValue[]
+                        foreach (ObjectId item in bratetecEdit.GetSelectionCrossingWindow(pt3, pt4, new SelectionFilter(new TypedValue[]
                         {
                             tvb,
                             tv
@@ -391,13 +391,13 @@ namespace PrilaRen
             ObjectIdCollection result;
             try
             {
-                BratetecEditInput megEditSHIJI = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 Point3dCollection point3dCollection = new Point3dCollection();
                 for (int i = 0; i < 16; i++)
                 {
-                    point3dCollection.Add(Tools.GetPolarPoint(Pcen, 3.141592653589793 * (double)(i + 1) / 8.0, 1.2 * ptjj));
+                    point3dCollection.Add(Tools.GetPolarPoint(Pcen, Math.PI * (i + 1) / 8.0, 1.2 * ptjj));
                 }
-                result = megEditSHIJI.GetSelectionCrossingPolygon(point3dCollection, tvb);
+                result = bratetecEdit.GetSelectionCrossingPolygon(point3dCollection, tvb);
             }
             catch
             {
