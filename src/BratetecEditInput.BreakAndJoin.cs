@@ -27,7 +27,7 @@ namespace PrilaRen
             {
                 DBObjectCollection objdbColNew = new DBObjectCollection();//新图元集合
                 Point3dCollection pointCol = new Point3dCollection();
-                BratetecEditInput BratetecBCCS = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase bratetecDB = new BratetecDataBase();
                 pointCol.Add(pointKd);
                 TypedValue[] tV = new TypedValue[4]{ 
@@ -38,7 +38,7 @@ namespace PrilaRen
                                 };
                 Point3d P1 = new Point3d(pointKd.X - 1, pointKd.Y - 1, pointKd.Z);
                 Point3d P2 = new Point3d(pointKd.X + 1, pointKd.Y + 1, pointKd.Z);
-                ObjectIdCollection objIdCol = BratetecBCCS.GetSelectionCrossingWindow(P1, P2, new SelectionFilter(tV));
+                ObjectIdCollection objIdCol = bratetecEdit.GetSelectionCrossingWindow(P1, P2, new SelectionFilter(tV));
                 if (objIdCol.Count == 0)
                 {
                     ed.WriteMessage("\n未能选中实体");
@@ -50,7 +50,7 @@ namespace PrilaRen
                     foreach (ObjectId objId in objIdCol)
                     {
                         DBObjectCollection objdbColTemp = new DBObjectCollection();
-                        Curve entOrign = (Entity)trans.GetObject(objId, OpenMode.ForWrite) as Curve;
+                        Curve entOrign = trans.GetObject(objId, OpenMode.ForWrite) as Curve;
                         if (entOrign != null)
                         {
                             entOrign.Draw();
@@ -110,7 +110,7 @@ namespace PrilaRen
             DBObjectCollection objdbColTemp = new DBObjectCollection();
             ObjectIdCollection objIdColSplit = new ObjectIdCollection();
             Point3dCollection pointCol = new Point3dCollection();
-            BratetecEditInput BratetecBCCS = new BratetecEditInput();
+            BratetecEditInput bratetecEdit = new BratetecEditInput();
             BratetecDataBase bratetecDB = new BratetecDataBase();
             pointCol.Add(pointKd);
             curve.Draw();
@@ -153,7 +153,7 @@ namespace PrilaRen
                 DBObjectCollection objdbColNew = new DBObjectCollection();//新图元集合
                 DBObjectCollection objdbColTemp = new DBObjectCollection();
                 ObjectIdCollection objIdColSplit = new ObjectIdCollection();
-                BratetecEditInput BratetecBCCS = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase bratetecDB = new BratetecDataBase();
                 double dblTemp = -1;
                 for (int i = 0; i < pointCol.Count; i++)
@@ -259,7 +259,7 @@ namespace PrilaRen
             {
                 DBObjectCollection objdbColNew = new DBObjectCollection();//新图元集合
                 DBObjectCollection objdbColTemp = new DBObjectCollection();
-                BratetecEditInput BratetecBCCS = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecDataBase bratetecDB = new BratetecDataBase();
                 double dblTemp = -1;
                 for (int i = 0; i < pointCol.Count; i++)
@@ -374,7 +374,7 @@ namespace PrilaRen
             try
             {
                 BratetecDataBase bratetecDB = new BratetecDataBase();
-                BratetecEditInput bratetecBCCS = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecTrans bratetecTrans = new BratetecTrans();
                 Autodesk.AutoCAD.DatabaseServices.Line line1, line2;
                 string strLayer1 = "", strLayer2 = "";
@@ -493,13 +493,13 @@ namespace PrilaRen
                                             new TypedValue((int)DxfCode.Operator, "<AND"),
                                             new TypedValue((int)DxfCode.Start, "*Line,Insert,Arc,Circle"),
                                             new TypedValue((int)DxfCode.Operator, "<NOT"),
-                                            new TypedValue(1001, "ZyDATA"),
+                                            new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA"),
                                             new TypedValue((int)DxfCode.Operator, "NOT>"),
                                             new TypedValue((int)DxfCode.Operator,"AND>")
                                         };
 
-                                    int intNumInPoint = bratetecBCCS.GetEntNuminPoint(PNoUse, tV, true);
-                                    int intNumInPoint2 = bratetecBCCS.GetEntNuminPoint(PNoUse2, tV, true);
+                                    int intNumInPoint = bratetecEdit.GetEntNuminPoint(PNoUse, tV, true);
+                                    int intNumInPoint2 = bratetecEdit.GetEntNuminPoint(PNoUse2, tV, true);
 
                                     if (intNumInPoint == 1 && intNumInPoint2 == 1)
                                     {
@@ -547,7 +547,7 @@ namespace PrilaRen
             try
             {
                 BratetecDataBase bratetecDB = new BratetecDataBase();
-                BratetecEditInput bratetecBCCS = new BratetecEditInput();
+                BratetecEditInput bratetecEdit = new BratetecEditInput();
                 BratetecTrans bratetecTrans = new BratetecTrans();
                 Autodesk.AutoCAD.DatabaseServices.Line line1, line2;
                 string strLayer1 = "", strLayer2 = "";
@@ -671,13 +671,13 @@ namespace PrilaRen
                                             new TypedValue((int)DxfCode.Operator, "<AND"),
                                             new TypedValue((int)DxfCode.Start, "*Line,Insert,Arc,Circle"),
                                             new TypedValue((int)DxfCode.Operator, "<NOT"),
-                                            new TypedValue(1001, "ZyDATA"),
+                                            new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA"),
                                             new TypedValue((int)DxfCode.Operator, "NOT>"),
                                             new TypedValue((int)DxfCode.Operator,"AND>")
                                         };
 
-                                    int intNumInPoint = bratetecBCCS.GetEntNuminPoint(PNoUse, tV, true);
-                                    int intNumInPoint2 = bratetecBCCS.GetEntNuminPoint(PNoUse2, tV, true);
+                                    int intNumInPoint = bratetecEdit.GetEntNuminPoint(PNoUse, tV, true);
+                                    int intNumInPoint2 = bratetecEdit.GetEntNuminPoint(PNoUse2, tV, true);
 
                                     if (intNumInPoint == 1 && intNumInPoint2 == 1)
                                     {
