@@ -30,7 +30,7 @@ namespace PrilaRen
                     ed.WriteMessage("\n未选中范围");
                     return;
                 }
-                foreach (ObjectId objtId in objIdCol_jet)
+                foreach (ObjectId objId in objIdCol_jet)
                 {
                     using (Transaction trans = db.TransactionManager.StartTransaction())
                     {
@@ -39,17 +39,17 @@ namespace PrilaRen
                         Point3d pointf = new Point3d();
                         Point3d pointb = new Point3d();
 
-                        Entity ent = (Entity)(trans.GetObject(objtId, OpenMode.ForWrite));
+                        Entity ent = (Entity)(trans.GetObject(objId, OpenMode.ForWrite));
                         BlockReference bkr = ent as BlockReference;
-                        Circle ccj = new Circle();
+                        Circle circle = new Circle();
                         if (bkr != null)//块
                         {
                             pointJet = bkr.Position;
                         }
                         else//圆
                         {
-                            ccj = ent as Circle;
-                            pointJet = ccj.Center;
+                            circle = ent as Circle;
+                            pointJet = circle.Center;
                         }
 
                         pointf = new Point3d(pointJet.X - jingdu, pointJet.Y - jingdu, pointJet.Z);
@@ -94,24 +94,24 @@ namespace PrilaRen
                         {
                             Point3dCollection ptCol = new Point3dCollection();
                             ptCol.Add(pointMid);
-                            bratetecTrans.Move(objtId, pointJet, pointMid);
+                            bratetecTrans.Move(objId, pointJet, pointMid);
 
-                            Line lineee = ent_2_min as Line;
+                            Line line = ent_2_min as Line;
                             DBObjectCollection objCol = new DBObjectCollection();
                             Arc arc = new Arc();
-                            if (lineee != null)
+                            if (line != null)
                             {
                                 DoubleCollection doubleCol = new DoubleCollection();
                                 for (int i = 0; i < ptCol.Count; i++)
                                 {
-                                    ptCol[i] = lineee.GetClosestPointTo(ptCol[i], false);
-                                    doubleCol.Add(lineee.StartPoint.DistanceTo(ptCol[i]));
+                                    ptCol[i] = line.GetClosestPointTo(ptCol[i], false);
+                                    doubleCol.Add(line.StartPoint.DistanceTo(ptCol[i]));
                                 }
 
 
                                 try
                                 {
-                                    objCol = lineee.GetSplitCurves(ptCol);
+                                    objCol = line.GetSplitCurves(ptCol);
                                 }
                                 catch
                                 {
@@ -119,11 +119,11 @@ namespace PrilaRen
                                     {
                                         if (i == 0)
                                         {
-                                            objCol.Add(new Line(lineee.StartPoint, ptCol[0]));
+                                            objCol.Add(new Line(line.StartPoint, ptCol[0]));
                                         }
                                         if (i == ptCol.Count - 1)
                                         {
-                                            objCol.Add(new Line(ptCol[ptCol.Count - 1], lineee.EndPoint));
+                                            objCol.Add(new Line(ptCol[ptCol.Count - 1], line.EndPoint));
                                         }
                                         if (i > 0)
                                         {
@@ -151,9 +151,9 @@ namespace PrilaRen
                                     if (entSplit != null)
                                     {
                                         bratetecDataBase.AppendEntity(entSplit);
-                                        if (lineee != null)
+                                        if (line != null)
                                         {
-                                            entSplit.SetPropertiesFrom(lineee);
+                                            entSplit.SetPropertiesFrom(line);
                                         }
                                         else
                                         {
@@ -161,9 +161,9 @@ namespace PrilaRen
                                         }
                                     }
                                 }
-                                if (lineee != null)
+                                if (line != null)
                                 {
-                                    lineee.Erase(true);
+                                    line.Erase(true);
                                 }
                                 else
                                 {
