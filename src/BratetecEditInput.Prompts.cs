@@ -375,15 +375,13 @@ namespace PrilaRen
 
         public int GetKeyWord(string str, string[] strs)
         {
-            ArrayList al = new ArrayList();
-
             int index = -1;//若没作出合法的选择，返回-1
 
             PromptKeywordOptions pko = new PromptKeywordOptions(str);
 
-            foreach (string abc in strs)
+            foreach (string keyword in strs)
             {
-                pko.Keywords.Add(abc);
+                pko.Keywords.Add(keyword);
             }
             PromptResult kr;
 
@@ -393,9 +391,9 @@ namespace PrilaRen
 
                 int i = 0;
 
-                foreach (string abc in strs)
+                foreach (string keyword in strs)
                 {
-                    if (kr.StringResult == abc)
+                    if (kr.StringResult == keyword)
                     {
                         index = i;
                     }
@@ -412,14 +410,12 @@ namespace PrilaRen
 
         public int GetKeyWord(string str, string[] strs, bool arbitryInput,bool inputNull )
         {
-            ArrayList al = new ArrayList();
-
             int index = -1;//若没作出合法的选择，返回-1
 
             PromptKeywordOptions pko = new PromptKeywordOptions(str);
-            foreach (string abc in strs)
+            foreach (string keyword in strs)
             {
-                pko.Keywords.Add(abc);
+                pko.Keywords.Add(keyword);
 
             }
             pko.AllowArbitraryInput = arbitryInput;
@@ -430,9 +426,9 @@ namespace PrilaRen
             if (kr.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
             {
                 int i = 0;
-                foreach (string abc in strs)
+                foreach (string keyword in strs)
                 {
-                    if (kr.StringResult == abc)
+                    if (kr.StringResult == keyword)
                     {
                         index = i;
                     }
@@ -450,16 +446,16 @@ namespace PrilaRen
         {
             ArrayList al = new ArrayList();
 
-            string _string = "";
+            string input = "";
             PromptStringOptions pso = new PromptStringOptions(str);
             pso.AllowSpaces = bool1;
 
             PromptResult pr = ed.GetString(pso);
             if (pr.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
             {
-                _string = pr.StringResult;
+                input = pr.StringResult;
                 al.Add(true);
-                al.Add(_string);
+                al.Add(input);
                 return al;
             }
             else
@@ -476,8 +472,6 @@ namespace PrilaRen
         //返回：获得的实体Id，选择失败时为ObjectId.Null
         public ObjectId GetEntity(string str)
         {
-            ArrayList al = new ArrayList();
-
             PromptEntityOptions peo = new PromptEntityOptions(str);
 
 
@@ -499,8 +493,6 @@ namespace PrilaRen
         //返回：获得的实体Id，选择失败时为ObjectId.Null
         public ObjectId GetEntity(string str, Type[] types)
         {
-            ArrayList al = new ArrayList();
-
             PromptEntityOptions peo = new PromptEntityOptions(str);
 
             for (int ii = 0; ii < types.Count(); ii++)
@@ -851,7 +843,6 @@ namespace PrilaRen
         {
 
             ObjectIdCollection cio = new ObjectIdCollection();
-            ObjectIdCollection objIdColz = new ObjectIdCollection();
             ObjectIdCollection objIds = new ObjectIdCollection();
             // 得到以前的选择集
             PromptSelectionResult ssPrompt = ed.SelectPrevious();
