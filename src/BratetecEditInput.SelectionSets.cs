@@ -37,11 +37,11 @@ namespace PrilaRen
             PromptSelectionResult selResult = this.ed.SelectAll(selFilter);
             try
             {
-                List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                 objIdColz1 = new ObjectIdCollection();
-                foreach (ObjectId i1 in selectObjectIds)
+                foreach (ObjectId id in selectObjectIds)
                 {
-                    objIdColz1.Add(i1);
+                    objIdColz1.Add(id);
                 }
                 return objIdColz1;
             }
@@ -78,11 +78,11 @@ namespace PrilaRen
             PromptSelectionResult selResult = this.ed.SelectWindowPolygon(pointCol, selFilter);
             try
             {
-                List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                 objIdColz1 = new ObjectIdCollection();
-                foreach (ObjectId i1 in selectObjectIds)
+                foreach (ObjectId id in selectObjectIds)
                 {
-                    objIdColz1.Add(i1);
+                    objIdColz1.Add(id);
                 }
                 return objIdColz1;
             }
@@ -118,11 +118,11 @@ namespace PrilaRen
             PromptSelectionResult selResult = this.ed.SelectWindow(p1.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()), p2.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()), selFilter);
             try
             {
-                List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                 objIdColz1 = new ObjectIdCollection();
-                foreach (ObjectId i1 in selectObjectIds)
+                foreach (ObjectId id in selectObjectIds)
                 {
-                    objIdColz1.Add(i1);
+                    objIdColz1.Add(id);
                 }
                 return objIdColz1;
             }
@@ -171,11 +171,11 @@ namespace PrilaRen
                 }
                 try
                 {
-                    List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Except<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                    List<ObjectId> selectObjectIds = collection.Except<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                     objIdColz2 = new ObjectIdCollection();
-                    foreach (ObjectId i1 in selectObjectIds)
+                    foreach (ObjectId id in selectObjectIds)
                     {
-                        objIdColz2.Add(i1);
+                        objIdColz2.Add(id);
                     }
                     return objIdColz2;
                 }
@@ -231,11 +231,11 @@ namespace PrilaRen
                 }
                 try
                 {
-                    List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Union<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                    List<ObjectId> selectObjectIds = collection.Union<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                     objIdColz2 = new ObjectIdCollection();
-                    foreach (ObjectId i1 in selectObjectIds)
+                    foreach (ObjectId id in selectObjectIds)
                     {
-                        objIdColz2.Add(i1);
+                        objIdColz2.Add(id);
                     }
                     return objIdColz2;
                 }
@@ -291,11 +291,11 @@ namespace PrilaRen
                 }
                 try
                 {
-                    List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                    List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                     objIdColz2 = new ObjectIdCollection();
-                    foreach (ObjectId i1 in selectObjectIds)
+                    foreach (ObjectId id in selectObjectIds)
                     {
-                        objIdColz2.Add(i1);
+                        objIdColz2.Add(id);
                     }
                     return objIdColz2;
                 }
@@ -380,17 +380,17 @@ namespace PrilaRen
             DoubleCollection dblColRe = new DoubleCollection();
             try
             {
-                DoubleCollectionEnumerator objIdEne = dblCol.GetEnumerator();
-                while (objIdEne.MoveNext())
+                DoubleCollectionEnumerator enumerator = dblCol.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
-                    double dble = objIdEne.Current;
+                    double value = enumerator.Current;
                     if (dblColRe.Count == 0)
                     {
-                        dblColRe.Add(dble);
+                        dblColRe.Add(value);
                     }
                     else
                     {
-                        dblColRe.Insert(0, dble);
+                        dblColRe.Insert(0, value);
                     }
 
                 }
