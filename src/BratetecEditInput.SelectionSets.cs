@@ -494,10 +494,10 @@ namespace PrilaRen
                         tvsArr = new TypedValue[1] { tvs1 };
                         ObjectIdCollection objIdCol1 = bratetecEdit.GetSelectionCrossingWindow(p1,p2, new SelectionFilter(tvsArr));
                         double dis=0;
-                        double dis1=0;
-                        ObjectId objId1=new ObjectId();
-                        Point3d pt1=new Point3d();
-                        Entity ent1=null;
+                        double minDis=0;
+                        ObjectId nearestId=new ObjectId();
+                        Point3d nearestPt=new Point3d();
+                        Entity nearestEnt=null;
                         foreach(ObjectId objId2 in objIdCol1) 
                         {
                             Entity ent2 = ta.GetObject(objId2, OpenMode.ForWrite) as Entity;
@@ -507,34 +507,34 @@ namespace PrilaRen
                             {
                                 pt2 = cv.GetClosestPointTo(centerPt,false);
                                 dis = pt2.DistanceTo(centerPt);
-                                if (objId1 == ObjectId.Null)
+                                if (nearestId == ObjectId.Null)
                                 {
-                                    dis1 = dis;
-                                    pt1 = pt2;
-                                    objId1=objId2;
-                                    ent1=ent2;
+                                    minDis = dis;
+                                    nearestPt = pt2;
+                                    nearestId=objId2;
+                                    nearestEnt=ent2;
                                 }
                                 else
                                 {
-                                    if (dis < dis1)
+                                    if (dis < minDis)
                                     {
-                                        dis1 = dis;
-                                        pt1 = pt2;
-                                        objId1 = objId2;
-                                        ent1 = ent2;
+                                        minDis = dis;
+                                        nearestPt = pt2;
+                                        nearestId = objId2;
+                                        nearestEnt = ent2;
                                     }
                                 }
 
                             }
 
                         }
-                        if (!(objId1 == ObjectId.Null) )
+                        if (!(nearestId == ObjectId.Null) )
                         {
                             Point3dCollection pt3d = new Point3dCollection();
-                            pt3d.Add(pt1);
-                            bratetecTrans.Move(objId, centerPt, pt1);
+                            pt3d.Add(nearestPt);
+                            bratetecTrans.Move(objId, centerPt, nearestPt);
                            
-                            Line l = ent1 as Line;
+                            Line l = nearestEnt as Line;
                             Arc a = new Arc();
                             DBObjectCollection dbCol;
                             if (l != null) 
@@ -571,7 +571,7 @@ namespace PrilaRen
                             }
                             else
                             {
-                                a = ent1 as Arc;
+                                a = nearestEnt as Arc;
                                 DoubleCollection dblCol1 = new DoubleCollection();
                                 for (int i = 0; i < pt3d.Count; i++)
                                 {
