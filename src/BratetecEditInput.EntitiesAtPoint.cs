@@ -130,11 +130,11 @@ namespace PrilaRen
                 if (is_IncludeBlock)
                 {
                     TypedValue tvInsert = new TypedValue((int)DxfCode.Start, "Insert");
-                    TypedValue tvNmae = new TypedValue((int)DxfCode.Operator, "<NOT");
+                    TypedValue tvNotStart = new TypedValue((int)DxfCode.Operator, "<NOT");
                     TypedValue tvValue = new TypedValue((int)DxfCode.BlockName, "riser,riserzyx,dzgdsj,dzgdxj,zwg");
-                    TypedValue tvNmae2 = new TypedValue((int)DxfCode.Operator, "NOT>");
+                    TypedValue tvNotEnd = new TypedValue((int)DxfCode.Operator, "NOT>");
                     TypedValue tvPoint = new TypedValue((int)DxfCode.XCoordinate, pointOrign);
-                    TypedValue[] tvs1 = new TypedValue[5] { tvInsert, tvNmae, tvValue, tvNmae2, tvPoint };
+                    TypedValue[] tvs1 = new TypedValue[5] { tvInsert, tvNotStart, tvValue, tvNotEnd, tvPoint };
                     ObjectIdCollection objIdColBlock1 = me.GetSelectionPrevious(p1, p2, objIdColFw, new SelectionFilter(tvs1));
                     index += objIdColBlock1.Count;
                 }
