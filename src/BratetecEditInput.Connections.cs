@@ -44,14 +44,14 @@ namespace PrilaRen
                 ObjectIdCollection objIdCol4 = new ObjectIdCollection();
                 using (Transaction ts = db.TransactionManager.StartTransaction())
                 {
-                    foreach (ObjectId ss in objIdColck)
+                    foreach (ObjectId id in objIdColck)
                     {
-                        Entity ent = (Entity)ts.GetObject(ss, OpenMode.ForRead);
+                        Entity ent = (Entity)ts.GetObject(id, OpenMode.ForRead);
                         Circle cir = ent as Circle;
                         if (cir != null)
                         {
                             pt3dCol3.Add(cir.Center);
-                            objIdCol3.Add(ss);
+                            objIdCol3.Add(id);
 
                         }
                         else
@@ -60,18 +60,18 @@ namespace PrilaRen
                             if (br != null)
                             {
                                 pt3dCol3.Add(br.Position);
-                                objIdCol3.Add(ss);
+                                objIdCol3.Add(id);
                             }
                             else
                             {
                                 Line line = ent as Line;
                                 if (line != null)
                                 {
-                                    lnId = ss;
+                                    lnId = id;
                                     pt3dCol3.Add(line.StartPoint);
                                     pt3dCol3.Add(line.EndPoint);
-                                    objIdCol3.Add(ss);
-                                    objIdCol3.Add(ss);
+                                    objIdCol3.Add(id);
+                                    objIdCol3.Add(id);
                                 }
                                 else
                                 {
@@ -80,8 +80,8 @@ namespace PrilaRen
                                     {
                                         pt3dCol3.Add(arc.StartPoint);
                                         pt3dCol3.Add(arc.EndPoint);
-                                        objIdCol3.Add(ss);
-                                        objIdCol3.Add(ss);
+                                        objIdCol3.Add(id);
+                                        objIdCol3.Add(id);
                                     }
 
                                 }
@@ -147,16 +147,16 @@ namespace PrilaRen
                                 }
                                 else
                                 {
-                                    string ll_str = "";
+                                    string lengthText = "";
                                     try
                                     {
-                                        ll_str = mm.GetAtt(objIdCol3[jj], "当量管长(M)");
+                                        lengthText = mm.GetAtt(objIdCol3[jj], "当量管长(M)");
                                     }
                                     catch
                                     {
-                                        ll_str = "";
+                                        lengthText = "";
                                     }
-                                    if (!br.Name.Contains("valve") && ll_str == "")
+                                    if (!br.Name.Contains("valve") && lengthText == "")
                                     {
                                         pt3dCol.Add(pt3dCol3[jj]);
                                         objIdCol1.Add(objIdCol3[jj]);
@@ -164,9 +164,9 @@ namespace PrilaRen
                                     }
                                     else
                                     {
-                                        ObjectIdCollection mm2 = me.GetSelectionCrossingWindow(new Point3d(pt3dCol3[jj].X - 1, pt3dCol3[jj].Y - 1, pt3dCol3[jj].Z),
+                                        ObjectIdCollection linesNear = me.GetSelectionCrossingWindow(new Point3d(pt3dCol3[jj].X - 1, pt3dCol3[jj].Y - 1, pt3dCol3[jj].Z),
                            new Point3d(pt3dCol3[jj].X + 1, pt3dCol3[jj].Y + 1, pt3dCol3[jj].Z), new SelectionFilter(tvCh2));
-                                        if (mm2.Count == 0)
+                                        if (linesNear.Count == 0)
                                         {
                                             pt3dCol.Add(pt3dCol3[jj]);
                                             objIdCol1.Add(objIdCol3[jj]);
@@ -196,14 +196,14 @@ namespace PrilaRen
                     ed.WriteMessage("\n未选中插入点");
                     return -1;
                 }
-                Point3d pt33 = (Point3d)arL[1];
+                Point3d insertPt = (Point3d)arL[1];
 
 
                 using (Transaction ts = db.TransactionManager.StartTransaction())
                 {
                     foreach (Point3d ptt in pt3dCol)
                     {
-                        ObjectId objId2 = mm.AddLine2p(ptt, pt33);
+                        ObjectId objId2 = mm.AddLine2p(ptt, insertPt);
                         try
                         {
                             if (lnId != ObjectId.Null)
@@ -439,25 +439,25 @@ namespace PrilaRen
                                             string blockname = br.Name.ToLower();
                                             if (blockname == "riser" || blockname == "dzgdsj" || blockname == "dzgdxj" || blockname == "zwg")
                                             {
-                                                double valve_height = double.Parse(mm.GetAtt(br, "起点标高(M)"));
-                                                double valve_height2 = double.Parse(mm.GetAtt(br, "终点标高(M)"));
+                                                double startHeight = double.Parse(mm.GetAtt(br, "起点标高(M)"));
+                                                double endHeight = double.Parse(mm.GetAtt(br, "终点标高(M)"));
 
-                                                Point3d pt33 = new Point3d(br.Position.X, br.Position.Y, valve_height * 1000 / blxsz);
-                                                Point3d pt34 = new Point3d(br.Position.X, br.Position.Y, valve_height2 * 1000 / blxsz);
-                                                if (pt33.DistanceTo(pt3d2) <= 0.1)
+                                                Point3d riserStart = new Point3d(br.Position.X, br.Position.Y, startHeight * 1000 / blxsz);
+                                                Point3d riserEnd = new Point3d(br.Position.X, br.Position.Y, endHeight * 1000 / blxsz);
+                                                if (riserStart.DistanceTo(pt3d2) <= 0.1)
                                                 {
                                                     objIdCol.Add(oid2);
                                                     ent1.Erase(false);
-                                                    point3dCol.Add(pt34);
+                                                    point3dCol.Add(riserEnd);
                                                     k4 = k4 + 1;
                                                 }
                                                 else
                                                 {
-                                                    if (pt34.DistanceTo(pt3d2) <= 0.1)
+                                                    if (riserEnd.DistanceTo(pt3d2) <= 0.1)
                                                     {
                                                         objIdCol.Add(oid2);
                                                         ent1.Erase(false);
-                                                        point3dCol.Add(pt33);
+                                                        point3dCol.Add(riserStart);
                                                         k4 = k4 + 1;
                                                     }
                                                 }
