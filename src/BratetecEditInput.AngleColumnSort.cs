@@ -43,8 +43,8 @@ namespace PrilaRen
                     {
                         int iM = 0;
                         double[] xtemp = new double[1000];
-                        Entity espd = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
-                        bkTest = espd as BlockReference;
+                        Entity ent = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
+                        bkTest = ent as BlockReference;
                         if (bkTest != null)//引用块，即全站仪数据点
                         {
                             Point3d pt;
@@ -160,7 +160,7 @@ namespace PrilaRen
                         else
                         {
                             //圆心点
-                            Circle circle = espd as Circle;
+                            Circle circle = ent as Circle;
                             if (circle != null)//圆形引用符号，像对方向上的点
                             {
                                 Point3d pt;
@@ -271,7 +271,7 @@ namespace PrilaRen
                             else
                             {
                                 //椭圆参考点
-                                Ellipse elli = espd as Ellipse;
+                                Ellipse elli = ent as Ellipse;
                                 if (elli != null)//椭圆引用符号，引出方向上的点
                                 {
                                     Point3d pt;
@@ -392,8 +392,8 @@ namespace PrilaRen
                     foreach (ObjectId objIdM in objIdCol)
                     {
                         int iM = 0;
-                        Entity espd = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
-                        bkTest = espd as BlockReference;
+                        Entity ent = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
+                        bkTest = ent as BlockReference;
                         if (bkTest != null)//引用块，即全站仪数据点
                         {
                             Point3d pt;
@@ -500,7 +500,7 @@ namespace PrilaRen
                         else
                         {
                             //圆形引用符号，高低程线坐标
-                            Circle circle = espd as Circle;
+                            Circle circle = ent as Circle;
                             if (circle != null)//圆形引用符号，像对方向上的点
                             {
                                 Point3d pt;
@@ -606,7 +606,7 @@ namespace PrilaRen
                             else
                             {
                                 //椭圆形引用符号,引出线位置
-                                Ellipse elli = espd as Ellipse;
+                                Ellipse elli = ent as Ellipse;
                                 if (elli != null)//椭圆引用符号，引出方向上的点
                                 {
                                     Point3d pt;
