@@ -17,7 +17,7 @@ namespace PrilaRen
         public ObjectIdCollection[] XPaixuObjectId(ObjectIdCollection objIdCol, double jd, out int[] objIdNum, out int iPaixu)//按X坐标排序
         {
             ObjectIdCollection[] objIdCol1 = new ObjectIdCollection[1000];
-            double[] x = new double[1000];
+            double[] rowY = new double[1000];
             objIdNum = new int[1000];
             iPaixu = 0;
             BratetecTrans clsTrans = new BratetecTrans();
@@ -26,14 +26,14 @@ namespace PrilaRen
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     int iflag;
-                    double[] y = new double[1000];
+                    double[] rowYCopy = new double[1000];
                     Entity ent1;
                     BlockReference br1;
                     Point3d pqd;
                     foreach (ObjectId objId in objIdCol)
                     {
                         iflag = 0;
-                        y = new double[1000];
+                        rowYCopy = new double[1000];
                         ent1 = (Entity)tr.GetObject(objId, OpenMode.ForWrite);
                         br1 = ent1 as BlockReference;
                         if (br1 != null)
@@ -41,9 +41,9 @@ namespace PrilaRen
                             pqd = br1.Position;
                             for (int i = 0; i < iPaixu; i++)
                             {
-                                if (Math.Abs(x[i] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
+                                if (Math.Abs(rowY[i] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
                                 {
-                                    clsTrans.Move(br1, pqd, new Point3d(pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X, x[i], pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z).TransformBy(ed.CurrentUserCoordinateSystem));
+                                    clsTrans.Move(br1, pqd, new Point3d(pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X, rowY[i], pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z).TransformBy(ed.CurrentUserCoordinateSystem));
                                     iflag = 1;
                                     i = iPaixu + 1;
                                 }
@@ -53,41 +53,41 @@ namespace PrilaRen
                                 int num;
                                 for (int j = 0; j < iPaixu; j++)
                                 {
-                                    y[j] = x[j];//备份
+                                    rowYCopy[j] = rowY[j];//备份
                                 }
                                 num = 0;
                                 if (iPaixu > 0)
                                 {
                                     for (int j = 0; j < iPaixu; j++)
                                     {
-                                        if (Math.Abs(x[j] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) > jd)
+                                        if (Math.Abs(rowY[j] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) > jd)
                                         {
-                                            if (x[j] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y > 0)
+                                            if (rowY[j] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y > 0)
                                             {
                                                 if (num == 0)
                                                 {
-                                                    x[j] = pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                                    rowY[j] = pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                                     num = 1;
                                                 }
                                                 else
                                                 {
-                                                    x[j] = y[j - 1];
+                                                    rowY[j] = rowYCopy[j - 1];
                                                 }
                                             }
                                         }
                                     }
                                     if (num == 1)
                                     {
-                                        x[iPaixu] = y[iPaixu - 1];
+                                        rowY[iPaixu] = rowYCopy[iPaixu - 1];
                                     }
                                     else
                                     {
-                                        x[iPaixu] = pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                        rowY[iPaixu] = pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                     }
                                 }
                                 else
                                 {
-                                    x[0] = pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                    rowY[0] = pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                 }
                                 iPaixu++;
                             }
@@ -100,9 +100,9 @@ namespace PrilaRen
                                 Point3d cqd = cir.Center;
                                 for (int i = 0; i < iPaixu; i++)
                                 {
-                                    if (Math.Abs(x[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
+                                    if (Math.Abs(rowY[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
                                     {
-                                        clsTrans.Move(cir, cqd, new Point3d(cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X, x[i], cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z).TransformBy(ed.CurrentUserCoordinateSystem));
+                                        clsTrans.Move(cir, cqd, new Point3d(cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X, rowY[i], cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z).TransformBy(ed.CurrentUserCoordinateSystem));
                                         iflag = 1;
                                         i = iPaixu + 1;
                                     }
@@ -112,41 +112,41 @@ namespace PrilaRen
                                     int num;
                                     for (int j = 0; j < iPaixu; j++)
                                     {
-                                        y[j] = x[j];//备份
+                                        rowYCopy[j] = rowY[j];//备份
                                     }
                                     num = 0;
                                     if (iPaixu > 0)
                                     {
                                         for (int j = 0; j < iPaixu; j++)
                                         {
-                                            if (Math.Abs(x[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) > jd)
+                                            if (Math.Abs(rowY[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) > jd)
                                             {
-                                                if (x[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y > 0)
+                                                if (rowY[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y > 0)
                                                 {
                                                     if (num == 0)
                                                     {
-                                                        x[j] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                                        rowY[j] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                                         num = 1;
                                                     }
                                                     else
                                                     {
-                                                        x[j] = y[j - 1];
+                                                        rowY[j] = rowYCopy[j - 1];
                                                     }
                                                 }
                                             }
                                         }
                                         if (num == 1)
                                         {
-                                            x[iPaixu] = y[iPaixu - 1];
+                                            rowY[iPaixu] = rowYCopy[iPaixu - 1];
                                         }
                                         else
                                         {
-                                            x[iPaixu] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                            rowY[iPaixu] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                         }
                                     }
                                     else
                                     {
-                                        x[0] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                        rowY[0] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                     }
                                     iPaixu++;
                                 }
@@ -159,9 +159,9 @@ namespace PrilaRen
                                     Point3d cqd = elli.Center;
                                     for (int i = 0; i < iPaixu; i++)
                                     {
-                                        if (Math.Abs(x[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
+                                        if (Math.Abs(rowY[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
                                         {
-                                            clsTrans.Move(elli, cqd, new Point3d(cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X, x[i], cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z).TransformBy(ed.CurrentUserCoordinateSystem));
+                                            clsTrans.Move(elli, cqd, new Point3d(cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).X, rowY[i], cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Z).TransformBy(ed.CurrentUserCoordinateSystem));
                                             iflag = 1;
                                             i = iPaixu + 1;
                                         }
@@ -171,41 +171,41 @@ namespace PrilaRen
                                         int num;
                                         for (int j = 0; j < iPaixu; j++)
                                         {
-                                            y[j] = x[j];//备份
+                                            rowYCopy[j] = rowY[j];//备份
                                         }
                                         num = 0;
                                         if (iPaixu > 0)
                                         {
                                             for (int j = 0; j < iPaixu; j++)
                                             {
-                                                if (Math.Abs(x[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) > jd)
+                                                if (Math.Abs(rowY[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) > jd)
                                                 {
-                                                    if (x[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y > 0)
+                                                    if (rowY[j] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y > 0)
                                                     {
                                                         if (num == 0)
                                                         {
-                                                            x[j] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                                            rowY[j] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                                             num = 1;
                                                         }
                                                         else
                                                         {
-                                                            x[j] = y[j - 1];
+                                                            rowY[j] = rowYCopy[j - 1];
                                                         }
                                                     }
                                                 }
                                             }
                                             if (num == 1)
                                             {
-                                                x[iPaixu] = y[iPaixu - 1];
+                                                rowY[iPaixu] = rowYCopy[iPaixu - 1];
                                             }
                                             else
                                             {
-                                                x[iPaixu] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                                rowY[iPaixu] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                             }
                                         }
                                         else
                                         {
-                                            x[0] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
+                                            rowY[0] = cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y;
                                         }
                                         iPaixu++;
                                     }
@@ -224,7 +224,7 @@ namespace PrilaRen
                             pqd = br1.Position;
                             for (int i = 0; i < iPaixu; i++)
                             {
-                                if (Math.Abs(x[i] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
+                                if (Math.Abs(rowY[i] - pqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
                                 {
                                     num = i;
                                     i = iPaixu + 1;
@@ -260,7 +260,7 @@ namespace PrilaRen
                                 Point3d cqd = cir.Center;
                                 for (int i = 0; i < iPaixu; i++)
                                 {
-                                    if (Math.Abs(x[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
+                                    if (Math.Abs(rowY[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
                                     {
                                         num = i;
                                         i = iPaixu + 1;
@@ -296,7 +296,7 @@ namespace PrilaRen
                                     Point3d cqd = elli.Center;
                                     for (int i = 0; i < iPaixu; i++)
                                     {
-                                        if (Math.Abs(x[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
+                                        if (Math.Abs(rowY[i] - cqd.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()).Y) <= jd)
                                         {
                                             num = i;
                                             i = iPaixu + 1;
