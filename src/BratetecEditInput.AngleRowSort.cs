@@ -11,7 +11,7 @@ namespace PrilaRen
         public ObjectIdCollection[] XPaixuAngObjectId(ObjectIdCollection objIdCol,double Ang,double ang1,out int [] objIdNum,out int iPaixu)
         {
             ObjectIdCollection[] objIDLines = new ObjectIdCollection[1000];
-            Double[] pointX = new Double[1000];
+            Double[] rowY = new Double[1000];
             objIdNum = new int[1000];
             iPaixu = 0;
             try
@@ -21,11 +21,11 @@ namespace PrilaRen
                     //对象选择 
                     Line Line2 = new Line();
                     int iSame;
-                    double[] pointX2;
+                    double[] rowYCopy;
                     foreach (ObjectId item in objIdCol)
                     {
                         iSame = 0;
-                        pointX2 = new double[1000];
+                        rowYCopy = new double[1000];
                         Entity ent = (Entity)acTrans.GetObject(item, OpenMode.ForRead);
                         BlockReference br = ent as BlockReference;
                         if (br != null)
@@ -54,7 +54,7 @@ namespace PrilaRen
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
-                                if (Math.Abs(pointX[j] - point.Y) <= 0.1)
+                                if (Math.Abs(rowY[j] - point.Y) <= 0.1)
                                 {
                                     iSame = 1;
                                     j = iPaixu + 1;
@@ -65,38 +65,38 @@ namespace PrilaRen
                                 int iInsert;
                                 for (int j = 0; j < iPaixu; j++)
                                 {
-                                    pointX2[j] = pointX[j];
+                                    rowYCopy[j] = rowY[j];
                                 }
                                 iInsert = 0;
                                 if (iPaixu > 0)
                                 {
                                     for (int j = 0; j < iPaixu; j++)
                                     {
-                                        if (pointX[j] > point.Y)
+                                        if (rowY[j] > point.Y)
                                         {
                                             if (iInsert == 0)
                                             {
-                                                pointX[j] = point.Y;
+                                                rowY[j] = point.Y;
                                                 iInsert = 1;
                                             }
                                             else
                                             {
-                                                pointX[j] = pointX2[j - 1];
+                                                rowY[j] = rowYCopy[j - 1];
                                             }
                                         }
                                     }
                                     if (iInsert == 1)
                                     {
-                                        pointX[iPaixu] = pointX2[iPaixu - 1];
+                                        rowY[iPaixu] = rowYCopy[iPaixu - 1];
                                     }
                                     else
                                     {
-                                        pointX[iPaixu] = point.Y;
+                                        rowY[iPaixu] = point.Y;
                                     }
                                 }
                                 else
                                 {
-                                    pointX[0] = point.Y;
+                                    rowY[0] = point.Y;
                                 }
                                 iPaixu = iPaixu + 1;
                             }
@@ -129,7 +129,7 @@ namespace PrilaRen
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
-                                if (Math.Abs(pointX[j] - point.Y) <= 0.1)
+                                if (Math.Abs(rowY[j] - point.Y) <= 0.1)
                                 {
                                     iSame = 1;
                                     j = iPaixu + 1;
@@ -140,38 +140,38 @@ namespace PrilaRen
                                 int iInsert;
                                 for (int j = 0; j < iPaixu; j++)
                                 {
-                                    pointX2[j] = pointX[j];
+                                    rowYCopy[j] = rowY[j];
                                 }
                                 iInsert = 0;
                                 if (iPaixu > 0)
                                 {
                                     for (int j = 0; j < iPaixu; j++)
                                     {
-                                        if (pointX[j] > point.Y)
+                                        if (rowY[j] > point.Y)
                                         {
                                             if (iInsert == 0)
                                             {
-                                                pointX[j] = point.Y;
+                                                rowY[j] = point.Y;
                                                 iInsert = 1;
                                             }
                                             else
                                             {
-                                                pointX[j] = pointX2[j - 1];
+                                                rowY[j] = rowYCopy[j - 1];
                                             }
                                         }
                                     }
                                     if (iInsert == 1)
                                     {
-                                        pointX[iPaixu] = pointX2[iPaixu - 1];
+                                        rowY[iPaixu] = rowYCopy[iPaixu - 1];
                                     }
                                     else
                                     {
-                                        pointX[iPaixu] = point.Y;
+                                        rowY[iPaixu] = point.Y;
                                     }
                                 }
                                 else
                                 {
-                                    pointX[0] = point.Y;
+                                    rowY[0] = point.Y;
                                 }
                                 iPaixu = iPaixu + 1;
                             }
@@ -204,7 +204,7 @@ namespace PrilaRen
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
-                                if (Math.Abs(pointX[j] - point.Y) <= 0.1)
+                                if (Math.Abs(rowY[j] - point.Y) <= 0.1)
                                 {
                                     iSame = 1;
                                     j = iPaixu + 1;
@@ -215,38 +215,38 @@ namespace PrilaRen
                                 int iInsert;
                                 for (int j = 0; j < iPaixu; j++)
                                 {
-                                    pointX2[j] = pointX[j];
+                                    rowYCopy[j] = rowY[j];
                                 }
                                 iInsert = 0;
                                 if (iPaixu > 0)
                                 {
                                     for (int j = 0; j < iPaixu; j++)
                                     {
-                                        if (pointX[j] > point.Y)
+                                        if (rowY[j] > point.Y)
                                         {
                                             if (iInsert == 0)
                                             {
-                                                pointX[j] = point.Y;
+                                                rowY[j] = point.Y;
                                                 iInsert = 1;
                                             }
                                             else
                                             {
-                                                pointX[j] = pointX2[j - 1];
+                                                rowY[j] = rowYCopy[j - 1];
                                             }
                                         }
                                     }
                                     if (iInsert == 1)
                                     {
-                                        pointX[iPaixu] = pointX2[iPaixu - 1];
+                                        rowY[iPaixu] = rowYCopy[iPaixu - 1];
                                     }
                                     else
                                     {
-                                        pointX[iPaixu] = point.Y;
+                                        rowY[iPaixu] = point.Y;
                                     }
                                 }
                                 else
                                 {
-                                    pointX[0] = point.Y;
+                                    rowY[0] = point.Y;
                                 }
                                 iPaixu = iPaixu + 1;
                             }
@@ -285,7 +285,7 @@ namespace PrilaRen
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
-                                if (Math.Abs(pointX[j] - point.Y) <= 0.1)
+                                if (Math.Abs(rowY[j] - point.Y) <= 0.1)
                                 {
                                     iNum0 = j;
                                     j = iPaixu + 1;
@@ -349,7 +349,7 @@ namespace PrilaRen
                             point = point3dCollectionPoint[0];
                             for (int j = 0; j < iPaixu; j++)
                             {
-                                if (Math.Abs(pointX[j] - point.Y) <= 0.1)
+                                if (Math.Abs(rowY[j] - point.Y) <= 0.1)
                                 {
                                     iNum0 = j;
                                     j = iPaixu + 1;
@@ -415,7 +415,7 @@ namespace PrilaRen
 
                             for (int j = 0; j < iPaixu; j++)
                             {
-                                if (Math.Abs(pointX[j] - point.Y) <= 0.1)
+                                if (Math.Abs(rowY[j] - point.Y) <= 0.1)
                                 {
                                     iNum0 = j;
                                     j = iPaixu + 1;
