@@ -25,7 +25,7 @@ namespace PrilaRen
             (ObjectIdCollection objIdCol, double Ang, double ang1,
             out int[] objIdNum, out int iPaixu)
         {
-            ObjectIdCollection[] objId = new ObjectIdCollection[1000];
+            ObjectIdCollection[] columns = new ObjectIdCollection[1000];
             double[] x = new double[1000];
             objIdNum = new int[1000];
             iPaixu = 0;
@@ -473,27 +473,27 @@ namespace PrilaRen
                             {
                                 //点云横坐标点
                                 ptTemp = GetObjIdPoint
-                                    (objId[iM][i]);
+                                    (columns[iM][i]);
                                 if (ptTemp.TransformBy
                                     (ed.CurrentUserCoordinateSystem.Inverse()).Y >
                                     pt1.TransformBy
                                     (ed.CurrentUserCoordinateSystem.Inverse()).Y
                                     && n1 == 0)
                                 {
-                                    objId[iM].Insert(i, objIdM);
+                                    columns[iM].Insert(i, objIdM);
                                     n1 = 1;
                                     objIdNum[iM] = objIdNum[iM] + 1;
                                 }
                             }
                             if (objIdNum[iM] == 0)
                             {
-                                objId[iM] = new ObjectIdCollection();
-                                objId[iM].Add(objIdM);
+                                columns[iM] = new ObjectIdCollection();
+                                columns[iM].Add(objIdM);
                                 objIdNum[iM] = objIdNum[iM] + 1;
                             }
                             else if (n1 == 0)
                             {
-                                objId[iM].Insert(objIdNum[iM], objIdM);
+                                columns[iM].Insert(objIdNum[iM], objIdM);
                                 objIdNum[iM] = objIdNum[iM] + 1;
                             }
                         }
@@ -579,27 +579,27 @@ namespace PrilaRen
                                 {
                                     //点云横坐标点
                                     ptTemp = GetObjIdPoint
-                                        (objId[iM][i]);
+                                        (columns[iM][i]);
                                     if (ptTemp.TransformBy
                                         (ed.CurrentUserCoordinateSystem.Inverse()).Y >
                                         pt1.TransformBy
                                         (ed.CurrentUserCoordinateSystem.Inverse()).Y
                                         && n1 == 0)
                                     {
-                                        objId[iM].Insert(i, objIdM);
+                                        columns[iM].Insert(i, objIdM);
                                         n1 = 1;
                                         objIdNum[iM] = objIdNum[iM] + 1;
                                     }
                                 }
                                 if (objIdNum[iM] == 0)
                                 {
-                                    objId[iM] = new ObjectIdCollection();
-                                    objId[iM].Add(objIdM);
+                                    columns[iM] = new ObjectIdCollection();
+                                    columns[iM].Add(objIdM);
                                     objIdNum[iM] = objIdNum[iM] + 1;
                                 }
                                 else if (n1 == 0)
                                 {
-                                    objId[iM].Insert(objIdNum[iM], objIdM);
+                                    columns[iM].Insert(objIdNum[iM], objIdM);
                                     objIdNum[iM] = objIdNum[iM] + 1;
                                 }
                             }
@@ -686,27 +686,27 @@ namespace PrilaRen
                                     {
                                         //点云横坐标点
                                         ptTemp = GetObjIdPoint
-                                            (objId[iM][i]);
+                                            (columns[iM][i]);
                                         if (ptTemp.TransformBy
                                             (ed.CurrentUserCoordinateSystem.Inverse()).Y >
                                             pt1.TransformBy
                                             (ed.CurrentUserCoordinateSystem.Inverse()).Y
                                             && n1 == 0)
                                         {
-                                            objId[iM].Insert(i, objIdM);
+                                            columns[iM].Insert(i, objIdM);
                                             n1 = 1;
                                             objIdNum[iM] = objIdNum[iM] + 1;
                                         }
                                     }
                                     if (objIdNum[iM] == 0)
                                     {
-                                        objId[iM] = new ObjectIdCollection();
-                                        objId[iM].Add(objIdM);
+                                        columns[iM] = new ObjectIdCollection();
+                                        columns[iM].Add(objIdM);
                                         objIdNum[iM] = objIdNum[iM] + 1;
                                     }
                                     else if (n1 == 0)
                                     {
-                                        objId[iM].Insert(objIdNum[iM], objIdM);
+                                        columns[iM].Insert(objIdNum[iM], objIdM);
                                         objIdNum[iM] = objIdNum[iM] + 1;
                                     }
                                 }
@@ -717,12 +717,12 @@ namespace PrilaRen
 
                     trans.Commit();//提交打开事务
                 }
-                return objId;//返回排序后要素队列
+                return columns;//返回排序后要素队列
             }
             catch
             {
                 iPaixu = 0;
-                return objId;
+                return columns;
             }
         }
     }
