@@ -471,9 +471,9 @@ namespace PrilaRen{
             {
                 Point3d dPoint;
                 dPoint = new Point3d();
-                Point3d sRoomPt = new Point3d(0, 0, 0);
-                dPoint = Tools.GetPolarPoint(sRoomPt, megdataBase.dtohd(angleXl - 90), 100);
-                Line lineXs = new Line(sRoomPt, dPoint);
+                Point3d origin = new Point3d(0, 0, 0);
+                dPoint = Tools.GetPolarPoint(origin, megdataBase.dtohd(angleXl - 90), 100);
+                Line lineXs = new Line(origin, dPoint);
                 
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
@@ -496,9 +496,9 @@ namespace PrilaRen{
                                 Point3d rtPoint = dPoint.TransformBy(CS.Inverse());
                                 if (Math.Abs(itemp - rtPoint.Y) <= jd)
                                 {
-                                    Point3d MovePint = Tools.GetPolarPoint(dPoint,
+                                    Point3d movePoint = Tools.GetPolarPoint(dPoint,
                                                 lineXs.Angle, (itemp - rtPoint.Y) / Math.Sin(lineXs.Angle - angle1));
-                                    bratetecTrans.Move(br, dPoint, new Point3d(MovePint.X, MovePint.Y, dPoint.Z));
+                                    bratetecTrans.Move(br, dPoint, new Point3d(movePoint.X, movePoint.Y, dPoint.Z));
                                     iF = 1;
                                     i = iPaixu + 1;
                                 }
@@ -573,9 +573,9 @@ namespace PrilaRen{
                                     Point3d rtPoint = dPoint.TransformBy(CS.Inverse());
                                     if (Math.Abs(itemp - rtPoint.Y) <= jd)
                                     {
-                                        Point3d MovePint = Tools.GetPolarPoint(dPoint,
+                                        Point3d movePoint = Tools.GetPolarPoint(dPoint,
                                                     lineXs.Angle, (itemp - rtPoint.Y) / Math.Sin(lineXs.Angle - angle1));
-                                        bratetecTrans.Move(cl, dPoint, new Point3d(MovePint.X, MovePint.Y, dPoint.Z));
+                                        bratetecTrans.Move(cl, dPoint, new Point3d(movePoint.X, movePoint.Y, dPoint.Z));
                                         iF = 1;
                                         i = iPaixu + 1;
                                     }
@@ -649,9 +649,9 @@ namespace PrilaRen{
                                         Point3d rtPoint = dPoint.TransformBy(CS.Inverse());
                                         if (Math.Abs(itemp - rtPoint.Y) <= jd)
                                         {
-                                            Point3d MovePint = Tools.GetPolarPoint(dPoint,
+                                            Point3d movePoint = Tools.GetPolarPoint(dPoint,
                                                         lineXs.Angle, (itemp - rtPoint.Y) / Math.Sin(lineXs.Angle - angle1));
-                                            bratetecTrans.Move(el, dPoint, new Point3d(MovePint.X, MovePint.Y, dPoint.Z));
+                                            bratetecTrans.Move(el, dPoint, new Point3d(movePoint.X, movePoint.Y, dPoint.Z));
                                             iF = 1;
                                             i = iPaixu + 1;
                                         }
