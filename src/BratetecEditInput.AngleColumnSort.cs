@@ -25,7 +25,7 @@ namespace PrilaRen
             (ObjectIdCollection objIdCol, double Ang, double ang1,
             out int[] objIdNum, out int iPaixu)
         {
-            ObjectIdCollection[] objId = new ObjectIdCollection[1000];
+            ObjectIdCollection[] columns = new ObjectIdCollection[1000];
             double[] x = new double[1000];
             objIdNum = new int[1000];
             iPaixu = 0;
@@ -43,8 +43,8 @@ namespace PrilaRen
                     {
                         int iM = 0;
                         double[] xtemp = new double[1000];
-                        Entity espd = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
-                        bkTest = espd as BlockReference;
+                        Entity ent = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
+                        bkTest = ent as BlockReference;
                         if (bkTest != null)//引用块，即全站仪数据点
                         {
                             Point3d pt;
@@ -160,7 +160,7 @@ namespace PrilaRen
                         else
                         {
                             //圆心点
-                            Circle circle = espd as Circle;
+                            Circle circle = ent as Circle;
                             if (circle != null)//圆形引用符号，像对方向上的点
                             {
                                 Point3d pt;
@@ -271,7 +271,7 @@ namespace PrilaRen
                             else
                             {
                                 //椭圆参考点
-                                Ellipse elli = espd as Ellipse;
+                                Ellipse elli = ent as Ellipse;
                                 if (elli != null)//椭圆引用符号，引出方向上的点
                                 {
                                     Point3d pt;
@@ -392,8 +392,8 @@ namespace PrilaRen
                     foreach (ObjectId objIdM in objIdCol)
                     {
                         int iM = 0;
-                        Entity espd = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
-                        bkTest = espd as BlockReference;
+                        Entity ent = (Entity)trans.GetObject(objIdM, OpenMode.ForRead);
+                        bkTest = ent as BlockReference;
                         if (bkTest != null)//引用块，即全站仪数据点
                         {
                             Point3d pt;
@@ -473,34 +473,34 @@ namespace PrilaRen
                             {
                                 //点云横坐标点
                                 ptTemp = GetObjIdPoint
-                                    (objId[iM][i]);
+                                    (columns[iM][i]);
                                 if (ptTemp.TransformBy
                                     (ed.CurrentUserCoordinateSystem.Inverse()).Y >
                                     pt1.TransformBy
                                     (ed.CurrentUserCoordinateSystem.Inverse()).Y
                                     && n1 == 0)
                                 {
-                                    objId[iM].Insert(i, objIdM);
+                                    columns[iM].Insert(i, objIdM);
                                     n1 = 1;
                                     objIdNum[iM] = objIdNum[iM] + 1;
                                 }
                             }
                             if (objIdNum[iM] == 0)
                             {
-                                objId[iM] = new ObjectIdCollection();
-                                objId[iM].Add(objIdM);
+                                columns[iM] = new ObjectIdCollection();
+                                columns[iM].Add(objIdM);
                                 objIdNum[iM] = objIdNum[iM] + 1;
                             }
                             else if (n1 == 0)
                             {
-                                objId[iM].Insert(objIdNum[iM], objIdM);
+                                columns[iM].Insert(objIdNum[iM], objIdM);
                                 objIdNum[iM] = objIdNum[iM] + 1;
                             }
                         }
                         else
                         {
                             //圆形引用符号，高低程线坐标
-                            Circle circle = espd as Circle;
+                            Circle circle = ent as Circle;
                             if (circle != null)//圆形引用符号，像对方向上的点
                             {
                                 Point3d pt;
@@ -579,34 +579,34 @@ namespace PrilaRen
                                 {
                                     //点云横坐标点
                                     ptTemp = GetObjIdPoint
-                                        (objId[iM][i]);
+                                        (columns[iM][i]);
                                     if (ptTemp.TransformBy
                                         (ed.CurrentUserCoordinateSystem.Inverse()).Y >
                                         pt1.TransformBy
                                         (ed.CurrentUserCoordinateSystem.Inverse()).Y
                                         && n1 == 0)
                                     {
-                                        objId[iM].Insert(i, objIdM);
+                                        columns[iM].Insert(i, objIdM);
                                         n1 = 1;
                                         objIdNum[iM] = objIdNum[iM] + 1;
                                     }
                                 }
                                 if (objIdNum[iM] == 0)
                                 {
-                                    objId[iM] = new ObjectIdCollection();
-                                    objId[iM].Add(objIdM);
+                                    columns[iM] = new ObjectIdCollection();
+                                    columns[iM].Add(objIdM);
                                     objIdNum[iM] = objIdNum[iM] + 1;
                                 }
                                 else if (n1 == 0)
                                 {
-                                    objId[iM].Insert(objIdNum[iM], objIdM);
+                                    columns[iM].Insert(objIdNum[iM], objIdM);
                                     objIdNum[iM] = objIdNum[iM] + 1;
                                 }
                             }
                             else
                             {
                                 //椭圆形引用符号,引出线位置
-                                Ellipse elli = espd as Ellipse;
+                                Ellipse elli = ent as Ellipse;
                                 if (elli != null)//椭圆引用符号，引出方向上的点
                                 {
                                     Point3d pt;
@@ -686,27 +686,27 @@ namespace PrilaRen
                                     {
                                         //点云横坐标点
                                         ptTemp = GetObjIdPoint
-                                            (objId[iM][i]);
+                                            (columns[iM][i]);
                                         if (ptTemp.TransformBy
                                             (ed.CurrentUserCoordinateSystem.Inverse()).Y >
                                             pt1.TransformBy
                                             (ed.CurrentUserCoordinateSystem.Inverse()).Y
                                             && n1 == 0)
                                         {
-                                            objId[iM].Insert(i, objIdM);
+                                            columns[iM].Insert(i, objIdM);
                                             n1 = 1;
                                             objIdNum[iM] = objIdNum[iM] + 1;
                                         }
                                     }
                                     if (objIdNum[iM] == 0)
                                     {
-                                        objId[iM] = new ObjectIdCollection();
-                                        objId[iM].Add(objIdM);
+                                        columns[iM] = new ObjectIdCollection();
+                                        columns[iM].Add(objIdM);
                                         objIdNum[iM] = objIdNum[iM] + 1;
                                     }
                                     else if (n1 == 0)
                                     {
-                                        objId[iM].Insert(objIdNum[iM], objIdM);
+                                        columns[iM].Insert(objIdNum[iM], objIdM);
                                         objIdNum[iM] = objIdNum[iM] + 1;
                                     }
                                 }
@@ -717,12 +717,12 @@ namespace PrilaRen
 
                     trans.Commit();//提交打开事务
                 }
-                return objId;//返回排序后要素队列
+                return columns;//返回排序后要素队列
             }
             catch
             {
                 iPaixu = 0;
-                return objId;
+                return columns;
             }
         }
     }

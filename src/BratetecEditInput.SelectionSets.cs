@@ -37,11 +37,11 @@ namespace PrilaRen
             PromptSelectionResult selResult = this.ed.SelectAll(selFilter);
             try
             {
-                List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                 objIdColz1 = new ObjectIdCollection();
-                foreach (ObjectId i1 in selectObjectIds)
+                foreach (ObjectId id in selectObjectIds)
                 {
-                    objIdColz1.Add(i1);
+                    objIdColz1.Add(id);
                 }
                 return objIdColz1;
             }
@@ -78,11 +78,11 @@ namespace PrilaRen
             PromptSelectionResult selResult = this.ed.SelectWindowPolygon(pointCol, selFilter);
             try
             {
-                List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                 objIdColz1 = new ObjectIdCollection();
-                foreach (ObjectId i1 in selectObjectIds)
+                foreach (ObjectId id in selectObjectIds)
                 {
-                    objIdColz1.Add(i1);
+                    objIdColz1.Add(id);
                 }
                 return objIdColz1;
             }
@@ -118,11 +118,11 @@ namespace PrilaRen
             PromptSelectionResult selResult = this.ed.SelectWindow(p1.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()), p2.TransformBy(ed.CurrentUserCoordinateSystem.Inverse()), selFilter);
             try
             {
-                List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(selResult.Value.GetObjectIds()).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                 objIdColz1 = new ObjectIdCollection();
-                foreach (ObjectId i1 in selectObjectIds)
+                foreach (ObjectId id in selectObjectIds)
                 {
-                    objIdColz1.Add(i1);
+                    objIdColz1.Add(id);
                 }
                 return objIdColz1;
             }
@@ -171,11 +171,11 @@ namespace PrilaRen
                 }
                 try
                 {
-                    List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Except<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                    List<ObjectId> selectObjectIds = collection.Except<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                     objIdColz2 = new ObjectIdCollection();
-                    foreach (ObjectId i1 in selectObjectIds)
+                    foreach (ObjectId id in selectObjectIds)
                     {
-                        objIdColz2.Add(i1);
+                        objIdColz2.Add(id);
                     }
                     return objIdColz2;
                 }
@@ -231,11 +231,11 @@ namespace PrilaRen
                 }
                 try
                 {
-                    List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Union<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                    List<ObjectId> selectObjectIds = collection.Union<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                     objIdColz2 = new ObjectIdCollection();
-                    foreach (ObjectId i1 in selectObjectIds)
+                    foreach (ObjectId id in selectObjectIds)
                     {
-                        objIdColz2.Add(i1);
+                        objIdColz2.Add(id);
                     }
                     return objIdColz2;
                 }
@@ -291,11 +291,11 @@ namespace PrilaRen
                 }
                 try
                 {
-                    List<ObjectId> selectObjectIds = ((IEnumerable<ObjectId>)collection).Intersect<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
+                    List<ObjectId> selectObjectIds = collection.Intersect<ObjectId>(collection1).Select<ObjectId, ObjectId>(c => c).ToList<ObjectId>();
                     objIdColz2 = new ObjectIdCollection();
-                    foreach (ObjectId i1 in selectObjectIds)
+                    foreach (ObjectId id in selectObjectIds)
                     {
-                        objIdColz2.Add(i1);
+                        objIdColz2.Add(id);
                     }
                     return objIdColz2;
                 }
@@ -380,17 +380,17 @@ namespace PrilaRen
             DoubleCollection dblColRe = new DoubleCollection();
             try
             {
-                DoubleCollectionEnumerator objIdEne = dblCol.GetEnumerator();
-                while (objIdEne.MoveNext())
+                DoubleCollectionEnumerator enumerator = dblCol.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
-                    double dble = objIdEne.Current;
+                    double value = enumerator.Current;
                     if (dblColRe.Count == 0)
                     {
-                        dblColRe.Add(dble);
+                        dblColRe.Add(value);
                     }
                     else
                     {
-                        dblColRe.Insert(0, dble);
+                        dblColRe.Insert(0, value);
                     }
 
                 }
@@ -494,10 +494,10 @@ namespace PrilaRen
                         tvsArr = new TypedValue[1] { tvs1 };
                         ObjectIdCollection objIdCol1 = bratetecEdit.GetSelectionCrossingWindow(p1,p2, new SelectionFilter(tvsArr));
                         double dis=0;
-                        double dis1=0;
-                        ObjectId objId1=new ObjectId();
-                        Point3d pt1=new Point3d();
-                        Entity ent1=null;
+                        double minDis=0;
+                        ObjectId nearestId=new ObjectId();
+                        Point3d nearestPt=new Point3d();
+                        Entity nearestEnt=null;
                         foreach(ObjectId objId2 in objIdCol1) 
                         {
                             Entity ent2 = ta.GetObject(objId2, OpenMode.ForWrite) as Entity;
@@ -507,34 +507,34 @@ namespace PrilaRen
                             {
                                 pt2 = cv.GetClosestPointTo(centerPt,false);
                                 dis = pt2.DistanceTo(centerPt);
-                                if (objId1 == ObjectId.Null)
+                                if (nearestId == ObjectId.Null)
                                 {
-                                    dis1 = dis;
-                                    pt1 = pt2;
-                                    objId1=objId2;
-                                    ent1=ent2;
+                                    minDis = dis;
+                                    nearestPt = pt2;
+                                    nearestId=objId2;
+                                    nearestEnt=ent2;
                                 }
                                 else
                                 {
-                                    if (dis < dis1)
+                                    if (dis < minDis)
                                     {
-                                        dis1 = dis;
-                                        pt1 = pt2;
-                                        objId1 = objId2;
-                                        ent1 = ent2;
+                                        minDis = dis;
+                                        nearestPt = pt2;
+                                        nearestId = objId2;
+                                        nearestEnt = ent2;
                                     }
                                 }
 
                             }
 
                         }
-                        if (!(objId1 == ObjectId.Null) )
+                        if (!(nearestId == ObjectId.Null) )
                         {
                             Point3dCollection pt3d = new Point3dCollection();
-                            pt3d.Add(pt1);
-                            bratetecTrans.Move(objId, centerPt, pt1);
+                            pt3d.Add(nearestPt);
+                            bratetecTrans.Move(objId, centerPt, nearestPt);
                            
-                            Line l = ent1 as Line;
+                            Line l = nearestEnt as Line;
                             Arc a = new Arc();
                             DBObjectCollection dbCol;
                             if (l != null) 
@@ -571,7 +571,7 @@ namespace PrilaRen
                             }
                             else
                             {
-                                a = ent1 as Arc;
+                                a = nearestEnt as Arc;
                                 DoubleCollection dblCol1 = new DoubleCollection();
                                 for (int i = 0; i < pt3d.Count; i++)
                                 {
