@@ -24,7 +24,7 @@ namespace PrilaRen
                 TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
                 TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
                 TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
-                BratetecTrans trans = new BratetecTrans();
+                BratetecTrans bratetecTrans = new BratetecTrans();
                 TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
 
                 ObjectIdCollection objIdPrevSel = bratetecEditInput.GetSelectionPrevious(objIdSel, new SelectionFilter(tvs));
@@ -42,28 +42,28 @@ namespace PrilaRen
                     for (int i = 0; i < objIdPrevSel.Count; i++)
                     {
                         Point3dCollection pts = new Point3dCollection();
-                        Curve objects_1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
-                        string pT = "";
-                        object pT1 = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
-                        if (pT1 == null)
+                        Curve curve1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
+                        string pipeType = "";
+                        object pipeTypeXData = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
+                        if (pipeTypeXData == null)
                         {
-                            pT = "镀锌钢管";
+                            pipeType = "镀锌钢管";
                         }
                         else
                         {
-                            pT = pT1.ToString();
+                            pipeType = pipeTypeXData.ToString();
                         }
 
                         try
                         {
-                            objects_1.StartPoint = new Point3d(
-                                objects_1.StartPoint.X,
-                                objects_1.StartPoint.Y,
-                                Math.Round(objects_1.StartPoint.Z, 4));
-                            objects_1.EndPoint = new Point3d(
-                                objects_1.EndPoint.X,
-                                objects_1.EndPoint.Y,
-                                Math.Round(objects_1.EndPoint.Z, 4));
+                            curve1.StartPoint = new Point3d(
+                                curve1.StartPoint.X,
+                                curve1.StartPoint.Y,
+                                Math.Round(curve1.StartPoint.Z, 4));
+                            curve1.EndPoint = new Point3d(
+                                curve1.EndPoint.X,
+                                curve1.EndPoint.Y,
+                                Math.Round(curve1.EndPoint.Z, 4));
                         }
                         catch { }
 
@@ -72,24 +72,24 @@ namespace PrilaRen
                             if (j == i) continue;
 
                             Point3dCollection pts2 = new Point3dCollection();
-                            Entity objects_2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
-                            Curve objects2_2 =
-                                objects_2 as Curve;
+                            Entity ent2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
+                            Curve curve2 =
+                                ent2 as Curve;
                             try
                             {
-                                objects2_2.StartPoint = new Point3d(
-                               objects2_2.StartPoint.X,
-                                objects2_2.StartPoint.Y,
-                                Math.Round(objects2_2.StartPoint.Z, 4));
-                                objects2_2.EndPoint = new Point3d(
-                                    objects2_2.EndPoint.X,
-                                    objects2_2.EndPoint.Y,
-                                    Math.Round(objects2_2.EndPoint.Z, 4));
+                                curve2.StartPoint = new Point3d(
+                               curve2.StartPoint.X,
+                                curve2.StartPoint.Y,
+                                Math.Round(curve2.StartPoint.Z, 4));
+                                curve2.EndPoint = new Point3d(
+                                    curve2.EndPoint.X,
+                                    curve2.EndPoint.Y,
+                                    Math.Round(curve2.EndPoint.Z, 4));
                             }
                             catch { }
                             Tools.IntersectWithA(
-                                        objects_1,
-                                        objects_2,
+                                        curve1,
+                                        ent2,
                                         Intersect.OnBothOperands,
                                         pts2);
                             foreach (Point3d p in pts2)
@@ -101,77 +101,77 @@ namespace PrilaRen
                             // 如果两条线不相交，需要判断立面是否相交
                             if (pts2.Count == 0 & is_Lg)
                             {
-                                if (Math.Abs((objects_1.StartPoint.Z - objects_1.EndPoint.Z)) <= 0.01 && Math.Abs((objects2_2.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01 && Math.Abs((objects_1.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01)
+                                if (Math.Abs((curve1.StartPoint.Z - curve1.EndPoint.Z)) <= 0.01 && Math.Abs((curve2.StartPoint.Z - curve2.EndPoint.Z)) <= 0.01 && Math.Abs((curve1.StartPoint.Z - curve2.EndPoint.Z)) <= 0.01)
                                     continue;
-                                ObjectId objId_1 = Tools.Copy(objects_1);
-                                Curve item_1 = trans2.GetObject(
-                                    objId_1, OpenMode.ForWrite) as Curve;
-                                if (item_1 as Line != null)
+                                ObjectId flatCopyId1 = Tools.Copy(curve1);
+                                Curve flatCurve1 = trans2.GetObject(
+                                    flatCopyId1, OpenMode.ForWrite) as Curve;
+                                if (flatCurve1 as Line != null)
                                 {
-                                    item_1.StartPoint =
-                                        dB.PointZto0(item_1.StartPoint);
-                                    item_1.EndPoint =
-                                        dB.PointZto0(item_1.EndPoint);
+                                    flatCurve1.StartPoint =
+                                        dB.PointZto0(flatCurve1.StartPoint);
+                                    flatCurve1.EndPoint =
+                                        dB.PointZto0(flatCurve1.EndPoint);
                                 }
                                 else
                                 {
-                                    Arc arc = item_1 as Arc;
+                                    Arc arc = flatCurve1 as Arc;
                                     if (arc != null)
                                     {
-                                        trans.Move(item_1, arc.Center,
+                                        bratetecTrans.Move(flatCurve1, arc.Center,
                                         dB.PointZto0(arc.Center));
                                     }
                                     else
                                     {
-                                        Polyline pl = item_1 as Polyline;
+                                        Polyline pl = flatCurve1 as Polyline;
                                         if (pl != null)
                                         {
-                                            item_1.StartPoint =
-                                        dB.PointZto0(item_1.StartPoint);
-                                            item_1.EndPoint =
-                                        dB.PointZto0(item_1.EndPoint);
+                                            flatCurve1.StartPoint =
+                                        dB.PointZto0(flatCurve1.StartPoint);
+                                            flatCurve1.EndPoint =
+                                        dB.PointZto0(flatCurve1.EndPoint);
                                         }
                                     }
                                 }
-                                ObjectId objId_2 = Tools.Copy(objects_2);
-                                Curve item_2 = trans2.GetObject(
-                                    objId_2, OpenMode.ForWrite) as Curve;
-                                if (item_2 as Line != null)
+                                ObjectId flatCopyId2 = Tools.Copy(ent2);
+                                Curve flatCurve2 = trans2.GetObject(
+                                    flatCopyId2, OpenMode.ForWrite) as Curve;
+                                if (flatCurve2 as Line != null)
                                 {
-                                    item_2.StartPoint =
-                                        dB.PointZto0(item_2.StartPoint);
-                                    item_2.EndPoint =
-                                        dB.PointZto0(item_2.EndPoint);
+                                    flatCurve2.StartPoint =
+                                        dB.PointZto0(flatCurve2.StartPoint);
+                                    flatCurve2.EndPoint =
+                                        dB.PointZto0(flatCurve2.EndPoint);
                                 }
                                 else
                                 {
-                                    Arc arc = item_2 as Arc;
+                                    Arc arc = flatCurve2 as Arc;
                                     if (arc != null)
                                     {
-                                        trans.Move(item_2, arc.Center,
+                                        bratetecTrans.Move(flatCurve2, arc.Center,
                                         dB.PointZto0(arc.Center));
                                     }
                                     else
                                     {
-                                        Polyline pl = item_2 as Polyline;
+                                        Polyline pl = flatCurve2 as Polyline;
                                         if (pl != null)
                                         {
-                                            item_2.StartPoint =
-                                        dB.PointZto0(item_2.StartPoint);
-                                            item_2.EndPoint =
-                                        dB.PointZto0(item_2.EndPoint);
+                                            flatCurve2.StartPoint =
+                                        dB.PointZto0(flatCurve2.StartPoint);
+                                            flatCurve2.EndPoint =
+                                        dB.PointZto0(flatCurve2.EndPoint);
                                         }
                                     }
                                 }
                                 Point3dCollection picks1 =
                                     new Point3dCollection();
                                 Tools.IntersectWithA(
-                                       item_2 as Curve,
-                                       item_1 as Curve, Intersect.OnBothOperands, picks1);
+                                       flatCurve2,
+                                       flatCurve1, Intersect.OnBothOperands, picks1);
 
                                 for (int k = 0; k < picks1.Count; k++)
                                 {
-                                    picks1[k] = (item_1 as Curve).GetClosestPointTo(picks1[k], false);
+                                    picks1[k] = flatCurve1.GetClosestPointTo(picks1[k], false);
                                 }
                                 Point3dCollection picks2 =
                                    new Point3dCollection();
@@ -184,27 +184,27 @@ namespace PrilaRen
                                     Line line = new Line(pts3, new Point3d(pts3.X, pts3.Y, 200));
                                     Tools.IntersectWithA(
                                         line,
-                                         objects_1, Intersect.ExtendBoth, picks2);
+                                         curve1, Intersect.ExtendBoth, picks2);
 
                                     Tools.IntersectWithA(
                                          line,
-                                          objects_2, Intersect.ExtendBoth, picks3);
+                                          ent2, Intersect.ExtendBoth, picks3);
                                     if (picks2.Count == 1 && picks3.Count == 1)
                                     {
                                         if (picks2[0].Z > picks3[0].Z)
                                         {
-                                            dB.InsertRiser(picks3[0].Z * blxs / 1000.0, picks2[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                            dB.InsertRiser(picks3[0].Z * blxs / 1000.0, picks2[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pipeType);
                                         }
                                         else
                                         {
-                                            dB.InsertRiser(picks2[0].Z * blxs / 1000.0, picks3[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                            dB.InsertRiser(picks2[0].Z * blxs / 1000.0, picks3[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pipeType);
                                         }
                                         if (!pts.Contains(picks2[0]))
                                             pts.Add(picks2[0]);
                                     }
                                 }
-                                item_1.Erase(true);
-                                item_2.Erase(true);
+                                flatCurve1.Erase(true);
+                                flatCurve2.Erase(true);
                             }
                         }
                         if (pts.Count > 0)
@@ -212,7 +212,7 @@ namespace PrilaRen
                             int countTemp = objIdSel.Count;
                             objIdSel =
                                 bratetecEditInput.BreakAtCurvePointCs(
-                                objIdSel, objects_1 as Curve, pts);
+                                objIdSel, curve1, pts);
                             if (objIdSel.Count > countTemp)
                             {
                                 objsId.Add(objIdPrevSel[i]);
@@ -254,18 +254,18 @@ namespace PrilaRen
                     {
                         Point3dCollection pts = new Point3dCollection();
 
-                        Curve objects_1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
+                        Curve curve1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
 
                         try
                         {
-                            objects_1.StartPoint = new Point3d(
-                                objects_1.StartPoint.X,
-                                objects_1.StartPoint.Y,
-                                Math.Round(objects_1.StartPoint.Z, 4));
-                            objects_1.EndPoint = new Point3d(
-                                objects_1.EndPoint.X,
-                                objects_1.EndPoint.Y,
-                                Math.Round(objects_1.EndPoint.Z, 4));
+                            curve1.StartPoint = new Point3d(
+                                curve1.StartPoint.X,
+                                curve1.StartPoint.Y,
+                                Math.Round(curve1.StartPoint.Z, 4));
+                            curve1.EndPoint = new Point3d(
+                                curve1.EndPoint.X,
+                                curve1.EndPoint.Y,
+                                Math.Round(curve1.EndPoint.Z, 4));
                         }
                         catch { }
 
@@ -275,24 +275,24 @@ namespace PrilaRen
 
                             Point3dCollection pts2 = new Point3dCollection();
 
-                            Entity objects_2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
-                            Curve objects2_2 =
-                                objects_2 as Curve;
+                            Entity ent2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
+                            Curve curve2 =
+                                ent2 as Curve;
                             try
                             {
-                                objects2_2.StartPoint = new Point3d(
-                               objects2_2.StartPoint.X,
-                                objects2_2.StartPoint.Y,
-                                Math.Round(objects2_2.StartPoint.Z, 4));
-                                objects2_2.EndPoint = new Point3d(
-                                    objects2_2.EndPoint.X,
-                                    objects2_2.EndPoint.Y,
-                                    Math.Round(objects2_2.EndPoint.Z, 4));
+                                curve2.StartPoint = new Point3d(
+                               curve2.StartPoint.X,
+                                curve2.StartPoint.Y,
+                                Math.Round(curve2.StartPoint.Z, 4));
+                                curve2.EndPoint = new Point3d(
+                                    curve2.EndPoint.X,
+                                    curve2.EndPoint.Y,
+                                    Math.Round(curve2.EndPoint.Z, 4));
                             }
                             catch { }
                             Tools.IntersectWithA(
-                                        objects_1,
-                                        objects_2,
+                                        curve1,
+                                        ent2,
                                         Intersect.OnBothOperands,
                                       pts2);
                             foreach (Point3d p in pts2)
@@ -306,7 +306,7 @@ namespace PrilaRen
                             int countTemp = objIdSel.Count;
                             objIdSel =
                                 bratetecEditInput.BreakAtCurvePointCs(
-                                objIdSel, objects_1 as Curve, pts);
+                                objIdSel, curve1, pts);
                             if (objIdSel.Count > countTemp)
                             {
                                 objsId.Add(objIdPrevSel[i]);
@@ -336,7 +336,7 @@ namespace PrilaRen
                 TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
                 TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
                 TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
-                BratetecTrans trans = new BratetecTrans();
+                BratetecTrans bratetecTrans = new BratetecTrans();
                 TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
 
                 ObjectIdCollection objIdPrevSel = bratetecEditInput.GetSelectionPrevious(objIdSel, new SelectionFilter(tvs));
@@ -354,28 +354,28 @@ namespace PrilaRen
                     for (int i = 0; i < objIdPrevSel.Count; i++)
                     {
                         Point3dCollection pts = new Point3dCollection();
-                        Curve objects_1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
-                        string pT = "";
-                        object pT1 = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
-                        if (pT1 == null)
+                        Curve curve1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
+                        string pipeType = "";
+                        object pipeTypeXData = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
+                        if (pipeTypeXData == null)
                         {
-                            pT = "镀锌钢管";
+                            pipeType = "镀锌钢管";
                         }
                         else
                         {
-                            pT = pT1.ToString();
+                            pipeType = pipeTypeXData.ToString();
                         }
 
                         try
                         {
-                            objects_1.StartPoint = new Point3d(
-                                objects_1.StartPoint.X,
-                                objects_1.StartPoint.Y,
-                                Math.Round(objects_1.StartPoint.Z, 4));
-                            objects_1.EndPoint = new Point3d(
-                                objects_1.EndPoint.X,
-                                objects_1.EndPoint.Y,
-                                Math.Round(objects_1.EndPoint.Z, 4));
+                            curve1.StartPoint = new Point3d(
+                                curve1.StartPoint.X,
+                                curve1.StartPoint.Y,
+                                Math.Round(curve1.StartPoint.Z, 4));
+                            curve1.EndPoint = new Point3d(
+                                curve1.EndPoint.X,
+                                curve1.EndPoint.Y,
+                                Math.Round(curve1.EndPoint.Z, 4));
                         }
                         catch { }
 
@@ -384,24 +384,24 @@ namespace PrilaRen
                             if (j == i) continue;
 
                             Point3dCollection pts2 = new Point3dCollection();
-                            Entity objects_2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
-                            Curve objects2_2 =
-                                objects_2 as Curve;
+                            Entity ent2 = (Entity)trans2.GetObject(objIdPrevSel[j], OpenMode.ForWrite);
+                            Curve curve2 =
+                                ent2 as Curve;
                             try
                             {
-                                objects2_2.StartPoint = new Point3d(
-                               objects2_2.StartPoint.X,
-                                objects2_2.StartPoint.Y,
-                                Math.Round(objects2_2.StartPoint.Z, 4));
-                                objects2_2.EndPoint = new Point3d(
-                                    objects2_2.EndPoint.X,
-                                    objects2_2.EndPoint.Y,
-                                    Math.Round(objects2_2.EndPoint.Z, 4));
+                                curve2.StartPoint = new Point3d(
+                               curve2.StartPoint.X,
+                                curve2.StartPoint.Y,
+                                Math.Round(curve2.StartPoint.Z, 4));
+                                curve2.EndPoint = new Point3d(
+                                    curve2.EndPoint.X,
+                                    curve2.EndPoint.Y,
+                                    Math.Round(curve2.EndPoint.Z, 4));
                             }
                             catch { }
                             Tools.IntersectWithA(
-                                        objects_1,
-                                        objects_2,
+                                        curve1,
+                                        ent2,
                                         Intersect.OnBothOperands,
                                         pts2);
                             foreach (Point3d p in pts2)
@@ -413,77 +413,77 @@ namespace PrilaRen
                             // 如果两条线不相交，需要判断立面是否相交
                             if (pts2.Count == 0 & is_Lg)
                             {
-                                if (Math.Abs((objects_1.StartPoint.Z - objects_1.EndPoint.Z)) <= 0.01 && Math.Abs((objects2_2.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01 && Math.Abs((objects_1.StartPoint.Z - objects2_2.EndPoint.Z)) <= 0.01)
+                                if (Math.Abs((curve1.StartPoint.Z - curve1.EndPoint.Z)) <= 0.01 && Math.Abs((curve2.StartPoint.Z - curve2.EndPoint.Z)) <= 0.01 && Math.Abs((curve1.StartPoint.Z - curve2.EndPoint.Z)) <= 0.01)
                                     continue;
-                                ObjectId objId_1 = Tools.Copy(objects_1);
-                                Curve item_1 = trans2.GetObject(
-                                    objId_1, OpenMode.ForWrite) as Curve;
-                                if (item_1 as Line != null)
+                                ObjectId flatCopyId1 = Tools.Copy(curve1);
+                                Curve flatCurve1 = trans2.GetObject(
+                                    flatCopyId1, OpenMode.ForWrite) as Curve;
+                                if (flatCurve1 as Line != null)
                                 {
-                                    item_1.StartPoint =
-                                        dB.PointZto0(item_1.StartPoint);
-                                    item_1.EndPoint =
-                                        dB.PointZto0(item_1.EndPoint);
+                                    flatCurve1.StartPoint =
+                                        dB.PointZto0(flatCurve1.StartPoint);
+                                    flatCurve1.EndPoint =
+                                        dB.PointZto0(flatCurve1.EndPoint);
                                 }
                                 else
                                 {
-                                    Arc arc = item_1 as Arc;
+                                    Arc arc = flatCurve1 as Arc;
                                     if (arc != null)
                                     {
-                                        trans.Move(item_1, arc.Center,
+                                        bratetecTrans.Move(flatCurve1, arc.Center,
                                         dB.PointZto0(arc.Center));
                                     }
                                     else
                                     {
-                                        Polyline pl = item_1 as Polyline;
+                                        Polyline pl = flatCurve1 as Polyline;
                                         if (pl != null)
                                         {
-                                            item_1.StartPoint =
-                                        dB.PointZto0(item_1.StartPoint);
-                                            item_1.EndPoint =
-                                        dB.PointZto0(item_1.EndPoint);
+                                            flatCurve1.StartPoint =
+                                        dB.PointZto0(flatCurve1.StartPoint);
+                                            flatCurve1.EndPoint =
+                                        dB.PointZto0(flatCurve1.EndPoint);
                                         }
                                     }
                                 }
-                                ObjectId objId_2 = Tools.Copy(objects_2);
-                                Curve item_2 = trans2.GetObject(
-                                    objId_2, OpenMode.ForWrite) as Curve;
-                                if (item_2 as Line != null)
+                                ObjectId flatCopyId2 = Tools.Copy(ent2);
+                                Curve flatCurve2 = trans2.GetObject(
+                                    flatCopyId2, OpenMode.ForWrite) as Curve;
+                                if (flatCurve2 as Line != null)
                                 {
-                                    item_2.StartPoint =
-                                        dB.PointZto0(item_2.StartPoint);
-                                    item_2.EndPoint =
-                                        dB.PointZto0(item_2.EndPoint);
+                                    flatCurve2.StartPoint =
+                                        dB.PointZto0(flatCurve2.StartPoint);
+                                    flatCurve2.EndPoint =
+                                        dB.PointZto0(flatCurve2.EndPoint);
                                 }
                                 else
                                 {
-                                    Arc arc = item_2 as Arc;
+                                    Arc arc = flatCurve2 as Arc;
                                     if (arc != null)
                                     {
-                                        trans.Move(item_2, arc.Center,
+                                        bratetecTrans.Move(flatCurve2, arc.Center,
                                         dB.PointZto0(arc.Center));
                                     }
                                     else
                                     {
-                                        Polyline pl = item_2 as Polyline;
+                                        Polyline pl = flatCurve2 as Polyline;
                                         if (pl != null)
                                         {
-                                            item_2.StartPoint =
-                                        dB.PointZto0(item_2.StartPoint);
-                                            item_2.EndPoint =
-                                        dB.PointZto0(item_2.EndPoint);
+                                            flatCurve2.StartPoint =
+                                        dB.PointZto0(flatCurve2.StartPoint);
+                                            flatCurve2.EndPoint =
+                                        dB.PointZto0(flatCurve2.EndPoint);
                                         }
                                     }
                                 }
                                 Point3dCollection picks1 =
                                     new Point3dCollection();
                                 Tools.IntersectWithA(
-                                       item_2 as Curve,
-                                       item_1 as Curve, Intersect.OnBothOperands, picks1);
+                                       flatCurve2,
+                                       flatCurve1, Intersect.OnBothOperands, picks1);
 
                                 for (int k = 0; k < picks1.Count; k++)
                                 {
-                                    picks1[k] = (item_1 as Curve).GetClosestPointTo(picks1[k], false);
+                                    picks1[k] = flatCurve1.GetClosestPointTo(picks1[k], false);
                                 }
                                 Point3dCollection picks2 =
                                    new Point3dCollection();
@@ -496,27 +496,27 @@ namespace PrilaRen
                                     Line line = new Line(pts3, new Point3d(pts3.X, pts3.Y, 200));
                                     Tools.IntersectWithA(
                                         line,
-                                         objects_1, Intersect.ExtendBoth, picks2);
+                                         curve1, Intersect.ExtendBoth, picks2);
 
                                     Tools.IntersectWithA(
                                          line,
-                                          objects_2, Intersect.ExtendBoth, picks3);
+                                          ent2, Intersect.ExtendBoth, picks3);
                                     if (picks2.Count == 1 && picks3.Count == 1)
                                     {
                                         if (picks2[0].Z > picks3[0].Z)
                                         {
-                                            dB.InsertRiser(picks3[0].Z * blxs / 1000.0, picks2[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                            dB.InsertRiser(picks3[0].Z * blxs / 1000.0, picks2[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pipeType);
                                         }
                                         else
                                         {
-                                            dB.InsertRiser(picks2[0].Z * blxs / 1000.0, picks3[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pT);
+                                            dB.InsertRiser(picks2[0].Z * blxs / 1000.0, picks3[0].Z * blxs / 1000.0, picks3[0], "25", blockLayerId, blxs, insertbs, pipeType);
                                         }
                                         if (!pts.Contains(picks2[0]))
                                             pts.Add(picks2[0]);
                                     }
                                 }
-                                item_1.Erase(true);
-                                item_2.Erase(true);
+                                flatCurve1.Erase(true);
+                                flatCurve2.Erase(true);
                             }
                         }
                         if (pts.Count > 0)
@@ -524,7 +524,7 @@ namespace PrilaRen
                             int countTemp = objIdSel.Count;
                             objIdSel =
                                 bratetecEditInput.BreakAtCurvePointCs(
-                                objIdSel, objects_1 as Curve, pts);
+                                objIdSel, curve1, pts);
                             if (objIdSel.Count > countTemp)
                             {
                                 objsId.Add(objIdPrevSel[i]);
@@ -560,16 +560,16 @@ namespace PrilaRen
                     objsId = new ObjectIdCollection();
                     for (int i = 0; i < objIdSel.Count; i++)
                     {
-                        Curve objects_1 = (Curve)trans2.GetObject(objIdSel[i], OpenMode.ForRead);
+                        Curve curve1 = (Curve)trans2.GetObject(objIdSel[i], OpenMode.ForRead);
                         for (int j = 0; j < objIdSel.Count; j++)
                         {
                             if (j == i) continue;
 
                             Point3dCollection pts2 = new Point3dCollection();
-                            Entity objects_2 = (Entity)trans2.GetObject(objIdSel[j], OpenMode.ForRead);
+                            Entity ent2 = (Entity)trans2.GetObject(objIdSel[j], OpenMode.ForRead);
                             Tools.IntersectWithA(
-                                        objects_1,
-                                        objects_2,
+                                        curve1,
+                                        ent2,
                                         Intersect.OnBothOperands,
                                         pts2);
                             foreach (Point3d p in pts2)
