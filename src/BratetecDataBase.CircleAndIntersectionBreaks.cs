@@ -204,7 +204,7 @@ namespace PrilaRen
                 TypedValue typedValue11 = new TypedValue((int)DxfCode.Operator, "<NOT");
                 TypedValue typedValue2 = new TypedValue(1001, "ZyDATA");
                 TypedValue typedValue21 = new TypedValue((int)DxfCode.Operator, "NOT>");
-                BratetecTrans d3td2 = new BratetecTrans();
+                BratetecTrans bratetecTrans = new BratetecTrans();
                 TypedValue[] filList = new TypedValue[4] { typedValue1, typedValue11, typedValue2, typedValue21 };
                 ObjectIdCollection objectIdColl1 = op.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(filList));
                 if (objectIdColl1.Count == 0)
@@ -285,7 +285,7 @@ namespace PrilaRen
                                     }
                                     //复制
                                     ObjectId objectIdTs1 = Tools.Copy(curve1);
-                                    Curve curveTs1 = (Curve)transaction.GetObject(objectIdTs1, OpenMode.ForWrite) as Curve;
+                                    Curve curveTs1 = transaction.GetObject(objectIdTs1, OpenMode.ForWrite) as Curve;
                                     if (curveTs1 as Line != null)
                                     {
                                         curveTs1.StartPoint = zyDataBase.PointZto0(curveTs1.StartPoint);
@@ -296,7 +296,7 @@ namespace PrilaRen
                                         Arc arc = curveTs1 as Arc;
                                         if (arc != null)
                                         {
-                                            d3td2.Move(curveTs1, arc.Center, zyDataBase.PointZto0(arc.Center));
+                                            bratetecTrans.Move(curveTs1, arc.Center, zyDataBase.PointZto0(arc.Center));
                                         }
                                         else
                                         {
@@ -309,7 +309,7 @@ namespace PrilaRen
                                         }
                                     }
                                     ObjectId objectIdTs2 = Tools.Copy(curve2);
-                                    Curve curveTs2 = (Curve)transaction.GetObject(objectIdTs2, OpenMode.ForWrite) as Curve;
+                                    Curve curveTs2 = transaction.GetObject(objectIdTs2, OpenMode.ForWrite) as Curve;
                                     if (curveTs2 as Line != null)
                                     {
                                         curveTs2.StartPoint = zyDataBase.PointZto0(curveTs2.StartPoint);
@@ -320,7 +320,7 @@ namespace PrilaRen
                                         Arc arc = curveTs2 as Arc;
                                         if (arc != null)
                                         {
-                                            d3td2.Move(curveTs2, arc.Center, zyDataBase.PointZto0(arc.Center));
+                                            bratetecTrans.Move(curveTs2, arc.Center, zyDataBase.PointZto0(arc.Center));
 
                                         }
                                         else
