@@ -27,9 +27,9 @@ namespace PrilaRen
 
                 acarrTypedValue1[0] = new TypedValue((int)DxfCode.Start, "Insert");
 
-                ObjectIdCollection objIDs = new ObjectIdCollection();
-                objIDs = megei.GetSelectionPrevious(ObjIdCol, new SelectionFilter(acarrTypedValue1));
-                foreach (ObjectId objId in objIDs)
+                ObjectIdCollection insertIds = new ObjectIdCollection();
+                insertIds = megei.GetSelectionPrevious(ObjIdCol, new SelectionFilter(acarrTypedValue1));
+                foreach (ObjectId objId in insertIds)
                 {
 
                     using (Transaction trans = db.TransactionManager.StartTransaction())
@@ -83,7 +83,7 @@ namespace PrilaRen
 
 
                 }
-                if (objIDs.Count > 0)
+                if (insertIds.Count > 0)
                 {
                     ed.Regen();
                 }
@@ -239,7 +239,7 @@ namespace PrilaRen
                         return ObjIdCol;
                     }
                 }
-                ObjectId objIDBlneew;
+                ObjectId newBlockId;
                 Hashtable ht = megdatabase.GetBlockDefHashTable(tkm);
 
 
@@ -263,31 +263,31 @@ namespace PrilaRen
                         {
                             if (!is_Align)
                             {
-                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false);
+                                newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false);
                             }
                             else
                             {
-                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, lin.Angle + ang, false);
+                                newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, lin.Angle + ang, false);
                             }
                         }
                         else
                         {
                             if (!is_Align)
                             {
-                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false, ht);
+                                newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false, ht);
                             }
                             else
                             {
-                                objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, lin.Angle + ang, false, ht);
+                                newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, lin.Angle + ang, false, ht);
                             }
                         }
 
-                        if (objIDBlneew == ObjectId.Null)
+                        if (newBlockId == ObjectId.Null)
                         {
                             ed.WriteMessage("\n未找到名为：{0}的图块", tkm);
                             return ObjIdCol;
                         }
-                        ObjIdCol.Add(objIDBlneew);
+                        ObjIdCol.Add(newBlockId);
                     }
                 }
                 else
@@ -306,31 +306,31 @@ namespace PrilaRen
                             {
                                 if (!is_Align)
                                 {
-                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false);
+                                    newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false);
                                 }
                                 else
                                 {
-                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(ply.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false);
+                                    newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(ply.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false);
                                 }
                             }
                             else
                             {
                                 if (!is_Align)
                                 {
-                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false, ht);
+                                    newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false, ht);
                                 }
                                 else
                                 {
-                                    objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(ply.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false, ht);
+                                    newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(ply.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false, ht);
                                 }
                             }
 
-                            if (objIDBlneew == ObjectId.Null)
+                            if (newBlockId == ObjectId.Null)
                             {
                                 ed.WriteMessage("\n未找到名为：{0}的图块", tkm);
                                 return ObjIdCol;
                             }
-                            ObjIdCol.Add(objIDBlneew);
+                            ObjIdCol.Add(newBlockId);
 
                         }
                     }
@@ -349,32 +349,32 @@ namespace PrilaRen
                                 {
                                     if (!is_Align)
                                     {
-                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false);
+                                        newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false);
                                     }
                                     else
                                     {
 
-                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(arc.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false);
+                                        newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(arc.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false);
                                     }
                                 }
                                 else
                                 {
                                     if (!is_Align)
                                     {
-                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false, ht);
+                                        newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, ang, false, ht);
                                     }
                                     else
                                     {
-                                        objIDBlneew = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(arc.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false, ht);
+                                        newBlockId = megdatabase.InsertBlock(tkm, pt, scal3d, Vector3d.XAxis.GetAngleTo(arc.GetFirstDerivative(para), Vector3d.ZAxis) + ang, false, ht);
                                     }
                                 }
 
-                                if (objIDBlneew == ObjectId.Null)
+                                if (newBlockId == ObjectId.Null)
                                 {
                                     ed.WriteMessage("\n未找到名为：{0}的图块", tkm);
                                     return ObjIdCol;
                                 }
-                                ObjIdCol.Add(objIDBlneew);
+                                ObjIdCol.Add(newBlockId);
                             }
                         }
                     }
@@ -537,7 +537,7 @@ namespace PrilaRen
                     {
                         ed.WriteMessage("\n您未选中直线"); return;
                     }
-                    layerName1 = ((Entity)lin1).Layer;
+                    layerName1 = lin1.Layer;
                     if (objId2 == ObjectId.Null)
                     {
                         ed.WriteMessage("\n您未选中直线"); return;
@@ -549,7 +549,7 @@ namespace PrilaRen
                         ed.WriteMessage("\n您未选中直线");
                         return;
                     }
-                    layerName2 = ((Entity)lin2).Layer;
+                    layerName2 = lin2.Layer;
                     if (is_SameLayer) {
                         if (layerName1 != layerName2) {
                             return;
@@ -665,9 +665,9 @@ namespace PrilaRen
 
                 acarrTypedValue1[0] = new TypedValue((int)DxfCode.Start, "Insert");
 
-                ObjectIdCollection objIDs = new ObjectIdCollection();
-                objIDs = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
-                foreach (ObjectId objId in objIDs)
+                ObjectIdCollection insertIds = new ObjectIdCollection();
+                insertIds = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
+                foreach (ObjectId objId in insertIds)
                 {
                     Point3d pt;
                     pt = new Point3d();
@@ -680,7 +680,7 @@ namespace PrilaRen
 
 
                 }
-                if (objIDs.Count == 0)
+                if (insertIds.Count == 0)
                 {
                     return objIdSelOrign;
                 }
@@ -703,9 +703,9 @@ namespace PrilaRen
 
                 acarrTypedValue1[0] = new TypedValue((int)DxfCode.Start, "Insert");
 
-                ObjectIdCollection objIDs = new ObjectIdCollection();
-                objIDs = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
-                foreach (ObjectId objId in objIDs)
+                ObjectIdCollection insertIds = new ObjectIdCollection();
+                insertIds = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
+                foreach (ObjectId objId in insertIds)
                 {
                     Point3d pt;
                     pt = new Point3d();
@@ -718,7 +718,7 @@ namespace PrilaRen
 
 
                 }
-                if (objIDs.Count == 0)
+                if (insertIds.Count == 0)
                 {
                     return objIdSelOrign;
                 }
@@ -741,9 +741,9 @@ namespace PrilaRen
 
                 acarrTypedValue1[0] = new TypedValue((int)DxfCode.Start, "Insert");
 
-                ObjectIdCollection objIDs = new ObjectIdCollection();
-                objIDs = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
-                foreach (ObjectId objId in objIDs)
+                ObjectIdCollection insertIds = new ObjectIdCollection();
+                insertIds = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
+                foreach (ObjectId objId in insertIds)
                 {
                     Point3d pt;
                     pt = new Point3d();
@@ -756,7 +756,7 @@ namespace PrilaRen
 
 
                 }
-                if (objIDs.Count == 0)
+                if (insertIds.Count == 0)
                 {
                     return objIdSelOrign;
                 }
@@ -778,9 +778,9 @@ namespace PrilaRen
 
                 acarrTypedValue1[0] = new TypedValue((int)DxfCode.Start, "Circle");
 
-                ObjectIdCollection objIDs = new ObjectIdCollection();
-                objIDs = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
-                foreach (ObjectId objId in objIDs)
+                ObjectIdCollection circleIds = new ObjectIdCollection();
+                circleIds = megei.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(acarrTypedValue1));
+                foreach (ObjectId objId in circleIds)
                 {
                     Point3d pt;
                     pt = new Point3d();
@@ -793,7 +793,7 @@ namespace PrilaRen
 
 
                 }
-                if (objIDs.Count == 0)
+                if (circleIds.Count == 0)
                 {
                     return objIdSelOrign;
                 }
