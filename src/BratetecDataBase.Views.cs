@@ -73,8 +73,8 @@ namespace PrilaRen
                         }
                     }
                 }
-                ObjectIdCollection objIdCol1 = new ObjectIdCollection();
-                objIdCol1 = ei.GetBlockinEndPoint(objIdCol, strZLMW);
+                ObjectIdCollection endBlockIds = new ObjectIdCollection();
+                endBlockIds = ei.GetBlockinEndPoint(objIdCol, strZLMW);
 
                 ObjectIdCollection erase = new ObjectIdCollection();//用来存储打断后多余的线段
                 using (Transaction ta = db.TransactionManager.StartTransaction())   //开启事务
@@ -113,11 +113,11 @@ namespace PrilaRen
                     if (erase.Count > 0)
                     {
                         db1.EraseSeletion(erase);
-                        foreach (ObjectId idspie in erase)
+                        foreach (ObjectId erasedId in erase)
                         {
-                            if (objIdColXuan.Contains(idspie))
+                            if (objIdColXuan.Contains(erasedId))
                             {
-                                objIdColXuan.Remove(idspie);
+                                objIdColXuan.Remove(erasedId);
                             }
                         }
                     }
@@ -130,7 +130,7 @@ namespace PrilaRen
                     ta.Commit();
                 }
                 //需要联动块的图块
-                ei.Tkzq(objIdCol1, objIdCol1);  // 由磁铁块调整 专业界面线的端点坐标
+                ei.Tkzq(endBlockIds, endBlockIds);  // 由磁铁块调整 专业界面线的端点坐标
                 return objIdColXuan;
             }
             catch
@@ -222,9 +222,9 @@ namespace PrilaRen
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 long lHandleValue = Convert.ToInt64(strHandle, 16);
-                Handle hand2 = new Handle(lHandleValue);
+                Handle hand = new Handle(lHandleValue);
                 trans.Commit();
-                return hand2;
+                return hand;
             }
         }
 
@@ -281,10 +281,10 @@ namespace PrilaRen
             string PT1 = pt1.ToString().Substring(1, pt1.ToString().Length - 2);
             string PT2 = pt2.ToString().Substring(1, pt2.ToString().Length - 2);
 
-            string ZoomWindow = "_.ZOOM _W " + PT1 + " " + PT2 + " ";
+            string zoomCommand = "_.ZOOM _W " + PT1 + " " + PT2 + " ";
 
             AcadApplication acadApp = (AcadApplication)Application.AcadApplication;
-            acadApp.ActiveDocument.SendCommand(ZoomWindow);
+            acadApp.ActiveDocument.SendCommand(zoomCommand);
 
             //此指令参数后面的空格是不能省略
         }
@@ -330,15 +330,15 @@ namespace PrilaRen
         {
             using (Transaction ta = db.TransactionManager.StartTransaction()) //开启事务
             {
-                Extents3d point3ds = objIdCol.Count > 0 ? (ta.GetObject(objIdCol[0], OpenMode.ForRead) as Entity).GeometricExtents : new Extents3d();
+                Extents3d extents3d = objIdCol.Count > 0 ? (ta.GetObject(objIdCol[0], OpenMode.ForRead) as Entity).GeometricExtents : new Extents3d();
                 foreach (ObjectId objId in objIdCol)
                 {
                     Entity ent = ta.GetObject(objId, OpenMode.ForRead) as Entity;
-                    point3ds.AddExtents(ent.GeometricExtents);
+                    extents3d.AddExtents(ent.GeometricExtents);
                 }
                 if (objIdCol.Count > 0)
                 {
-                    ZoomWindow(point3ds.MinPoint, point3ds.MaxPoint);
+                    ZoomWindow(extents3d.MinPoint, extents3d.MaxPoint);
                 }
                 ta.Commit();
             }
@@ -606,7 +606,7 @@ namespace PrilaRen
         /// <returns></returns>
         public ObjectId CreateNamedView(string viewName, Point3d fromPt, Point3d toPt, bool is_overwrite, bool is_CurrentView)
         {
-            ObjectId layoutId;
+            ObjectId viewId;
             ViewTableRecord vtr = new ViewTableRecord();
             Point3d cenPoint = new Point3d();
             using (Transaction ta = db.TransactionManager.StartTransaction())
@@ -617,13 +617,13 @@ namespace PrilaRen
                     if (!is_overwrite)//不覆盖
                     {
                         ed.WriteMessage("\n已存在名为：{0}的视图", new object[] { viewName });
-                        layoutId = ObjectId.Null;
-                        return layoutId;
+                        viewId = ObjectId.Null;
+                        return viewId;
                     }
                     else//覆盖
                     {
-                        layoutId = vt[viewName];
-                        vtr = (ViewTableRecord)ta.GetObject(layoutId, OpenMode.ForWrite);
+                        viewId = vt[viewName];
+                        vtr = (ViewTableRecord)ta.GetObject(viewId, OpenMode.ForWrite);
                         cenPoint = GetCenPoint(fromPt, toPt);
                         vtr.CenterPoint = Point3dto2d(cenPoint);
                         vtr.Width = GetWidthHeight(fromPt, toPt)[0];
@@ -637,7 +637,7 @@ namespace PrilaRen
                     vtr.CenterPoint = Point3dto2d(cenPoint);
                     vtr.Width = GetWidthHeight(fromPt, toPt)[0];
                     vtr.Height = GetWidthHeight(fromPt, toPt)[1];
-                    layoutId = vt.Add(vtr);
+                    viewId = vt.Add(vtr);
                     ta.AddNewlyCreatedDBObject(vtr, true);
                 }
                 if (is_CurrentView)
@@ -645,7 +645,7 @@ namespace PrilaRen
                     ed.SetCurrentView(vtr);
                 }
                 ta.Commit();
-                return layoutId;
+                return viewId;
             }
         }
 
