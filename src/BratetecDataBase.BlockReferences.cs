@@ -50,14 +50,14 @@ namespace PrilaRen
         {
             using(var trans=db.TransactionManager.StartTransaction())
             {
-                var btr = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
+                var bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
                 ObjectId blockObjId= InsertBlock(blockName, pointCrd, scale3, angle, is_jd);
                 if(blockObjId==ObjectId.Null)
                 {
                     ed.WriteMessage("\n不能插入块");
                     return blockObjId;
                 }
-                BlockTableRecord btrAtt=(BlockTableRecord)trans.GetObject(btr[blockName],OpenMode.ForRead);
+                BlockTableRecord btrAtt=(BlockTableRecord)trans.GetObject(bt[blockName],OpenMode.ForRead);
                 if(!btrAtt.HasAttributeDefinitions)
                 {
                     ed.WriteMessage("\n此块不包含属性");
@@ -90,14 +90,14 @@ namespace PrilaRen
         {
             using (var trans = db.TransactionManager.StartTransaction())
             {
-                var btr = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
+                var bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
                 ObjectId blockObjId = InsertBlock(blockName, pointCrd, scale3, angle, is_jd,blockLayerId);
                 if (blockObjId == ObjectId.Null)
                 {
                     ed.WriteMessage("\n不能插入块");
                     return blockObjId;
                 }
-                BlockTableRecord btrAtt = (BlockTableRecord)trans.GetObject(btr[blockName], OpenMode.ForRead);
+                BlockTableRecord btrAtt = (BlockTableRecord)trans.GetObject(bt[blockName], OpenMode.ForRead);
                 if (!btrAtt.HasAttributeDefinitions)
                 {
                     ed.WriteMessage("\n此块不包含属性");
@@ -131,14 +131,14 @@ namespace PrilaRen
         {
             using (var trans = db.TransactionManager.StartTransaction())
             {
-                var btr = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
+                var bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
                 ObjectId blockObjId = InsertBlock(blockName, pointCrd, scale3, angle, is_jd,LayerName);
                 if (blockObjId == ObjectId.Null)
                 {
                     ed.WriteMessage("\n不能插入块");
                     return blockObjId;
                 }
-                BlockTableRecord btrAtt = (BlockTableRecord)trans.GetObject(btr[blockName], OpenMode.ForRead);
+                BlockTableRecord btrAtt = (BlockTableRecord)trans.GetObject(bt[blockName], OpenMode.ForRead);
                 if (!btrAtt.HasAttributeDefinitions)
                 {
                     ed.WriteMessage("\n此块不包含属性");

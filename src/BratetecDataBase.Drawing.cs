@@ -256,9 +256,9 @@ namespace PrilaRen
         {
             //创建圆弧
             Arc arc = new Arc(cenPoint, vec, radius, startAngle, endAngle);
-            ObjectId circleId = AppendEntity(arc);
+            ObjectId arcId = AppendEntity(arc);
 
-            return circleId;
+            return arcId;
         }
         /// <summary>
         /// 绘制圆弧
@@ -281,9 +281,9 @@ namespace PrilaRen
             //创建圆弧
             Vector3d vec = Vector3d.ZAxis;
             Arc arc = new Arc(cenPoint, vec, radius, startAngle, endAngle);
-            ObjectId circleId = AppendEntity(arc);
+            ObjectId arcId = AppendEntity(arc);
 
-            return circleId;
+            return arcId;
         }
         /// <summary>
         /// 绘制圆弧

@@ -422,9 +422,9 @@ namespace PrilaRen
 
                 ResultBuffer resBuf = new ResultBuffer();
                 resBuf.Add(new TypedValue((int)DxfCode.ExtendedDataRegAppName, RegAppName));
-                foreach (TypedValue tvs in tv)
+                foreach (TypedValue typedValue in tv)
                 {
-                    resBuf.Add(tvs);
+                    resBuf.Add(typedValue);
                 }
 
                 Entity ent = (Entity)ts.GetObject(objId, OpenMode.ForWrite);
@@ -511,9 +511,9 @@ namespace PrilaRen
                 Xrecord xRecord = new Xrecord();
 
                 ResultBuffer resBuf = new ResultBuffer();
-                foreach (TypedValue tvs in tv)
+                foreach (TypedValue typedValue in tv)
                 {
-                    resBuf.Add(tvs);
+                    resBuf.Add(typedValue);
                 }
                 xRecord.Data = resBuf;
 
