@@ -107,7 +107,7 @@ namespace PrilaRen
                 BratetecDataBase zyDataBase = new BratetecDataBase();
                 TypedValue typedValue1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
                 TypedValue typedValue11 = new TypedValue((int)DxfCode.Operator, "<NOT");
-                TypedValue typedValue2 = new TypedValue(1001, "ZyDATA");
+                TypedValue typedValue2 = new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA");
                 TypedValue typedValue21 = new TypedValue((int)DxfCode.Operator, "NOT>");
                 TypedValue[] filList = new TypedValue[4] { typedValue1, typedValue11, typedValue2, typedValue21 };
                 ObjectIdCollection objectIdColl1 = op.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(filList));
@@ -202,7 +202,7 @@ namespace PrilaRen
                 BratetecDataBase zyDataBase = new BratetecDataBase();
                 TypedValue typedValue1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
                 TypedValue typedValue11 = new TypedValue((int)DxfCode.Operator, "<NOT");
-                TypedValue typedValue2 = new TypedValue(1001, "ZyDATA");
+                TypedValue typedValue2 = new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA");
                 TypedValue typedValue21 = new TypedValue((int)DxfCode.Operator, "NOT>");
                 BratetecTrans bratetecTrans = new BratetecTrans();
                 TypedValue[] filList = new TypedValue[4] { typedValue1, typedValue11, typedValue2, typedValue21 };
@@ -228,7 +228,7 @@ namespace PrilaRen
                         Point3dCollection p3dcoll1 = new Point3dCollection();
                         Curve curve1 = (Curve)transaction.GetObject(objectIdColl1[i], OpenMode.ForWrite);
                         string pipeType = "";
-                        object obj  = zyDataBase.GetXData(objectIdColl1[i], "PIPETYPE", 1000);
+                        object obj  = zyDataBase.GetXData(objectIdColl1[i], "PIPETYPE", (int)DxfCode.ExtendedDataAsciiString);
                         if (obj == null)
                         {
                             pipeType = "镀锌钢管";
@@ -411,7 +411,7 @@ namespace PrilaRen
                 BratetecDataBase zyDataBase = new BratetecDataBase();
                 TypedValue typedValue1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
                 TypedValue typedValue11 = new TypedValue((int)DxfCode.Operator, "<NOT");
-                TypedValue typedValue2 = new TypedValue(1001, "ZyDATA");
+                TypedValue typedValue2 = new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA");
                 TypedValue typedValue21 = new TypedValue((int)DxfCode.Operator, "NOT>");
                 TypedValue[] filList = new TypedValue[4] { typedValue1, typedValue11, typedValue2, typedValue21 };
                 ObjectIdCollection objectIdColl1 = op.GetSelectionPrevious(objIdSelOrign, new SelectionFilter(filList));

@@ -20,9 +20,9 @@ namespace PrilaRen
             {
                 ObjectIdCollection objsId = new ObjectIdCollection();
                 BratetecDataBase dB = new BratetecDataBase();
-                TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+                TypedValue tv_1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
                 TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
-                TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
+                TypedValue tv_3 = new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA");
                 TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
                 BratetecTrans bratetecTrans = new BratetecTrans();
                 TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
@@ -44,7 +44,7 @@ namespace PrilaRen
                         Point3dCollection pts = new Point3dCollection();
                         Curve curve1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
                         string pipeType = "";
-                        object pipeTypeXData = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
+                        object pipeTypeXData = dB.GetXData(objIdPrevSel[i], "PIPETYPE", (int)DxfCode.ExtendedDataAsciiString);
                         if (pipeTypeXData == null)
                         {
                             pipeType = "镀锌钢管";
@@ -238,9 +238,9 @@ namespace PrilaRen
             {
                 ObjectIdCollection objsId = new ObjectIdCollection();
                 BratetecDataBase dB = new BratetecDataBase();
-                TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+                TypedValue tv_1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
                 TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
-                TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
+                TypedValue tv_3 = new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA");
                 TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
                 TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
 
@@ -332,9 +332,9 @@ namespace PrilaRen
             {
                 ObjectIdCollection objsId = new ObjectIdCollection();
                 BratetecDataBase dB = new BratetecDataBase();
-                TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+                TypedValue tv_1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
                 TypedValue tv_2 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "<NOT");
-                TypedValue tv_3 = new TypedValue(1001, "ZyDATA");
+                TypedValue tv_3 = new TypedValue((int)DxfCode.ExtendedDataRegAppName, "ZyDATA");
                 TypedValue tv_4 = new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "NOT>");
                 BratetecTrans bratetecTrans = new BratetecTrans();
                 TypedValue[] tvs = new TypedValue[] { tv_1, tv_2, tv_3, tv_4 };
@@ -356,7 +356,7 @@ namespace PrilaRen
                         Point3dCollection pts = new Point3dCollection();
                         Curve curve1 = (Curve)trans2.GetObject(objIdPrevSel[i], OpenMode.ForWrite);
                         string pipeType = "";
-                        object pipeTypeXData = dB.GetXData(objIdPrevSel[i], "PIPETYPE", 1000);
+                        object pipeTypeXData = dB.GetXData(objIdPrevSel[i], "PIPETYPE", (int)DxfCode.ExtendedDataAsciiString);
                         if (pipeTypeXData == null)
                         {
                             pipeType = "镀锌钢管";
@@ -548,7 +548,7 @@ namespace PrilaRen
             ObjectIdCollection objsId = new ObjectIdCollection();
             BratetecEditInput bratetecEditInput = new BratetecEditInput();
             BratetecDataBase dB = new BratetecDataBase();
-            TypedValue tv_1 = new TypedValue(0, "*Line,Arc");
+            TypedValue tv_1 = new TypedValue((int)DxfCode.Start, "*Line,Arc");
             TypedValue[] tvs = new TypedValue[] { tv_1 };
             // 创建相交点几何集
             Point3dCollection pts = new Point3dCollection();
