@@ -1,4 +1,4 @@
-// Issue 9: breaking pipes at points, block insert points, circle centres and intersections, joining lines, and sendEsccommand,
+// Breaking pipes at points, block insert points, circle centres and intersections, joining lines, and sendEsccommand,
 // run as a caller runs them on drawings in the stand-in.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 3: geometry helpers, drawing entities, layers and text styles of BratetecDataBase (IC_Database.cs, Tools), on a drawing in the stand-in.
+// Geometry helpers, drawing entities, layers and text styles of BratetecDataBase (BratetecDataBase.Drawing.cs, Tools), on a drawing in the stand-in.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 10: pipe-network tracing, sorting, point queries, moving what stands at a point, terminal alignment and sheet clipping,
+// Pipe-network tracing, sorting, point queries, moving what stands at a point, terminal alignment and sheet clipping,
 // run on drawings of pipes (lines, arcs), heads (block references, circles) and risers made in the stand-in.
 using System;
 using System.Collections.Generic;

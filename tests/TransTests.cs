@@ -1,4 +1,4 @@
-// Issue 7: move, copy, rotate, scale, mirror, offset and arrays of BratetecTrans and Tools, run on a drawing in the stand-in.
+// Move, copy, rotate, scale, mirror, offset and arrays of BratetecTrans and Tools, run on a drawing in the stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Zoom, named views and UCS (issue 11): the jobs of BratetecDataBase and BratetecUcs, run on a drawing in the stand-in.
+// Zoom, named views and UCS: the jobs of BratetecDataBase and BratetecUcs, run on a drawing in the stand-in.
 using System;
 using System.IO;
 using System.Linq;
